@@ -685,16 +685,17 @@ public class PreLoad : MonoBehaviour {
 		bool update=false;
 		for (int a=currentDownload;a<totalAssets;a++)
 		{
-			string fileToDownload=updateAssetName[a];
+			string fileToDownload=localPath+"/"+updateAssetName[a];
 			
 			if (File.Exists(fileToDownload))
 			{
-				if (PlayerPrefs.HasKey(fileToDownload))
+				if (PlayerPrefs.HasKey(updateAssetName[a]))
 				{
-					if (PlayerPrefs.GetInt(fileToDownload)<updateAssetVersion[a])
+					if (PlayerPrefs.GetInt(updateAssetName[a])<updateAssetVersion[a])
 					{
 						File.Delete(fileToDownload);
 						update=true;
+						currentDownload=a;
 						uri=assetToDownload[currentDownload];
 						enabled=false;
 						break;
@@ -708,6 +709,7 @@ public class PreLoad : MonoBehaviour {
 			else
 			{
 				update=true;
+				currentDownload=a;
 				uri=assetToDownload[currentDownload];
 				enabled=false;
 				break;
