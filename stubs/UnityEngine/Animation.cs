@@ -1,0 +1,120 @@
+// Stand-in for Unity 4's UnityEngine: legacy Animation with clips of a given length and wrap mode, timed per frame
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
+	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
+	public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers, BasedOnClipBounds, BasedOnUserBounds }
+
+	public class AnimationClip : Object
+	{
+		public float length { get; set; } = 1f;
+		public float frameRate { get; set; } = 30f;
+		public WrapMode wrapMode { get; set; }
+	}
+
+	public class AnimationState
+	{
+		internal Animation owner;
+		public string name { get; set; }
+		public AnimationClip clip { get; internal set; }
+		public bool enabled { get; set; }
+		public int layer { get; set; }
+		public float speed { get; set; } = 1f;
+		public float weight { get; set; }
+		public float time { get; set; }
+		public WrapMode wrapMode { get; set; }
+		public AnimationBlendMode blendMode { get; set; }
+		public float length { get { return clip.length; } }
+		public float normalizedTime { get { return length > 0 ? time / length : 0; } set { time = value * length; } }
+		internal WrapMode Effective
+		{
+			get { return wrapMode != WrapMode.Default ? wrapMode : clip.wrapMode != WrapMode.Default ? clip.wrapMode : owner.wrapMode != WrapMode.Default ? owner.wrapMode : WrapMode.Once; }
+		}
+	}
+
+	public class Animation : Behaviour, IEnumerable
+	{
+		readonly List<AnimationState> states = new List<AnimationState>();
+		bool autoPlayed;
+		public AnimationClip clip { get; set; }
+		public bool playAutomatically { get; set; } = true;
+		public bool animatePhysics { get; set; }
+		public WrapMode wrapMode { get; set; }
+		public AnimationCullingType cullingType { get; set; }
+
+		public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
+		public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
+		public int GetClipCount() { return states.Count; }
+		public AnimationClip GetClip(string name) { return this[name]?.clip; }
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			RemoveClip(newName);
+			states.Add(new AnimationState { owner = this, name = newName, clip = clip, wrapMode = clip.wrapMode });
+		}
+		public void RemoveClip(string name) { states.RemoveAll(s => s.name == name); }
+
+		public bool isPlaying { get { return states.Any(s => s.enabled); } }
+		public bool IsPlaying(string name) { var s = this[name]; return s != null && s.enabled; }
+
+		public bool Play() { return Play(PlayMode.StopSameLayer); }
+		public bool Play(PlayMode mode)
+		{
+			string name = clip != null ? states.FirstOrDefault(s => s.clip == clip)?.name : states.FirstOrDefault()?.name;
+			return name != null && Play(name, mode);
+		}
+		public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
+		// Starts the clip from the beginning unless it is playing, and stops the others on its layer (or all).
+		public bool Play(string name, PlayMode mode)
+		{
+			AnimationState s = this[name];
+			if (s == null) { Debug.LogError("The animation state " + name + " could not be played because it couldn't be found!"); return false; }
+			foreach (AnimationState o in states)
+				if (o != s && (mode == PlayMode.StopAll || o.layer == s.layer)) { o.enabled = false; o.time = 0; o.weight = 0; }
+			if (!s.enabled) s.time = 0;
+			s.enabled = true; s.weight = 1;
+			return true;
+		}
+		public void CrossFade(string name) { CrossFade(name, 0.3f, PlayMode.StopSameLayer); }
+		public void CrossFade(string name, float fadeLength) { CrossFade(name, fadeLength, PlayMode.StopSameLayer); }
+		public void CrossFade(string name, float fadeLength, PlayMode mode) { Play(name, mode); }
+		public void Blend(string name, float targetWeight = 1f, float fadeLength = 0.3f)
+		{
+			AnimationState s = this[name];
+			if (s == null) return;
+			if (!s.enabled) s.time = 0;
+			s.enabled = targetWeight > 0; s.weight = targetWeight;
+		}
+		public AnimationState PlayQueued(string name, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
+		{
+			Play(name, mode);
+			return this[name];
+		}
+		public AnimationState CrossFadeQueued(string name, float fadeLength = 0.3f, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer) { return PlayQueued(name, queue, mode); }
+		public void Stop() { foreach (AnimationState s in states) { s.enabled = false; s.time = 0; } }
+		public void Stop(string name) { var s = this[name]; if (s != null) { s.enabled = false; s.time = 0; } }
+		public void Rewind() { foreach (AnimationState s in states) s.time = 0; }
+		public void Rewind(string name) { var s = this[name]; if (s != null) s.time = 0; }
+		public void Sample() { }
+
+		// Advances playing clips; a clip that neither loops nor clamps forever stops after its length.
+		internal override void EngineUpdate(float dt)
+		{
+			if (!autoPlayed) { autoPlayed = true; if (playAutomatically && clip != null && !isPlaying) Play(); }
+			foreach (AnimationState s in states)
+			{
+				if (!s.enabled) continue;
+				s.time += dt * s.speed;
+				WrapMode w = s.Effective;
+				if (w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever) continue;
+				if (s.speed >= 0 ? s.time >= s.length : s.time <= 0) { s.enabled = false; s.time = 0; s.weight = 0; }
+			}
+		}
+	}
+}

@@ -1,0 +1,59 @@
+// Stand-in for Unity 4's UnityEngine: audio; playing a clip writes "SOUND: <clip name>" to the host's output
+namespace UnityEngine
+{
+	public class AudioClip : Object
+	{
+		public float length { get; set; } = 1f;
+		public int frequency { get; set; } = 44100;
+		public int channels { get; set; } = 2;
+		public bool isReadyToPlay { get { return true; } }
+	}
+
+	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+
+	public class AudioSource : Behaviour
+	{
+		bool playing, paused, autoPlayed;
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1f;
+		public float pitch { get; set; } = 1f;
+		public bool loop { get; set; }
+		public bool mute { get; set; }
+		public bool playOnAwake { get; set; } = true;
+		public bool ignoreListenerVolume { get; set; }
+		public float minDistance { get; set; } = 1f;
+		public float maxDistance { get; set; } = 500f;
+		public AudioRolloffMode rolloffMode { get; set; }
+		public float time { get; set; }
+		public bool isPlaying { get { return playing && !paused; } }
+
+		public void Play()
+		{
+			autoPlayed = true;
+			if (clip == null || !enabled || !gameObject.activeInHierarchy) return;   // Unity: can't play a disabled source
+			playing = true; paused = false; time = 0;
+			EngineHost.Output("SOUND: " + clip.name);
+		}
+		public void Play(ulong delay) { Play(); }
+		public void Stop() { playing = false; paused = false; time = 0; }
+		public void Pause() { paused = true; }
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { if (clip != null) EngineHost.Output("SOUND: " + clip.name); }
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1f); }
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { if (clip != null) EngineHost.Output("SOUND: " + clip.name); }
+
+		// playOnAwake starts the clip on its first frame; a clip that does not loop ends after its length (real time).
+		internal override void EngineUpdate(float dt)
+		{
+			if (!autoPlayed) { autoPlayed = true; if (playOnAwake && clip != null) Play(); }
+			if (!playing || paused) return;
+			time += Time.unscaledDeltaTime * pitch;
+			if (clip != null && time >= clip.length) { if (loop) time -= clip.length; else Stop(); }
+		}
+	}
+
+	public class AudioListener : Behaviour
+	{
+		public static float volume { get; set; } = 1f;
+		public static bool pause { get; set; }
+	}
+}

@@ -1,0 +1,176 @@
+// Stand-in for Unity 4's UnityEngine: Time, Input, Screen, Application, Debug, AsyncOperation, Resources and small types
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Time
+	{
+		public static float time { get; private set; }
+		public static float deltaTime { get; private set; }
+		public static float timeScale { get; set; } = 1f;
+		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float realtimeSinceStartup { get; private set; }
+		public static float timeSinceLevelLoad { get { return time - levelStart; } }
+		public static float unscaledDeltaTime { get; private set; }
+		public static int frameCount { get; private set; }
+		internal static float levelStart;
+		internal static void Advance(float dt)
+		{
+			unscaledDeltaTime = dt;
+			deltaTime = dt * timeScale;
+			time += deltaTime;
+			realtimeSinceStartup += dt;
+			frameCount++;
+		}
+		internal static void Reset() { time = deltaTime = 0; timeScale = 1; frameCount = 0; levelStart = 0; }
+	}
+
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public struct Touch
+	{
+		public int fingerId { get; set; }
+		public Vector2 position { get; set; }
+		public Vector2 deltaPosition { get; set; }
+		public float deltaTime { get; set; }
+		public int tapCount { get; set; }
+		public TouchPhase phase { get; set; }
+	}
+
+	public static class Input
+	{
+		internal static Touch[] touchList = new Touch[0];
+		internal static HashSet<KeyCode> pressed = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
+		internal static void BeginFrame() { down = pressed; pressed = new HashSet<KeyCode>(); }
+		internal static void EndFrame() { down = new HashSet<KeyCode>(); }
+		internal static void Clear() { touchList = new Touch[0]; pressed.Clear(); down.Clear(); }
+
+		public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
+		public static int touchCount { get { return touchList.Length; } }
+		public static Touch GetTouch(int index) { return touchList[index]; }
+		public static bool multiTouchEnabled { get; set; } = true;
+		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return false; }
+		public static bool GetKey(KeyCode key) { return down.Contains(key); }
+		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButton(int button) { return false; }
+		public static Vector3 mousePosition { get { return touchList.Length > 0 ? (Vector3)touchList[0].position : Vector3.zero; } }
+		public static Vector3 acceleration { get { return Vector3.zero; } }
+	}
+
+	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Menu = 319, Home = 278 }
+
+	public static class Screen
+	{
+		public static int width { get; internal set; } = 1280;
+		public static int height { get; internal set; } = 768;
+		public static float dpi { get { return 160f; } }
+		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+		public static bool fullScreen { get; set; } = true;
+	}
+	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
+
+	public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, Unknown, Hungarian = Hugarian }
+	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+
+	public static class Application
+	{
+		internal static int loadedLevelValue = -1;
+		internal static string loadedLevelNameValue = "";
+		public static int loadedLevel { get { return loadedLevelValue; } }
+		public static string loadedLevelName { get { return loadedLevelNameValue; } }
+		public static bool isLoadingLevel { get { return false; } }
+		public static void LoadLevel(int index) { EngineHost.RequestLoad(index, null); }
+		public static void LoadLevel(string name) { EngineHost.RequestLoad(-1, name); }
+		public static AsyncOperation LoadLevelAsync(int index) { return EngineHost.RequestLoad(index, null); }
+		public static AsyncOperation LoadLevelAsync(string name) { return EngineHost.RequestLoad(-1, name); }
+		public static bool isEditor { get { return false; } }
+		public static bool isPlaying { get { return true; } }
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+		public static string persistentDataPath { get { return EngineHost.PersistentDataPath; } }
+		public static string dataPath { get { return EngineHost.PersistentDataPath; } }
+		public static string temporaryCachePath { get { return Path.GetTempPath(); } }
+		public static SystemLanguage systemLanguage { get { return EngineHost.Language; } }
+		public static int targetFrameRate { get; set; } = -1;
+		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
+		public static bool runInBackground { get; set; }
+		public static NetworkReachability internetReachability
+		{
+			get
+			{
+				try { return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; }
+				catch (Exception) { return NetworkReachability.ReachableViaLocalAreaNetwork; }
+			}
+		}
+		public static void Quit() { EngineHost.QuitRequested = true; EngineHost.Output("QUIT"); }
+		public static void OpenURL(string url) { EngineHost.Output("OPENURL: " + url); }
+	}
+
+	public class AsyncOperation : YieldInstruction
+	{
+		public bool isDone { get; private set; }
+		public float progress { get; private set; }
+		public int priority { get; set; }
+		public bool allowSceneActivation { get; set; } = true;
+		internal void Complete() { isDone = true; progress = 1f; }
+	}
+
+	public static class Debug
+	{
+		public static void Log(object message) { EngineHost.Output("LOG: " + message); }
+		public static void Log(object message, Object context) { Log(message); }
+		public static void LogWarning(object message) { Log(message); }
+		public static void LogWarning(object message, Object context) { Log(message); }
+		public static void LogError(object message) { Log(message); }
+		public static void LogError(object message, Object context) { Log(message); }
+		public static void LogException(Exception exception) { EngineHost.Errors.Add(exception); Log(exception); }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0) { }
+		public static void Break() { }
+		public static bool isDebugBuild { get { return false; } }
+	}
+
+	public static class Resources
+	{
+		public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); GC.Collect(); return op; }
+		public static void UnloadAsset(Object asset) { }
+		public static Object Load(string path) { return null; }
+	}
+
+	public sealed class Shader : Object
+	{
+		public static void WarmupAllShaders() { }
+		public static Shader Find(string name) { return new Shader { name = name }; }
+	}
+
+	public struct LayerMask
+	{
+		public int value { get; set; }
+		public static implicit operator int(LayerMask m) { return m.value; }
+		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
+		public static string LayerToName(int layer) { return layer.ToString(); }
+		public static int NameToLayer(string name) { return int.TryParse(name, out int l) ? l : -1; }
+	}
+
+	// Attributes the scripts carry; the stand-in reads RequireComponent (AddComponent adds the required types) and SerializeField.
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0, m_Type1, m_Type2;
+		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+		public RequireComponent(Type a, Type b) { m_Type0 = a; m_Type1 = b; }
+		public RequireComponent(Type a, Type b, Type c) { m_Type0 = a; m_Type1 = b; m_Type2 = c; }
+	}
+	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+}

@@ -1,0 +1,153 @@
+// Stand-in for Unity 4's UnityEngine: GameObject (components, activation, tags, finders, messages)
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public sealed class GameObject : Object
+	{
+		internal readonly List<Component> components = new List<Component>();
+		internal bool activeSelfValue = true;
+		internal bool keptOnLoad, isAsset;
+		string nameValue;
+		Transform transformValue;
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name, params Type[] components)
+		{
+			nameValue = name;
+			transformValue = (Transform)AddComponentRaw(typeof(Transform));
+			EngineHost.Register(this);
+			foreach (Type t in components) AddComponent(t);
+		}
+
+		public override string name { get { return nameValue; } set { nameValue = value; } }
+		public string tag { get; set; } = "Untagged";
+		public int layer { get; set; }
+		public Transform transform { get { return transformValue; } }
+		public GameObject gameObject { get { return this; } }
+		public bool CompareTag(string t) { return tag == t; }
+
+		public bool activeSelf { get { return activeSelfValue; } }
+		public bool activeInHierarchy
+		{
+			get { return !destroyed && activeSelfValue && (transformValue.parent == null || transformValue.parent.gameObject.activeInHierarchy); }
+		}
+		[Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+		public void SetActive(bool value)
+		{
+			if (activeSelfValue == value) return;
+			activeSelfValue = value;
+			EngineHost.RefreshHierarchy(this);
+		}
+		[Obsolete] public void SetActiveRecursively(bool value)
+		{
+			foreach (Transform t in transformValue.GetComponentsInChildren<Transform>(true)) t.gameObject.activeSelfValue = value;
+			EngineHost.RefreshHierarchy(this);
+		}
+
+		// Components
+		internal Component AddComponentRaw(Type type, bool addRequired = true)
+		{
+			if (addRequired)
+				foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
+					foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+						if (t != null && GetComponent(t) == null) AddComponent(t);
+			var c = (Component)Activator.CreateInstance(type, true);
+			c.engineGameObject = this;
+			components.Add(c);
+			return c;
+		}
+		public Component AddComponent(Type type)
+		{
+			Component c = AddComponentRaw(type);
+			EngineHost.Added(c);
+			return c;
+		}
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		public Component AddComponent(string className) { return AddComponent(EngineHost.FindType(className)); }
+
+		public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
+		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
+		public Component GetComponent(string type) { return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type); }
+		public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
+		public T[] GetComponents<T>() where T : Component { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
+		public Component GetComponentInChildren(Type type) { return GetComponentsInChildren(type, false).FirstOrDefault(); }
+		public T GetComponentInChildren<T>() where T : Component { return (T)GetComponentInChildren(typeof(T)); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+		{
+			var list = new List<Component>();
+			Collect(this, type, includeInactive, list);
+			return list.ToArray();
+		}
+		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
+		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
+		static void Collect(GameObject go, Type type, bool includeInactive, List<Component> list)
+		{
+			if (!includeInactive && !go.activeInHierarchy) return;
+			list.AddRange(go.GetComponents(type));
+			foreach (Transform child in go.transform.children) Collect(child.gameObject, type, includeInactive, list);
+		}
+
+		// Legacy shortcuts
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Light light { get { return GetComponent<Light>(); } }
+		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
+		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
+
+		// Messages: every component with a method of that name, private ones too, enabled or not.
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			foreach (Component c in components.ToArray()) if (!c.destroyed) Messages.Call(c, methodName, value);
+		}
+		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			foreach (Transform t in transformValue.GetComponentsInChildren<Transform>(false)) t.gameObject.SendMessage(methodName, parameter, options);
+		}
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
+		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			for (Transform t = transformValue; t != null; t = t.parent) t.gameObject.SendMessage(methodName, value, options);
+		}
+
+		// Finders see active scene objects only. Find takes a name or a "a/b" path ("/a/b" from a root).
+		public static GameObject Find(string name)
+		{
+			if (name.Contains("/"))
+			{
+				string[] parts = name.TrimStart('/').Split('/');
+				foreach (GameObject go in EngineHost.Live())
+				{
+					if (go.name != parts[0] || (name.StartsWith("/") && go.transform.parent != null)) continue;
+					Transform t = go.transform.Find(string.Join("/", parts.Skip(1)));
+					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+				}
+				return null;
+			}
+			return EngineHost.Live().FirstOrDefault(go => go.name == name && go.activeInHierarchy);
+		}
+		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			return EngineHost.Live().Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
+		}
+		public static GameObject CreatePrimitive(PrimitiveType type)
+		{
+			var go = new GameObject(type.ToString());
+			go.AddComponent<MeshFilter>(); go.AddComponent<MeshRenderer>();
+			if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>(); else go.AddComponent<BoxCollider>();
+			return go;
+		}
+	}
+
+	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+}
