@@ -96,6 +96,14 @@ namespace UnityEngine
 				dstRoot.name = srcRoot.name + "(Clone)";
 				foreach (var pair in map)
 					if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
+				foreach (var pair in map)
+					if (pair.Key is Animation a)
+						foreach (AnimationState st in a)
+						{
+							var d = (Animation)pair.Value;
+							d.AddClip(st.clip, st.name);
+							d[st.name].layer = st.layer; d[st.name].speed = st.speed; d[st.name].wrapMode = st.wrapMode;
+						}
 				if (position.HasValue) dstRoot.transform.position = position.Value;
 				if (rotation.HasValue) dstRoot.transform.rotation = rotation.Value;
 			}
