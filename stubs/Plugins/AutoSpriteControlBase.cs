@@ -1,0 +1,166 @@
+// Stand-in for EZ GUI (AutoSpriteControlBase, the base of its controls: label, colour, hiding, input delegates, invoking): only the members the game's scripts call.
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// What EZ GUI's controls share. An input event goes first through the input delegates (which may
+/// rewrite it); when the event that results equals whenToInvoke, methodToInvoke is called on
+/// scriptWithMethodToInvoke (by name, private methods too) and then the value-changed delegates.
+/// A hidden control (Hide(true)) takes no input.
+/// </summary>
+public abstract class AutoSpriteControlBase : MonoBehaviour, IUIObject
+{
+	/// <summary>The control's tint (EZ GUI: vertex colour).</summary>
+	public Color color = Color.white;
+
+	/// <summary>The label object, when the control has one; Text then reads and writes it.</summary>
+	public SpriteText spriteText;
+
+	/// <summary>The label text when there is no spriteText.</summary>
+	public string text = "";
+
+	/// <summary>The script whose method runs when the control is invoked.</summary>
+	public MonoBehaviour scriptWithMethodToInvoke;
+
+	/// <summary>The name of that method (no parameters; may be private).</summary>
+	public string methodToInvoke = "";
+
+	/// <summary>The event that invokes the control (EZ GUI's default: TAP).</summary>
+	public POINTER_INFO.INPUT_EVENT whenToInvoke = POINTER_INFO.INPUT_EVENT.TAP;
+
+	[SerializeField]
+	protected bool m_hidden;
+	EZInputDelegate inputDelegate;
+	EZValueChangedDelegate changeDelegate;
+
+	protected virtual void Awake()
+	{
+		EZRenderers.Ensure(gameObject);
+	}
+
+	public string Text
+	{
+		get { return spriteText != null ? spriteText.Text : text; }
+		set
+		{
+			if (spriteText != null)
+				spriteText.Text = value;
+			else
+				text = value ?? "";
+		}
+	}
+
+	public void SetColor(Color c)
+	{
+		color = c;
+	}
+
+	/// <summary>Hides or shows the control (its renderer and its label); a hidden control takes no input.</summary>
+	public void Hide(bool tf)
+	{
+		m_hidden = tf;
+		Renderer r = GetComponent<Renderer>();
+		if (r != null)
+			r.enabled = !tf;
+		if (spriteText != null)
+			spriteText.Hide(tf);
+	}
+
+	public bool IsHidden()
+	{
+		return m_hidden;
+	}
+
+	public void AddInputDelegate(EZInputDelegate del)
+	{
+		inputDelegate += del;
+	}
+
+	public void AddValueChangedDelegate(EZValueChangedDelegate del)
+	{
+		changeDelegate += del;
+	}
+
+	/// <summary>One pointer event on this control (EZ GUI's UIManager calls this; the host does it through EZInput).</summary>
+	public void OnInput(ref POINTER_INFO ptr)
+	{
+		if (this == null || IsHidden())
+			return;
+		if (ptr.targetObj == null)
+			ptr.targetObj = this;
+
+		if (inputDelegate != null)
+			inputDelegate(ref ptr);
+
+		// A delegate may have hidden or destroyed the control.
+		if (this == null || IsHidden())
+			return;
+
+		OnInputResult(ref ptr);
+	}
+
+	/// <summary>What the control does with the event its delegates left.</summary>
+	protected virtual void OnInputResult(ref POINTER_INFO ptr)
+	{
+		if (ptr.evt == whenToInvoke)
+			InvokeMethodAndDelegates();
+	}
+
+	/// <summary>Calls methodToInvoke on scriptWithMethodToInvoke at once, then the value-changed delegates.</summary>
+	protected void InvokeMethodAndDelegates()
+	{
+		if (scriptWithMethodToInvoke != null && !string.IsNullOrEmpty(methodToInvoke))
+			EZReflection.Call(scriptWithMethodToInvoke, methodToInvoke);
+		if (changeDelegate != null)
+			changeDelegate(this);
+	}
+}
+
+/// <summary>Calls a parameterless method by name, like MonoBehaviour.Invoke(name, 0) but at once.</summary>
+static class EZReflection
+{
+	const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+	public static MethodInfo Find(System.Type type, string name)
+	{
+		for (System.Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+		{
+			foreach (MethodInfo m in t.GetMethods(Flags))
+				if (m.Name == name && m.GetParameters().Length == 0)
+					return m;
+		}
+		return null;
+	}
+
+	/// <summary>Calls target.name(); returns false (and logs, as Unity does) when there is no such method.</summary>
+	public static bool Call(MonoBehaviour target, string name)
+	{
+		MethodInfo m = Find(target.GetType(), name);
+		if (m == null)
+		{
+			Debug.LogError("Trying to Invoke method: " + target.GetType().Name + "." + name + " couldn't be called.");
+			return false;
+		}
+		try
+		{
+			m.Invoke(target, null);
+		}
+		catch (TargetInvocationException e)
+		{
+			System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+		}
+		return true;
+	}
+}
+
+/// <summary>EZ GUI sprites and texts always have a renderer: Hide, SetMaterial and showBook use it.</summary>
+static class EZRenderers
+{
+	public static Renderer Ensure(GameObject go)
+	{
+		Renderer r = go.GetComponent<Renderer>();
+		if (r == null)
+			r = go.AddComponent<MeshRenderer>();
+		return r;
+	}
+}

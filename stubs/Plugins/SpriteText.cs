@@ -1,0 +1,47 @@
+// Stand-in for EZ GUI (SpriteText, a text on screen): only the members the game's scripts call.
+using UnityEngine;
+
+/// <summary>A text with a colour that can be hidden; it has a renderer like EZ GUI's texts.</summary>
+public class SpriteText : MonoBehaviour
+{
+	/// <summary>The text (inspector value; Text reads and writes it).</summary>
+	public string text = "";
+
+	public Color color = Color.white;
+
+	/// <summary>The camera that draws the text.</summary>
+	public Camera renderCamera;
+
+	[SerializeField]
+	bool m_hidden;
+
+	void Awake()
+	{
+		EZRenderers.Ensure(gameObject);
+	}
+
+	public string Text
+	{
+		get { return text; }
+		set { text = value ?? ""; }
+	}
+
+	public void SetColor(Color c)
+	{
+		color = c;
+	}
+
+	/// <summary>Hides or shows the text (and its renderer).</summary>
+	public void Hide(bool tf)
+	{
+		m_hidden = tf;
+		Renderer r = GetComponent<Renderer>();
+		if (r != null)
+			r.enabled = !tf;
+	}
+
+	public bool IsHidden()
+	{
+		return m_hidden;
+	}
+}
