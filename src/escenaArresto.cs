@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Escena del arresto, referenciada por questManager (cutSceneArresto); nada la usa todavia.
+/// </summary>
+public class escenaArresto : MonoBehaviour {
+}
