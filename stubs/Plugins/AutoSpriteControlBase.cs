@@ -143,7 +143,10 @@ static class EZReflection
 		}
 		try
 		{
-			m.Invoke(target, null);
+			// Like MonoBehaviour.Invoke, a method that returns an IEnumerator runs as a coroutine.
+			System.Collections.IEnumerator routine = m.Invoke(target, null) as System.Collections.IEnumerator;
+			if (routine != null)
+				target.StartCoroutine(routine);
 		}
 		catch (TargetInvocationException e)
 		{

@@ -1,0 +1,170 @@
+// The host's part of the player and the phone: registers the scenes, runs frames, turns input
+// commands into touches, key presses and EZ GUI presses, and prints what the screen shows.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+public static class Host
+{
+	public static Action<string> Out = Console.WriteLine;	// where the host and the engine write
+
+	public static void Init(string dataPath, bool boot = false)
+	{
+		EngineHost.Reset();
+		Directory.CreateDirectory(dataPath);
+		EngineHost.PersistentDataPath = Path.GetFullPath(dataPath);
+		EngineHost.Output = line => Out(line);
+		Scenes.Register(boot);
+		Levels.Register();
+	}
+
+	public static void Start(int scene = 0)
+	{
+		Application.LoadLevel(scene);
+		EngineHost.Step();
+	}
+
+	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	// One command line; '#' starts a comment.
+	public static void Exec(string commandLine)
+	{
+		string line = commandLine.Split('#')[0].Trim();
+		if (line.Length == 0) return;
+		Out("> " + line);
+		string[] a = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		string rest = line.Substring(a[0].Length).Trim();
+		try { Run(a, rest); }
+		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+		{
+			Out("bad command: " + line);
+		}
+	}
+
+	static void Run(string[] a, string rest)
+	{
+		switch (a[0])
+		{
+			case "wait": EngineHost.Run(F(a[1])); break;
+			case "stick": Stick(a[1] == "left" ? "LeftTouchPad" : "RightTouchPad", a[1] == "left" ? 1 : 2, F(a[2]), F(a[3]), F(a[4])); break;
+			case "touch": Tap(new Vector2(F(a[1]), F(a[2]))); break;
+			case "press": Press(rest); break;
+			case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); EngineHost.Step(); break;
+			case "goto": GoTo(rest); break;
+			case "print": Out(Screen()); break;
+			default: Out("unknown command: " + a[0]); break;
+		}
+	}
+
+	static void Touch(int finger, Vector2 pos, TouchPhase phase)
+	{
+		EngineHost.SetTouches(EngineHost.MakeTouch(finger, pos, phase));
+		EngineHost.Step();
+	}
+
+	static void Tap(Vector2 pos)
+	{
+		Touch(0, pos, TouchPhase.Began);
+		Touch(0, pos, TouchPhase.Ended);
+		EngineHost.SetTouches();
+		EngineHost.Step();
+	}
+
+	// A finger put on the joystick's texture, moved by (x, y) of its half size, held, then lifted.
+	static void Stick(string name, int finger, float x, float y, float seconds)
+	{
+		GameObject go = GameObject.Find(name);
+		if (go == null) { Out("no joystick " + name); return; }
+		Rect r = go.GetComponent<GUITexture>().GetScreenRect();
+		Vector2 center = r.center;
+		Vector2 pos = center + new Vector2(x * r.width / 2, y * r.height / 2);
+		Touch(finger, center, TouchPhase.Began);
+		EngineHost.SetTouches(EngineHost.MakeTouch(finger, pos, TouchPhase.Moved));
+		EngineHost.Run(seconds);
+		Touch(finger, pos, TouchPhase.Ended);
+		EngineHost.SetTouches();
+		EngineHost.Step();
+	}
+
+	static void GoTo(string name)
+	{
+		GameObject target = GameObject.Find(name);
+		if (target == null || GameManager.playerTransform == null) { Out("cannot go to " + name); return; }
+		GameManager.playerTransform.position = target.transform.position;
+		EngineHost.Step();
+	}
+
+	static void Press(string name)
+	{
+		AutoSpriteControlBase control = EngineHost.SceneObjects()
+			.Where(g => g.name == name && g.activeInHierarchy)
+			.Select(g => g.GetComponent<AutoSpriteControlBase>())
+			.Where(c => c != null)
+			.OrderBy(c => Shown(c) ? 0 : 1)
+			.FirstOrDefault();
+		if (control == null) { Out("no control " + name); return; }
+		if (!EZInput.Press(control)) Out("cannot touch " + name);
+		EngineHost.Step();
+	}
+
+	// Shown: active (a panel not brought in is inactive) and not hidden.
+	static bool Shown(Component c)
+	{
+		if (!c.gameObject.activeInHierarchy) return false;
+		if (c is SpriteText) return !((SpriteText)c).IsHidden();
+		if (c is AutoSpriteControlBase) return !((AutoSpriteControlBase)c).IsHidden();
+		return true;
+	}
+
+	static string Clean(string s)
+	{
+		s = (s ?? "").Replace("\r", "").Replace("\t", " ").Replace("\n", " / ");
+		return s.Length > 110 ? s.Substring(0, 107) + "..." : s;
+	}
+
+	// A tint worth telling: dimmed (transparent), grey, or another colour than white.
+	static string Tint(Color c)
+	{
+		if (c.a < 1f) return " (dimmed)";
+		if (c == Color.gray) return " (grey)";
+		if (c == Color.white) return "";
+		return string.Format(" (#{0:X2}{1:X2}{2:X2})", (int)Math.Round(c.r * 255), (int)Math.Round(c.g * 255), (int)Math.Round(c.b * 255));
+	}
+
+	public static string Screen()
+	{
+		StringBuilder b = new StringBuilder();
+		List<GameObject> all = EngineHost.SceneObjects().Where(g => g.activeInHierarchy).ToList();
+		b.AppendLine("=== scene " + Application.loadedLevel + " " + Application.loadedLevelName);
+		List<string> panels = all.Select(g => g.GetComponent<UIPanelManager>()).Where(m => m != null && m.CurrentPanel != null)
+			.Select(m => m.name + "=" + m.CurrentPanel.name).ToList();
+		if (panels.Count > 0) b.AppendLine("panels: " + string.Join(", ", panels));
+		foreach (GameObject g in all)
+		{
+			SpriteText t = g.GetComponent<SpriteText>();
+			if (t != null && Shown(t) && !string.IsNullOrEmpty(t.Text)) b.AppendLine("  " + Clean(t.Text) + Tint(t.color));
+			UIButton u = g.GetComponent<UIButton>();
+			if (u != null && Shown(u))
+				b.AppendLine("  [" + g.name + (string.IsNullOrEmpty(u.Text) || u.Text == g.name ? "" : " \"" + Clean(u.Text) + "\"") + "]" + Tint(u.color));
+			UIProgressBar p = g.GetComponent<UIProgressBar>();
+			if (p != null && Shown(p)) b.AppendLine("  " + g.name + ": " + p.Value.ToString("0.00", CultureInfo.InvariantCulture));
+			UISlider sl = g.GetComponent<UISlider>();
+			if (sl != null && Shown(sl)) b.AppendLine("  " + g.name + ": " + sl.Value.ToString("0.00", CultureInfo.InvariantCulture));
+		}
+		List<string> cams = all.Select(g => g.GetComponent<Camera>()).Where(c => c != null && c.enabled).Select(c => c.name).ToList();
+		b.AppendLine("cameras: " + string.Join(", ", cams));
+		if (GameManager.playerTransform != null)
+		{
+			Transform marker = GameManager.playerTransform.Find("targetSpell");
+			b.AppendLine(string.Format(CultureInfo.InvariantCulture, "player: health {0:0}/{1:0} mana {2:0}/{3:0} level {4} experience {5} at ({6:0.0}, {7:0.0}, {8:0.0})",
+				GameManager.health, GameManager.maxHealth, GameManager.mana, GameManager.maxMana, GameManager.playerLevel, GameManager.experience,
+				GameManager.playerTransform.position.x, GameManager.playerTransform.position.y, GameManager.playerTransform.position.z)
+				+ (marker != null && marker.renderer.enabled ? ", target marker shown" : ""));
+		}
+		return b.ToString().TrimEnd();
+	}
+}

@@ -1,0 +1,26 @@
+// Starts the game the way the phone does: scene 0, then one command a line from standard input.
+//   mono example/bin/Debug/net48/Example.exe [--data DIR] [--boot] < example/main-path.txt
+using System;
+using UnityEngine;
+
+static class Program
+{
+	static int Main(string[] args)
+	{
+		Console.OutputEncoding = new System.Text.UTF8Encoding(false);
+		Console.InputEncoding = new System.Text.UTF8Encoding(false);
+		string data = "data";
+		bool boot = false;
+		for (int i = 0; i < args.Length; i++)
+		{
+			if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
+			else if (args[i] == "--boot") boot = true;
+		}
+		Host.Init(data, boot);
+		Host.Start();
+		string line;
+		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+			Host.Exec(line);
+		return 0;
+	}
+}
