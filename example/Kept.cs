@@ -70,12 +70,14 @@ static class Kept
 			"runAttack3", "takingHit", "staffBlock", "magicLightSpell", "magicShootStright", "drinkingPotion", "spellCast1",
 			"spellCast2", "spellCast3", "spellCast4", "fireballSpell", "staffEarthquakeSpell", "buffSpell1", "buffSpell2",
 			"magicHelixSpell", "die1", "die2", "dodgeToLeft", "dodgeToRight", "duckBelowSwing", "falling", "combatMode1");
+		Make.Swing(p.GetComponent<Animation>(), "Staff", 0.6f, 2f, "attack1", "attack2", "attack3", "runAttack1", "runAttack2", "runAttack3", "magicHelixSpell");
 		p.AddComponent<MyHealth>();
 		PlayerMain pm = p.AddComponent<PlayerMain>();
 
 		pm.slashTransform = Make.Obj("Slash Point", p.transform, new Vector3(0, 1.2f, 0.5f)).transform;
 		GameObject staff = Make.Obj("Staff", p.transform, new Vector3(0.4f, 1.2f, 0.6f), null, 21);
 		Make.Box(staff, new Vector3(0.2f, 0.2f, 1.6f), true);
+		Make.Box(Make.Obj("Staff Heavy", staff.transform, staff.transform.position, null, 24), new Vector3(0.2f, 0.2f, 1.6f), true);	// third-combo hits
 		pm.weaponTrail = staff.AddComponent<MeleeWeaponTrail>();
 		pm.divineStrengthEmitter = Make.Obj("Divine Strength Glow", staff.transform).AddComponent<ParticleEmitter>();
 

@@ -57,6 +57,16 @@ static class Make
 		return a;
 	}
 
+	// The art of a swing: in each clip the child at path goes forward on z from rest to reach and back.
+	public static void Swing(Animation a, string path, float rest, float reach, params string[] clips)
+	{
+		foreach (string n in clips)
+		{
+			float len = a[n].length;
+			a[n].clip.SetCurve(path, typeof(Transform), "localPosition.z", new AnimationCurve(new Keyframe(0, rest), new Keyframe(len / 2, reach), new Keyframe(len, rest)));
+		}
+	}
+
 	// An asset: built (inspector values set) and turned into a prefab before any Awake runs.
 	public static Transform Prefab(string name, Action<GameObject> fill)
 	{

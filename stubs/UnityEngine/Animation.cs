@@ -11,11 +11,50 @@ namespace UnityEngine
 	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
 	public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers, BasedOnClipBounds, BasedOnUserBounds }
 
+	public struct Keyframe
+	{
+		public float time, value;
+		public Keyframe(float time, float value) { this.time = time; this.value = value; }
+	}
+
+	// Keys joined by straight lines; before the first and after the last key the curve holds.
+	public class AnimationCurve
+	{
+		public Keyframe[] keys;
+		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+		public float Evaluate(float t)
+		{
+			if (t <= keys[0].time) return keys[0].value;
+			for (int i = 1; i < keys.Length; i++)
+				if (t <= keys[i].time)
+					return Mathf.Lerp(keys[i - 1].value, keys[i].value, (t - keys[i - 1].time) / (keys[i].time - keys[i - 1].time));
+			return keys[keys.Length - 1].value;
+		}
+	}
+
 	public class AnimationClip : Object
 	{
 		public float length { get; set; } = 1f;
 		public float frameRate { get; set; } = 30f;
 		public WrapMode wrapMode { get; set; }
+		// The art the clip moves: here only Transform "localPosition.x|y|z" curves of a child path.
+		internal readonly List<KeyValuePair<string, KeyValuePair<string, AnimationCurve>>> curves = new List<KeyValuePair<string, KeyValuePair<string, AnimationCurve>>>();
+		public void SetCurve(string relativePath, System.Type type, string propertyName, AnimationCurve curve)
+		{
+			curves.Add(new KeyValuePair<string, KeyValuePair<string, AnimationCurve>>(relativePath, new KeyValuePair<string, AnimationCurve>(propertyName, curve)));
+		}
+
+		internal void Sample(Transform root, float time)
+		{
+			foreach (var c in curves)
+			{
+				Transform t = c.Key.Length == 0 ? root : root.Find(c.Key);
+				if (t == null) continue;
+				Vector3 p = t.localPosition;
+				p["xyz".IndexOf(c.Value.Key[c.Value.Key.Length - 1])] = c.Value.Value.Evaluate(time);
+				t.localPosition = p;
+			}
+		}
 	}
 
 	public class AnimationState
@@ -112,7 +151,9 @@ namespace UnityEngine
 				if (!s.enabled) continue;
 				s.time += dt * s.speed;
 				WrapMode w = s.Effective;
-				if (w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever) continue;
+				bool loops = w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever;
+				s.clip.Sample(transform, loops ? Mathf.Repeat(s.time, s.length) : Mathf.Clamp(s.time, 0, s.length));
+				if (loops) continue;
 				if (s.speed >= 0 ? s.time >= s.length : s.time <= 0) { s.enabled = false; s.time = 0; s.weight = 0; }
 			}
 		}
