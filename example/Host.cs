@@ -12,13 +12,13 @@ public static class Host
 {
 	public static Action<string> Out = Console.WriteLine;	// where the host and the engine write
 
-	public static void Init(string dataPath, bool boot = false)
+	public static void Init(string dataPath, bool boot = false, PreLoad.typeCompression compression = PreLoad.typeCompression.generic)
 	{
 		EngineHost.Reset();
 		Directory.CreateDirectory(dataPath);
 		EngineHost.PersistentDataPath = Path.GetFullPath(dataPath);
 		EngineHost.Output = line => Out(line);
-		Scenes.Register(boot);
+		Scenes.Register(boot, compression);
 		Levels.Register();
 	}
 
@@ -52,6 +52,8 @@ public static class Host
 			case "wait": EngineHost.Run(F(a[1])); break;
 			case "stick": Stick(a[1] == "left" ? "LeftTouchPad" : "RightTouchPad", a[1] == "left" ? 1 : 2, F(a[2]), F(a[3]), F(a[4])); break;
 			case "touch": Tap(new Vector2(F(a[1]), F(a[2]))); break;
+			case "drag": Drag(new Vector2(F(a[1]), F(a[2])), new Vector2(F(a[3]), F(a[4])), F(a[5])); break;
+			case "slide": Slide(rest.Substring(a[1].Length).Trim(), F(a[1])); break;
 			case "press": Press(rest); break;
 			case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); EngineHost.Step(); break;
 			case "goto": GoTo(rest); break;
@@ -71,6 +73,38 @@ public static class Host
 		Touch(0, pos, TouchPhase.Began);
 		Touch(0, pos, TouchPhase.Ended);
 		EngineHost.SetTouches();
+		EngineHost.Step();
+	}
+
+	// A finger put down at from, moved to `to` over the seconds (each frame's deltaPosition), lifted.
+	static void Drag(Vector2 from, Vector2 to, float seconds)
+	{
+		Touch(0, from, TouchPhase.Began);
+		int frames = Math.Max(1, (int)Math.Ceiling(seconds / 0.02f - 1e-4));
+		Vector2 last = from;
+		for (int i = 1; i <= frames; i++)
+		{
+			Vector2 pos = from + (to - from) * ((float)i / frames);
+			UnityEngine.Touch t = EngineHost.MakeTouch(0, pos, TouchPhase.Moved);
+			t.deltaPosition = pos - last;
+			last = pos;
+			EngineHost.SetTouches(t);
+			EngineHost.Step();
+		}
+		Touch(0, to, TouchPhase.Ended);
+		EngineHost.SetTouches();
+		EngineHost.Step();
+	}
+
+	// A slider's knob dragged to value (0..1): touched, moved, released.
+	static void Slide(string name, float value)
+	{
+		UISlider s = EngineHost.SceneObjects().Where(g => g.name == name && g.activeInHierarchy)
+			.Select(g => g.GetComponent<UISlider>()).FirstOrDefault(c => c != null);
+		if (s == null) { Out("no control " + name); return; }
+		if (!EZInput.Send(s, POINTER_INFO.INPUT_EVENT.PRESS)) { Out("cannot touch " + name); return; }
+		s.Value = value;
+		EZInput.Send(s, POINTER_INFO.INPUT_EVENT.RELEASE);
 		EngineHost.Step();
 	}
 

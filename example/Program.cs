@@ -1,5 +1,5 @@
 // Starts the game the way the phone does: scene 0, then one command a line from standard input.
-//   mono example/bin/Debug/net48/Example.exe [--data DIR] [--boot] < example/main-path.txt
+//   mono example/bin/Debug/net48/Example.exe [--data DIR] [--boot] [--compression tegra|powervr|adreno|generic] < example/main-path.txt
 using System;
 using UnityEngine;
 
@@ -11,12 +11,14 @@ static class Program
 		Console.InputEncoding = new System.Text.UTF8Encoding(false);
 		string data = "data";
 		bool boot = false;
+		PreLoad.typeCompression compression = PreLoad.typeCompression.generic;
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
 			else if (args[i] == "--boot") boot = true;
+			else if (args[i] == "--compression" && i + 1 < args.Length) compression = (PreLoad.typeCompression)Enum.Parse(typeof(PreLoad.typeCompression), args[++i]);
 		}
-		Host.Init(data, boot);
+		Host.Init(data, boot, compression);
 		Host.Start();
 		string line;
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)

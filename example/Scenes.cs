@@ -3,8 +3,11 @@ using UnityEngine;
 
 static class Scenes
 {
-	public static void Register(bool boot)
+	static PreLoad.typeCompression compression;	// the build's texture compression (the download sub-domain)
+
+	public static void Register(bool boot, PreLoad.typeCompression textureCompression)
 	{
+		compression = textureCompression;
 		EngineHost.RegisterScene(0, "preload", boot ? (System.Action)Boot : Installer);
 		EngineHost.RegisterScene(1, "mainmenu", MainMenuScene);
 		EngineHost.RegisterScene(2, "loading", Loading);
@@ -36,7 +39,7 @@ static class Scenes
 		music.playOnAwake = false;
 		PreLoad p = go.AddComponent<PreLoad>();
 		Transform t = go.transform;
-		p.textureCompression = PreLoad.typeCompression.generic;
+		p.textureCompression = compression;
 		p.gameVersion = 2;
 		p.assetToDownload = Assets;
 		p.assetSize = Sizes;
@@ -54,7 +57,6 @@ static class Scenes
 		p.startButton = Make.Button("Start", t, p, "launchGame", "Start");
 		p.pauseButton = Make.Button("Pause", t, p, "pauseDownload", "Pause");
 		p.exitButton = Make.Button("Exit", t, p, "exitInstaller", "Exit");
-		p.bottomText.Hide(true);
 		p.partialText.Hide(true);
 		p.totalText.Hide(true);
 		p.partialDownload.Hide(true);

@@ -137,6 +137,8 @@ public class PreLoad : MonoBehaviour {
 				FileInfo fileDownload = new FileInfo(fileToDownload);
 				int sizeToVerify=(int)fileDownload.Length;
 				
+				currentTotalSize+=sizeToVerify;
+				
 				if (sizeToVerify==assetSize[i])
 				{
 					PlayerPrefs.SetInt(assetToDownload[i],gameVersion);
