@@ -1,5 +1,6 @@
 // The objects of the downloaded bundles Player.obb, Camera.obb, GUI.obb and Managers.obb: the
 // player, its cameras, the HUD and menus, the managers and the pools. They are kept across loads.
+using System.Linq;
 using UnityEngine;
 using PathologicalGames;
 
@@ -53,7 +54,7 @@ static class Kept
 			MagicCollisions m = g.AddComponent<MagicCollisions>();
 			m.explosionType = type;
 			m.duration = duration;
-			m.prefabExplosion = new ParticleEmitter[] { Emitter(type + " explosion") };
+			m.prefabExplosion = new ParticleEmitter[] { Emitter("Fire explosion") };	// the fire burst (Fire type); the other types have their own effect
 			m.arcaneExplosionEffect = Fx("Arcane explosion");
 			m.lightningExplosionEffect = Fx("Lightning explosion");
 			m.normalExplosionEffect = Fx("Normal explosion");
@@ -100,6 +101,11 @@ static class Kept
 		GameObject icon = Make.Obj("Player icon", p.transform, new Vector3(0, 50, 0));
 		icon.AddComponent<MeshRenderer>().material = Make.Mat("player icon");
 		icon.AddComponent<MinimapIconRotate>();
+		// The GPS arrow over the player's minimap icon (its mesh is the child that shows and hides);
+		// each level gives it its target
+		GameObject gps = Make.Obj("GPS Arrow", p.transform, new Vector3(0, 51, 0));
+		Make.Obj("GPS Arrow Mesh", gps.transform).AddComponent<MeshRenderer>().material = Make.Mat("gps arrow");
+		gps.AddComponent<GPSMinimap>();
 
 		pm.prefabLevelUp = Fx("Level Up Effect");
 		pm.levelUpSFX = Make.Clip("level up");
@@ -154,6 +160,7 @@ static class Kept
 		map.AddComponent<DontDestroy>();
 		GameObject mini = Camera("new Minimap Camera", null, true);
 		mini.GetComponent<Camera>().orthographic = true;
+		mini.GetComponent<Camera>().farClipPlane = 160;	// 5 above the capture point (y 150): the ground within ~40 of the player
 		mini.AddComponent<newMinimapCamera>();
 		mini.AddComponent<DontDestroy>();
 		GameObject shot = Camera("Minimap Camera", null, false);
@@ -161,6 +168,9 @@ static class Kept
 		mc.newCamera = mini.GetComponent<Camera>();
 		mc.fullMapCamera = map.GetComponent<Camera>();
 		shot.AddComponent<DontDestroy>();
+		GameObject plane = Make.Obj("Minimap Plane");	// the full map's picture, seen by the map camera
+		plane.AddComponent<MeshRenderer>().material = Make.Mat("minimap plane");
+		plane.AddComponent<DontDestroy>();
 	}
 
 	static void Managers(Transform player)
@@ -202,7 +212,7 @@ static class Kept
 		gm.rotatingAxes = Spell("Rotating Axes", "RotatingAxes", g => {
 			g.AddComponent<Rigidbody>().useGravity = false;
 			GameObject axe = Make.Obj("Axe", g.transform, new Vector3(1, 0, 0), "RotatingAxes", 13);
-			Make.Box(axe, new Vector3(0.5f, 0.5f, 0.5f), true);
+			Make.Box(axe, new Vector3(0.5f, 0.5f, 0.5f), false);	// solid: walls collide, enemy and ground triggers touch
 			RotatingAxeCollisions r = axe.AddComponent<RotatingAxeCollisions>();
 			r.parentTransform = g.transform;
 			r.prefabExplosion = axeExplosion;
@@ -256,6 +266,7 @@ static class Kept
 		Make.Bar("Health Bar", hud).gameObject.tag = "GUIHealthBar";
 		Make.Bar("Mana Bar", hud).gameObject.tag = "GUIManaBar";
 		Make.Text("Player Level HUD", hud, "1");
+		Make.Obj("Minimap Render Texture", hud).AddComponent<MeshRenderer>().material = Make.Mat("minimap");	// the HUD minimap
 		Make.Button("Pause Button", hud, pause, "showPauseMenu");
 		Make.Button("Stats Button", hud, stats, "showPanel");
 		Make.Button("Map Button", hud, map, "bringMap");
@@ -280,7 +291,9 @@ static class Kept
 		GameObject left = Joystick("LeftTouchPad", new Vector3(0.12f, 0.2f, 0));
 		GameObject right = Joystick("RightTouchPad", new Vector3(0.88f, 0.2f, 0));
 		resizeGUI resize = gui.AddComponent<resizeGUI>();
-		resize.objectToResize = new Transform[0];
+		resize.objectToResize = new[] { "Attack Button", "Block Button", "Cast Button", "Health Bar", "Mana Bar", "Player Level HUD",
+			"Pause Button", "Stats Button", "Map Button", "Book Button", "Slot 1", "Slot 2", "Slot 3", "Slot 4", "Slot 5" }
+			.Select(n => hud.Find(n)).ToArray();
 		resize.leftJoystick = left;
 		resize.rightJoystick = right;
 
@@ -324,6 +337,7 @@ static class Kept
 		pause.checkBloodButton = Make.Button("Blood Check", opt, pause, "switchBlood");
 		Make.Text("Sensitivity Label", opt, "Turning speed");
 		pause.rotationSense = Make.Obj("Rotation Slider", opt).AddComponent<UISlider>();
+		Make.Box(pause.rotationSense.gameObject, new Vector3(4f, 1f, 0.1f), true);
 		Make.Button("Options Back", opt, pause, "back", "Back");
 		pause.SFXClick = Make.Clip("click");
 		pause.SFXSelect = Make.Clip("select");

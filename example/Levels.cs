@@ -86,13 +86,14 @@ public static class Levels
 		return p.GetComponent<portalTeleport>();
 	}
 
-	// The GPS arrow (its mesh is the child that shows and hides) pointing at target.
+	// The kept player's GPS arrow, pointed at this level's target.
 	static GPSMinimap Gps(Transform target)
 	{
-		GameObject gps = Make.Obj("GPS Arrow", null, new Vector3(0, 3, 0));
-		Mesh(Make.Obj("GPS Arrow Mesh", gps.transform, new Vector3(0, 3, 0)), "gps arrow");
-		GPSMinimap g = gps.AddComponent<GPSMinimap>();
+		GameObject gps = GameObject.Find("GPS Arrow");
+		if (gps == null) return null;
+		GPSMinimap g = gps.GetComponent<GPSMinimap>();
 		g.target = target;
+		g.enabled = true;
 		return g;
 	}
 
@@ -155,8 +156,10 @@ public static class Levels
 		introScript.panelManager = Make.Panels("Intro Panel Manager", introPanels.transform, "Panel Intro");
 		Transform panelIntro = introScript.panelManager.transform.Find("Panel Intro");
 		introScript.spriteText = Make.Text("Intro Text", panelIntro);
-		introScript.background = Make.Button("Intro Background", panelIntro, introScript, "closeIntro");
-		Make.Box(introScript.background.gameObject, new Vector3(20, 12, 1), true);
+		// The backdrop, whose collider IntroScript removes after 0.5 s; the touches that advance
+		// (closeIntro) come to a full-screen control of their own
+		introScript.background = Make.Button("Intro Background", panelIntro, null, null);
+		Make.Button("Intro Touch", panelIntro, introScript, "closeIntro").GetComponent<BoxCollider>().size = new Vector3(20, 12, 1);
 		introScript.englishText = new[] {
 			"Everland was at peace for a hundred years, guarded by the order of the wizards.",
 			"Then the mines of the north went silent, and those who went to look never came back.",
@@ -184,6 +187,10 @@ public static class Levels
 		if (right != null) talk.rightJoystick = right.GetComponent<GUITexture>();
 		talk.conversationEng = new[] { "The wizard has been waiting for you. He is by the old door." };
 		talk.conversationSpa = new[] { "El mago te estaba esperando. Está junto a la puerta vieja." };
+		// The villager who says it: touching him starts IntroScript's showTalkingDialog
+		GameObject villager = Make.Obj("Villager", null, new Vector3(-4, 0, 6));
+		Mesh(villager, "villager");
+		Touchable(villager, introScript, "showTalkingDialog");
 
 		// The broken door: hint after the intro, broken by the staff
 		GameObject doorBroken = Trigger("Door Broken", null, new Vector3(0, 1.5f, 40), new Vector3(4, 3, 1.5f));
@@ -287,7 +294,8 @@ public static class Levels
 		UIButton questBookButton = Make.Button("Quest Book Button", q, quests, "openQuestBook", "Quests");
 		quests.panelCurrentItems = Make.Panels("Items Panel Manager", q, "PanelText");
 		quests.currentItemsText = Make.Text("Items Text", quests.panelCurrentItems.transform.Find("PanelText"));
-		quests.GPSMinimapTransform = Gps(wizard.transform).transform;
+		GPSMinimap gps = Gps(wizard.transform);
+		if (gps != null) quests.GPSMinimapTransform = gps.transform;
 		quests.SFXClickAccept = Make.Clip("click accept");
 		quests.SFXClick = Make.Clip("click");
 		quests.SFXPickWood = Make.Clip("pick wood");
@@ -335,6 +343,11 @@ public static class Levels
 		foreach (ParticleEmitter p in source.objectsToActivate) p.emit = false;
 		source.SFXMana = Source("Mana Well Charging", well.transform, "mana charging", true);
 		source.SFXFull = Source("Mana Well Full", well.transform, "mana full", false);
+
+		// A drop (job 21): the floor below the ledge is on layer 17, where PlayerMain's falls end
+		GameObject pit = Make.Obj("Pit Floor", null, new Vector3(20, -0.1f, -20), null, 17);
+		Make.Box(pit, new Vector3(8, 0.2f, 8), false);
+		Make.Obj("Ledge", null, new Vector3(20, 12, -20));
 
 		// Hazards (job 28), off to the right of the path
 		GameObject spear = Trigger("Spear Trap", null, new Vector3(30, 1, 10), new Vector3(2, 2, 2));
@@ -390,6 +403,7 @@ public static class Levels
 		});
 		field.enemyPrefab = fieldEnemy;
 		Touchable(force, field, "startSpawning");
+		Touchable(Make.Obj("Field Force Sign", force.transform, new Vector3(-27, 1, 27)), field, "showMessage");	// its text panel (job 26)
 
 		// Enemy triggers (job 31), further left
 		SkeletonAI skeleton = Enemy<SkeletonAI>("Skeleton", null, new Vector3(-60, 0, 25), 80, 30);
@@ -525,7 +539,7 @@ public static class Levels
 		// The way on: a portal to the next level, or on the last level the crystals and the exit
 		if (level < 8)
 		{
-			Gps(Portal("Portal Next Level", new Vector3(0, 1.5f, 90), level + 1).transform);
+			Gps(Portal("Portal Next Level", new Vector3(5, 1.5f, 90), level + 1).transform);	// off x 0: GPSMinimap retargets only when x and z both differ
 		}
 		else
 		{
@@ -548,7 +562,7 @@ public static class Levels
 			}
 			rc.endGameScript = end;
 			rc.destinationPoint = Make.Obj("Crystals Destination", null, new Vector3(0, 4, 95)).transform;
-			GameObject altar8 = Make.Obj("Crystal Altar", null, new Vector3(0, 1, 80));
+			GameObject altar8 = Make.Obj("Crystal Altar", null, new Vector3(4, 1, 80));
 			Mesh(altar8, "crystal altar");
 			Touchable(altar8, rc, "activate");
 			Gps(altar8.transform);
