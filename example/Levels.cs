@@ -193,7 +193,10 @@ public static class Levels
 		Touchable(villager, introScript, "showTalkingDialog");
 
 		// The broken door: hint after the intro, broken by the staff
-		GameObject doorBroken = Trigger("Door Broken", null, new Vector3(0, 1.5f, 40), new Vector3(4, 3, 1.5f));
+		GameObject doorBroken = Trigger("Door Broken", null, new Vector3(0, 1.5f, 40), new Vector3(4, 3, 0.8f));
+		// The staff at rest already reaches 0.9 past a player standing against the planks: the
+		// trigger lies where its forward swing enters, so each swing enters it once
+		doorBroken.GetComponent<BoxCollider>().center = new Vector3(0, 0, 1.9f);
 		GameObject planks = Make.Obj("Broken Door Planks", doorBroken.transform, new Vector3(0, 1.5f, 40.5f), null, 8);
 		Make.Box(planks, new Vector3(4, 3, 0.3f), false);
 		Mesh(planks, "broken door");
@@ -503,7 +506,9 @@ public static class Levels
 
 		GameObject crusader = Make.Obj("Crusader", null, new Vector3(110, 0, 40));
 		crusader.AddComponent<NavMeshAgent>().enabled = false;
-		Make.Clips(crusader, "GENRun", "SwordCombatReady");
+		Animation crusaderAnim = crusader.AddComponent<Animation>();
+		EngineHost.AddClip(crusaderAnim, "GENRun", 1f, WrapMode.Loop);
+		EngineHost.AddClip(crusaderAnim, "SwordCombatReady", 1f, WrapMode.Loop);	// his stance at the post
 		Mesh(crusader, "crusader");
 		MoveCrusader mc = crusader.AddComponent<MoveCrusader>();
 		mc.finalPosition = Make.Obj("Crusader Post", null, new Vector3(110, 0, 50)).transform;

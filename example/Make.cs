@@ -57,13 +57,15 @@ static class Make
 		return a;
 	}
 
-	// The art of a swing: in each clip the child at path goes forward on z from rest to reach and back.
+	// The art of a swing: in each of the clips the child at path goes forward on z from rest to reach
+	// and back; the other clips hold it at rest.
 	public static void Swing(Animation a, string path, float rest, float reach, params string[] clips)
 	{
-		foreach (string n in clips)
+		foreach (AnimationState s in a)
 		{
-			float len = a[n].length;
-			a[n].clip.SetCurve(path, typeof(Transform), "localPosition.z", new AnimationCurve(new Keyframe(0, rest), new Keyframe(len / 2, reach), new Keyframe(len, rest)));
+			float len = s.length;
+			s.clip.SetCurve(path, typeof(Transform), "localPosition.z", Array.IndexOf(clips, s.name) < 0 ? new AnimationCurve(new Keyframe(0, rest))
+				: new AnimationCurve(new Keyframe(0, rest), new Keyframe(len / 2, reach), new Keyframe(len, rest)));
 		}
 	}
 
