@@ -34,6 +34,7 @@ static class Game
 	public static string Begin(string data = null, bool boot = false, SystemLanguage language = SystemLanguage.English)
 	{
 		RestoreStatics();
+		UnityEngine.Random.seed = 1;	// the same rolls every run
 		output.Clear();
 		Host.Out = line => output.AppendLine(line);
 		Host.Init(data ?? NewData(), boot);
