@@ -143,10 +143,11 @@ namespace UnityEngine
 		public void Sample() { }
 
 		// Advances playing clips; a clip that neither loops nor clamps forever stops after its length.
+		// Sampled from the lowest layer up, so a higher layer's clip wins (an attack over the stance).
 		internal override void EngineUpdate(float dt)
 		{
 			if (!autoPlayed) { autoPlayed = true; if (playAutomatically && clip != null && !isPlaying) Play(); }
-			foreach (AnimationState s in states)
+			foreach (AnimationState s in states.OrderBy(x => x.layer).ToList())
 			{
 				if (!s.enabled) continue;
 				s.time += dt * s.speed;
