@@ -46,11 +46,6 @@ public class SpawnPool : MonoBehaviour
 		PoolManager.Pools.Remove(this);
 	}
 
-	public Transform Spawn(Transform prefab)
-	{
-		return Spawn(prefab, prefab.position, prefab.rotation);
-	}
-
 	public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot)
 	{
 		if (!prefabs.ContainsKey(prefab.name))
@@ -125,18 +120,6 @@ public class SpawnPool : MonoBehaviour
 		despawned[prefabOf[instance]].Add(instance);
 	}
 
-	public void Despawn(Transform instance, float seconds)
-	{
-		StartCoroutine(DespawnAfter(instance, seconds));
-	}
-
-	IEnumerator DespawnAfter(Transform instance, float seconds)
-	{
-		yield return new WaitForSeconds(seconds);
-		if (IsSpawned(instance))
-			Despawn(instance);
-	}
-
 	public bool IsSpawned(Transform instance)
 	{
 		return instance != null && spawned.Contains(instance);
@@ -178,22 +161,6 @@ namespace PathologicalGames
 					throw new KeyNotFoundException("PoolManager has no pool named \"" + poolName + "\"");
 				return pool;
 			}
-		}
-
-		public bool ContainsKey(string poolName)
-		{
-			SpawnPool pool;
-			return pools.TryGetValue(poolName, out pool) && pool != null;
-		}
-
-		/// <summary>Makes an object with a SpawnPool named poolName.</summary>
-		public SpawnPool Create(string poolName)
-		{
-			GameObject go = new GameObject(poolName + "Pool");
-			SpawnPool pool = go.AddComponent<SpawnPool>();
-			pool.poolName = poolName;
-			Add(pool);
-			return pool;
 		}
 
 		internal void Add(SpawnPool pool)

@@ -7,17 +7,6 @@ public class UIScrollList : MonoBehaviour
 {
 	readonly List<UIButton> items = new List<UIButton>();
 
-	/// <summary>The number of items.</summary>
-	public int Count
-	{
-		get { return items.Count; }
-	}
-
-	public UIButton GetItem(int index)
-	{
-		return items[index];
-	}
-
 	/// <summary>
 	/// Adds a copy of prefab (an empty object when null) with that text as the last item; its
 	/// UIButton (a UIListItem is added when it has none) gets the text.

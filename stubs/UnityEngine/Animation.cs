@@ -35,7 +35,6 @@ namespace UnityEngine
 	public class AnimationClip : Object
 	{
 		public float length { get; set; } = 1f;
-		public float frameRate { get; set; } = 30f;
 		public WrapMode wrapMode { get; set; }
 		// The art the clip moves: here only Transform "localPosition.x|y|z" curves of a child path.
 		internal readonly List<KeyValuePair<string, KeyValuePair<string, AnimationCurve>>> curves = new List<KeyValuePair<string, KeyValuePair<string, AnimationCurve>>>();
@@ -68,9 +67,7 @@ namespace UnityEngine
 		public float weight { get; set; }
 		public float time { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public AnimationBlendMode blendMode { get; set; }
 		public float length { get { return clip.length; } }
-		public float normalizedTime { get { return length > 0 ? time / length : 0; } set { time = value * length; } }
 		internal WrapMode Effective
 		{
 			get { return wrapMode != WrapMode.Default ? wrapMode : clip.wrapMode != WrapMode.Default ? clip.wrapMode : owner.wrapMode != WrapMode.Default ? owner.wrapMode : WrapMode.Once; }
@@ -83,14 +80,10 @@ namespace UnityEngine
 		bool autoPlayed;
 		public AnimationClip clip { get; set; }
 		public bool playAutomatically { get; set; } = true;
-		public bool animatePhysics { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public AnimationCullingType cullingType { get; set; }
 
 		public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
 		public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
-		public int GetClipCount() { return states.Count; }
-		public AnimationClip GetClip(string name) { return this[name]?.clip; }
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
@@ -121,26 +114,8 @@ namespace UnityEngine
 			return true;
 		}
 		public void CrossFade(string name) { CrossFade(name, 0.3f, PlayMode.StopSameLayer); }
-		public void CrossFade(string name, float fadeLength) { CrossFade(name, fadeLength, PlayMode.StopSameLayer); }
 		public void CrossFade(string name, float fadeLength, PlayMode mode) { Play(name, mode); }
-		public void Blend(string name, float targetWeight = 1f, float fadeLength = 0.3f)
-		{
-			AnimationState s = this[name];
-			if (s == null) return;
-			if (!s.enabled) s.time = 0;
-			s.enabled = targetWeight > 0; s.weight = targetWeight;
-		}
-		public AnimationState PlayQueued(string name, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
-		{
-			Play(name, mode);
-			return this[name];
-		}
-		public AnimationState CrossFadeQueued(string name, float fadeLength = 0.3f, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer) { return PlayQueued(name, queue, mode); }
 		public void Stop() { foreach (AnimationState s in states) { s.enabled = false; s.time = 0; } }
-		public void Stop(string name) { var s = this[name]; if (s != null) { s.enabled = false; s.time = 0; } }
-		public void Rewind() { foreach (AnimationState s in states) s.time = 0; }
-		public void Rewind(string name) { var s = this[name]; if (s != null) s.time = 0; }
-		public void Sample() { }
 
 		// Advances playing clips; a clip that neither loops nor clamps forever stops after its length.
 		// Sampled from the lowest layer up, so a higher layer's clip wins (an attack over the stance).

@@ -4,9 +4,6 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public float length { get; set; } = 1f;
-		public int frequency { get; set; } = 44100;
-		public int channels { get; set; } = 2;
-		public bool isReadyToPlay { get { return true; } }
 	}
 
 	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
@@ -15,15 +12,9 @@ namespace UnityEngine
 	{
 		bool playing, paused, autoPlayed;
 		public AudioClip clip { get; set; }
-		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
-		public bool ignoreListenerVolume { get; set; }
-		public float minDistance { get; set; } = 1f;
-		public float maxDistance { get; set; } = 500f;
-		public AudioRolloffMode rolloffMode { get; set; }
 		public float time { get; set; }
 		public bool isPlaying { get { return playing && !paused; } }
 
@@ -34,10 +25,7 @@ namespace UnityEngine
 			playing = true; paused = false; time = 0;
 			EngineHost.Output("SOUND: " + clip.name);
 		}
-		public void Play(ulong delay) { Play(); }
 		public void Stop() { playing = false; paused = false; time = 0; }
-		public void Pause() { paused = true; }
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { if (clip != null) EngineHost.Output("SOUND: " + clip.name); }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1f); }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { if (clip != null) EngineHost.Output("SOUND: " + clip.name); }
 
@@ -53,7 +41,5 @@ namespace UnityEngine
 
 	public class AudioListener : Behaviour
 	{
-		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
 	}
 }

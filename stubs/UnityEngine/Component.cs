@@ -14,35 +14,18 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return engineGameObject; } }
 		public Transform transform { get { return engineGameObject.transform; } }
-		public string tag { get { return engineGameObject.tag; } set { engineGameObject.tag = value; } }
-		public bool CompareTag(string t) { return engineGameObject.tag == t; }
 
-		public Component GetComponent(Type type) { return engineGameObject.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return engineGameObject.GetComponent<T>(); }
-		public Component GetComponent(string type) { return engineGameObject.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return engineGameObject.GetComponents(type); }
-		public T[] GetComponents<T>() where T : Component { return engineGameObject.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return engineGameObject.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() where T : Component { return engineGameObject.GetComponentInChildren<T>(); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return engineGameObject.GetComponentsInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return engineGameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return engineGameObject.GetComponentsInChildren<T>(false); }
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { engineGameObject.SendMessage(methodName, value, options); }
-		public void SendMessage(string methodName, SendMessageOptions options) { engineGameObject.SendMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { engineGameObject.BroadcastMessage(methodName, parameter, options); }
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { engineGameObject.SendMessageUpwards(methodName, value, options); }
 
 		public Renderer renderer { get { return engineGameObject.renderer; } }
 		public Animation animation { get { return engineGameObject.animation; } }
 		public Rigidbody rigidbody { get { return engineGameObject.rigidbody; } }
 		public Camera camera { get { return engineGameObject.camera; } }
-		public AudioSource audio { get { return engineGameObject.audio; } }
-		public Collider collider { get { return engineGameObject.collider; } }
-		public Light light { get { return engineGameObject.light; } }
-		public ParticleEmitter particleEmitter { get { return engineGameObject.particleEmitter; } }
-		public ParticleSystem particleSystem { get { return engineGameObject.particleSystem; } }
-		public GUITexture guiTexture { get { return engineGameObject.guiTexture; } }
 
 		// Per-frame work of engine components (animation time, agents, ...), run while active.
 		internal virtual void EngineUpdate(float dt) { }
@@ -63,7 +46,6 @@ namespace UnityEngine
 	{
 		internal bool engineStarted;
 		public bool useGUILayout { get; set; } = true;
-		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Scheduler.Start(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -73,15 +55,11 @@ namespace UnityEngine
 			if (routine == null) throw new ArgumentException("Coroutine '" + methodName + "' couldn't be started on " + GetType().Name);
 			return Scheduler.Start(this, routine, methodName);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(string methodName) { Scheduler.Stop(this, methodName); }
-		public void StopAllCoroutines() { Scheduler.Stop(this, null); }
 
 		public void Invoke(string methodName, float time) { Scheduler.AddInvoke(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Scheduler.AddInvoke(this, methodName, time, repeatRate); }
 		public void CancelInvoke() { Scheduler.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Scheduler.CancelInvoke(this, methodName); }
-		public bool IsInvoking() { return Scheduler.IsInvoking(this, null); }
 		public bool IsInvoking(string methodName) { return Scheduler.IsInvoking(this, methodName); }
 	}
 

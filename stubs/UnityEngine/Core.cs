@@ -1,7 +1,6 @@
-// Stand-in for Unity 4's UnityEngine: Time, Input, Screen, Application, Debug, AsyncOperation, Resources and small types
+// Stand-in for Unity 4's UnityEngine: Time, Input, Screen, Application, Debug, AsyncOperation and small types
 using System;
 using System.Collections.Generic;
-using System.IO;
 
 namespace UnityEngine
 {
@@ -12,10 +11,8 @@ namespace UnityEngine
 		public static float timeScale { get; set; } = 1f;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - levelStart; } }
 		public static float unscaledDeltaTime { get; private set; }
 		public static int frameCount { get; private set; }
-		internal static float levelStart;
 		internal static void Advance(float dt)
 		{
 			unscaledDeltaTime = dt;
@@ -24,7 +21,7 @@ namespace UnityEngine
 			realtimeSinceStartup += dt;
 			frameCount++;
 		}
-		internal static void Reset() { time = deltaTime = 0; timeScale = 1; frameCount = 0; levelStart = 0; }
+		internal static void Reset() { time = deltaTime = 0; timeScale = 1; frameCount = 0; }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -33,7 +30,6 @@ namespace UnityEngine
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
 		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
@@ -49,14 +45,7 @@ namespace UnityEngine
 		public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
 		public static int touchCount { get { return touchList.Length; } }
 		public static Touch GetTouch(int index) { return touchList[index]; }
-		public static bool multiTouchEnabled { get; set; } = true;
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool GetKey(KeyCode key) { return down.Contains(key); }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButton(int button) { return false; }
-		public static Vector3 mousePosition { get { return touchList.Length > 0 ? (Vector3)touchList[0].position : Vector3.zero; } }
-		public static Vector3 acceleration { get { return Vector3.zero; } }
 	}
 
 	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Menu = 319, Home = 278 }
@@ -65,10 +54,7 @@ namespace UnityEngine
 	{
 		public static int width { get; internal set; } = 1280;
 		public static int height { get; internal set; } = 768;
-		public static float dpi { get { return 160f; } }
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static bool fullScreen { get; set; } = true;
 	}
 	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
@@ -86,21 +72,13 @@ namespace UnityEngine
 		internal static string loadedLevelNameValue = "";
 		public static int loadedLevel { get { return loadedLevelValue; } }
 		public static string loadedLevelName { get { return loadedLevelNameValue; } }
-		public static bool isLoadingLevel { get { return false; } }
 		public static void LoadLevel(int index) { EngineHost.RequestLoad(index, null); }
-		public static void LoadLevel(string name) { EngineHost.RequestLoad(-1, name); }
-		public static AsyncOperation LoadLevelAsync(int index) { return EngineHost.RequestLoad(index, null); }
 		public static AsyncOperation LoadLevelAsync(string name) { return EngineHost.RequestLoad(-1, name); }
 		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static string persistentDataPath { get { return EngineHost.PersistentDataPath; } }
-		public static string dataPath { get { return EngineHost.PersistentDataPath; } }
-		public static string temporaryCachePath { get { return Path.GetTempPath(); } }
 		public static SystemLanguage systemLanguage { get { return EngineHost.Language; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
-		public static bool runInBackground { get; set; }
 		public static NetworkReachability internetReachability
 		{
 			get
@@ -117,31 +95,15 @@ namespace UnityEngine
 	{
 		public bool isDone { get; private set; }
 		public float progress { get; private set; }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 		internal void Complete() { isDone = true; progress = 1f; }
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) { EngineHost.Output("LOG: " + message); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Log(message); }
-		public static void LogWarning(object message, Object context) { Log(message); }
 		public static void LogError(object message) { Log(message); }
-		public static void LogError(object message, Object context) { Log(message); }
 		public static void LogException(Exception exception) { EngineHost.Errors.Add(exception); Log(exception); }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0) { }
-		public static void Break() { }
-		public static bool isDebugBuild { get { return false; } }
-	}
-
-	public static class Resources
-	{
-		public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); GC.Collect(); return op; }
-		public static void UnloadAsset(Object asset) { }
-		public static Object Load(string path) { return null; }
 	}
 
 	public sealed class Shader : Object
@@ -155,8 +117,6 @@ namespace UnityEngine
 		public int value { get; set; }
 		public static implicit operator int(LayerMask m) { return m.value; }
 		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
-		public static string LayerToName(int layer) { return layer.ToString(); }
-		public static int NameToLayer(string name) { return int.TryParse(name, out int l) ? l : -1; }
 	}
 
 	// Attributes the scripts carry; the stand-in reads RequireComponent (AddComponent adds the required types) and SerializeField.
@@ -165,8 +125,6 @@ namespace UnityEngine
 	{
 		public Type m_Type0, m_Type1, m_Type2;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type a, Type b) { m_Type0 = a; m_Type1 = b; }
-		public RequireComponent(Type a, Type b, Type c) { m_Type0 = a; m_Type1 = b; m_Type2 = c; }
 	}
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

@@ -11,13 +11,11 @@ namespace UnityEngine
 		static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<Component> pending = new List<Component>();
 		static readonly Dictionary<int, (string name, Action build)> scenes = new Dictionary<int, (string, Action)>();
-		internal static readonly Dictionary<string, Action> bundles = new Dictionary<string, Action>();
 		class Doomed { public Object obj; public float time; }
 		static readonly List<Doomed> doomed = new List<Doomed>();
 		static int pendingLevel = -1;
 		static AsyncOperation pendingOperation;
 		internal static int buildDepth;
-		internal static List<GameObject> buildCreated;   // objects made by the running bundle load, if any
 
 		public static Action<string> Output = Console.WriteLine;
 		public static bool QuitRequested;
@@ -26,7 +24,6 @@ namespace UnityEngine
 
 		// ---- host API ----
 		public static void RegisterScene(int index, string name, Action build) { scenes[index] = (name, build); }
-		public static void RegisterBundle(string fileName, Action load) { bundles[fileName] = load; }
 
 		public static void Build(Action build)
 		{
@@ -128,7 +125,6 @@ namespace UnityEngine
 		internal static void Register(GameObject go)
 		{
 			objects.Add(go);
-			buildCreated?.Add(go);
 		}
 		internal static IEnumerable<GameObject> Live() { return objects.Where(o => !o.destroyed).ToArray(); }
 		static MonoBehaviour[] LiveBehaviours()
@@ -146,16 +142,6 @@ namespace UnityEngine
 			if (Messages.Has(mb, method)) Safe(() => Messages.Call(mb, method, null));
 		}
 		static void CallStart(MonoBehaviour mb) { mb.engineStarted = true; Call(mb, "Start"); }
-
-		internal static Type FindType(string name)
-		{
-			foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = asm.GetType(name) ?? asm.GetType("UnityEngine." + name);
-				if (t != null) return t;
-			}
-			return null;
-		}
 
 		// A component was added: Awake/OnEnable now, or once the running Build returns.
 		internal static void Added(Component c)
@@ -254,25 +240,10 @@ namespace UnityEngine
 			doomed.RemoveAll(d => d.obj == null);
 			Application.loadedLevelValue = index;
 			Application.loadedLevelNameValue = scenes[index].name;
-			Time.levelStart = Time.time;
 			Build(scenes[index].build);
 			if (op != null) op.Complete();
 			foreach (MonoBehaviour mb in objects.ToArray().SelectMany(o => o.components.ToArray()).OfType<MonoBehaviour>())
 				if (!mb.destroyed && mb.engineAwoken) Safe(() => Messages.Call(mb, "OnLevelWasLoaded", index));
-		}
-
-		// AssetBundle.LoadAll: runs the registered loader inside Build; returns the objects it made.
-		internal static List<GameObject> LoadBundle(string url)
-		{
-			var made = new List<GameObject>();
-			foreach (var b in bundles)
-				if (url.EndsWith(b.Key))
-				{
-					var outer = buildCreated;
-					buildCreated = made;
-					try { Build(b.Value); } finally { buildCreated = outer; outer?.AddRange(made); }
-				}
-			return made;
 		}
 	}
 }

@@ -11,28 +11,14 @@ namespace UnityEngine
 		Vector3 destinationValue;
 		public float speed { get; set; } = 3.5f;
 		public float angularSpeed { get; set; } = 120f;
-		public float acceleration { get; set; } = 8f;
 		public float stoppingDistance { get; set; }
-		public float radius { get; set; } = 0.5f;
-		public float height { get; set; } = 2f;
-		public float baseOffset { get; set; }
 		public bool updatePosition { get; set; } = true;
 		public bool updateRotation { get; set; } = true;
-		public bool autoBraking { get; set; } = true;
 		public bool hasPath { get; private set; }
-		public bool pathPending { get { return false; } }
-		public bool isOnNavMesh { get { return true; } }
 		public Vector3 velocity { get; private set; }
-		public Vector3 destination { get { return destinationValue; } set { SetDestination(value); } }
-		public float remainingDistance { get { return hasPath ? Vector3.Distance(transform.position, destinationValue) : 0f; } }
-		public Vector3 nextPosition { get { return transform.position; } }
 
 		public bool SetDestination(Vector3 target) { destinationValue = target; hasPath = true; stopped = false; return true; }
 		public void Stop() { stopped = true; velocity = Vector3.zero; }
-		public void Stop(bool stopUpdates) { Stop(); }
-		public void Resume() { stopped = false; }
-		public void ResetPath() { hasPath = false; velocity = Vector3.zero; }
-		public bool Warp(Vector3 position) { transform.position = position; return true; }
 
 		internal override void EngineUpdate(float dt)
 		{

@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
-		public PhysicMaterial material { get; set; }
 		public Rigidbody attachedRigidbody
 		{
 			get { for (Transform t = transform; t != null; t = t.parent) { var rb = t.GetComponent<Rigidbody>(); if (rb != null) return rb; } return null; }
@@ -25,7 +24,6 @@ namespace UnityEngine
 		static Vector3 Abs(Vector3 v) { return new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z)); }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Physics.RaycastCollider(this, ray, distance, out hitInfo); }
 	}
 	public class BoxCollider : Collider
 	{
@@ -42,28 +40,12 @@ namespace UnityEngine
 			get { Vector3 s = transform.lossyScale; float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); return new Bounds(transform.TransformPoint(center), Vector3.one * 2f * r); }
 		}
 	}
-	public class CapsuleCollider : Collider
-	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
-		public float height { get; set; } = 2f;
-		public int direction { get; set; } = 1;
-		public override Bounds bounds
-		{
-			get { var size = Vector3.one * radius * 2f; size[direction] = Math.Max(height, radius * 2f); return WorldBox(center, size); }
-		}
-	}
 	// Its mesh is not modelled: a box of `size` (set by the host, 1 by default) around the transform.
 	public class MeshCollider : Collider
 	{
 		public Vector3 size { get; set; } = Vector3.one;
-		public Mesh sharedMesh { get; set; }
-		public bool convex { get; set; }
 		public override Bounds bounds { get { return WorldBox(Vector3.zero, size); } }
 	}
-	public class TerrainCollider : MeshCollider { }
-	public class WheelCollider : Collider { }
-	public class PhysicMaterial : Object { }
 
 	public class Rigidbody : Component
 	{
@@ -74,10 +56,6 @@ namespace UnityEngine
 		public bool isKinematic { get; set; }
 		public bool useGravity { get; set; } = true;
 		public float mass { get; set; } = 1f;
-		public float drag { get; set; }
-		public float angularDrag { get; set; } = 0.05f;
-		public bool detectCollisions { get; set; } = true;
-		public bool freezeRotation { get; set; }
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
 			float dt = Time.fixedDeltaTime;
@@ -89,16 +67,7 @@ namespace UnityEngine
 				default: velocity += force; break;
 			}
 		}
-		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(force), mode); }
-		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { }
 		public void Sleep() { velocityValue = Vector3.zero; angularVelocity = Vector3.zero; sleeping = true; }
-		public void WakeUp() { sleeping = false; }
-		public bool IsSleeping() { return sleeping; }
-		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void MoveRotation(Quaternion r) { transform.rotation = r; }
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 		// Moved by its velocity only (no gravity or contact response in this stand-in).
 		internal void Integrate(float dt) { if (!isKinematic && !sleeping) transform.position += velocityValue * dt; }
 	}
@@ -110,9 +79,7 @@ namespace UnityEngine
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
 		public Vector3 center { get; set; }
-		public float slopeLimit { get; set; } = 45f;
 		public float stepOffset { get; set; } = 0.3f;
-		public bool detectCollisions { get; set; } = true;
 		public bool isGrounded { get; private set; }
 		public Vector3 velocity { get; private set; }
 		public CollisionFlags collisionFlags { get; private set; }
@@ -178,8 +145,6 @@ namespace UnityEngine
 		public CharacterController controller { get; internal set; }
 		public Collider collider { get; internal set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 		public Vector3 point { get; internal set; }
 		public Vector3 normal { get; internal set; }
 		public Vector3 moveDirection { get; internal set; }
@@ -198,8 +163,6 @@ namespace UnityEngine
 	{
 		public Collider collider { get; internal set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 		public Vector3 relativeVelocity { get; internal set; }
 		public ContactPoint[] contacts { get; internal set; }
 	}
@@ -210,8 +173,6 @@ namespace UnityEngine
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get; set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public static class Physics
@@ -318,34 +279,21 @@ namespace UnityEngine
 				if (InMask(c, layerMask) && RaycastCollider(c, ray, distance, out RaycastHit h)) hits.Add(h);
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			return RaycastAll(new Ray(origin, direction), distance, layerMask);
-		}
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			RaycastHit[] hits = RaycastAll(ray, distance, layerMask);
 			hitInfo = hits.FirstOrDefault();
 			return hits.Length > 0;
 		}
-		public static bool Raycast(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return RaycastAll(ray, distance, layerMask).Length > 0; }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
 		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Raycast(new Ray(origin, direction), distance, layerMask);
-		}
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) { return Raycast(start, end - start, (end - start).magnitude, layerMask); }
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers) { return Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask); }
 
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
 		{
 			return AllColliders().Where(c => InMask(c, layerMask) && c.bounds.SqrDistance(position) <= radius * radius).ToArray();
 		}
 		public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers) { return OverlapSphere(position, radius, layerMask).Length > 0; }
-		public static void IgnoreCollision(Collider a, Collider b, bool ignore = true) { }
-		public static void IgnoreLayerCollision(int a, int b, bool ignore = true) { }
 	}
 }

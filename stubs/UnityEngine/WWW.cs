@@ -16,8 +16,6 @@ namespace UnityEngine
 		public byte[] bytes { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get; private set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public int size { get { return bytes?.Length ?? 0; } }
 		public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
 
 		public WWW(string url)
@@ -64,36 +62,17 @@ namespace UnityEngine
 		}
 		// What was read, as a bundle (none when the request failed).
 		public AssetBundle assetBundle { get { return error != null ? null : bundle ?? (bundle = new AssetBundle(url, bytes)); } }
-		public Texture2D texture { get { return new Texture2D(64, 64) { name = Path.GetFileNameWithoutExtension(url) }; } }
-		public void LoadImageIntoTexture(Texture2D tex) { }
 		public void Dispose() { }
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
 	}
 
-	// A bundle's contents are the objects its registered loader builds (EngineHost.RegisterBundle).
+	// A bundle: the placeholder file that was read. What it holds (the kept player, cameras, GUI and
+	// managers, a level's scene) the host's scenes build.
 	public sealed class AssetBundle : Object
 	{
-		readonly string url;
 		byte[] data;
-		readonly List<Object> loaded = new List<Object>();
-		internal AssetBundle(string url, byte[] data) { this.url = url; this.data = data; name = Path.GetFileName(url); }
+		internal AssetBundle(string url, byte[] data) { this.data = data; name = Path.GetFileName(url); }
 
-		public Object mainAsset { get { return loaded.FirstOrDefault(o => o != null); } }
-		public Object[] LoadAll()
-		{
-			loaded.AddRange(EngineHost.LoadBundle(url));
-			return loaded.Where(o => o != null).ToArray();
-		}
-		public Object[] LoadAll(Type type) { return LoadAll().Where(type.IsInstanceOfType).ToArray(); }
-		public Object Load(string name) { return loaded.FirstOrDefault(o => o != null && o.name == name); }
-		public Object Load(string name, Type type) { return loaded.FirstOrDefault(o => o != null && o.name == name && type.IsInstanceOfType(o)); }
-		public bool Contains(string name) { return Load(name) != null; }
-		// Drops the file data; with true also destroys the objects loaded from it.
-		public void Unload(bool unloadAllLoadedObjects)
-		{
-			data = null;
-			if (unloadAllLoadedObjects) foreach (Object o in loaded) if (o != null) Destroy(o);
-			if (unloadAllLoadedObjects) loaded.Clear();
-		}
+		public Object[] LoadAll() { return new Object[0]; }
+		public void Unload(bool unloadAllLoadedObjects) { data = null; }
 	}
 }
