@@ -634,7 +634,7 @@ public class PreLoad : MonoBehaviour {
 			client.Close();
 			
 			totalDownloads++;
-			PlayerPrefs.SetInt(assetToDownload[currentDownload],gameVersion);
+			PlayerPrefs.SetInt(assetToDownload[currentDownload],gameToUpdate ? updateAssetVersion[currentDownload] : gameVersion);
 			PlayerPrefs.Flush();
 			
 			if (totalDownloads<totalAssets)

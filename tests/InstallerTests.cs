@@ -152,6 +152,23 @@ public class InstallerTests
 		Assert.Contains("=== scene 1 mainmenu", Game.Screen());
 	}
 
+	// Player.obb stored at 0 and listed at 1: the update stores the list's version, so it is done once.
+	[Fact]
+	public void AnUpdatedAssetKeepsTheListsVersionAndTheNextStartLoadsTheMainMenu()
+	{
+		string data = OlderInstall();
+		Prefs.SetInt("Player.obb", 0);
+		Prefs.SetInt("level3.obb", 2);
+		Prefs.Flush();
+		string log = Game.Begin(data) + Game.Do("wait 0.5", "press Install", "wait 2");
+		Assert.Contains("GET /Player.obb HTTP/1.1", log);
+		Assert.Contains("Download completed", Game.Screen());
+
+		log = Game.Begin(data) + Game.Do("wait 0.5");
+		Assert.DoesNotContain("GET /", log);
+		Assert.Contains("=== scene 1 mainmenu", Game.Screen());
+	}
+
 	[Fact]
 	public void NothingToUpdateWritesTheVersionAndLoadsTheMainMenu()
 	{
