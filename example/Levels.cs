@@ -385,10 +385,15 @@ public static class Levels
 		waterTrigger.AddComponent<MoveWater>().enabled = false;
 
 		// The field force and its enemies (job 30), to the left behind the wall
+		// The shield takes the hits and the touch, and goes off with the force; its trigger reaches
+		// FieldForce through the force's Rigidbody
 		GameObject force = Make.Obj("Field Force", null, new Vector3(-30, 1.5f, 30), null, 14);
-		Make.Sphere(force, 2f, true);
 		Mesh(force, "field force");
-		GameObject shield = Make.Obj("Field Force Shield", force.transform, new Vector3(-30, 1.5f, 30));
+		Rigidbody forceBody = force.AddComponent<Rigidbody>();
+		forceBody.isKinematic = true;
+		forceBody.useGravity = false;
+		GameObject shield = Make.Obj("Field Force Shield", force.transform, new Vector3(-30, 1.5f, 30), null, 14);
+		Make.Sphere(shield, 2f, true);
 		Mesh(shield, "field force shield");
 		Transform spawnPoints = Make.Obj("Field Force Spawn Points", null, new Vector3(-30, 0, 40)).transform;
 		for (int i = 0; i < 3; i++)
@@ -405,7 +410,7 @@ public static class Levels
 			EngineHost.MakePrefab(fe.gameObject);
 		});
 		field.enemyPrefab = fieldEnemy;
-		Touchable(force, field, "startSpawning");
+		Touchable(shield, field, "startSpawning");
 		Touchable(Make.Obj("Field Force Sign", force.transform, new Vector3(-27, 1, 27)), field, "showMessage");	// its text panel (job 26)
 
 		// Enemy triggers (job 31), further left

@@ -142,9 +142,6 @@ public class FieldForce : MonoBehaviour {
 	// Si le pega con melee recibe golpes
 	//==================================================================
 	void OnTriggerEnter (Collider coli) {
-		if (isDestroyed)
-			return;
-		
 		// Si se enfrenta al player con normal weapon
 		if (coli.gameObject.layer == 21 && playerScript.imAttacking(21) == 21) {
 			reduceLife(playerScript.getWeaponDamage());

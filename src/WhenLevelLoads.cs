@@ -328,7 +328,6 @@ public class WhenLevelLoads : MonoBehaviour {
 		}
 		objectsToDestroy.Clear();
 
-		GameManager.playerTransform = null;
 		GameManager.spellManagerTransform = null;
 		GameManager.joysticks = null;
 

@@ -136,7 +136,7 @@ public class WorldTests
 		StrongPlayer();
 		FaceTheForce();
 		Assert.Equal(0, Active("Field Skeleton 0"));
-		Game.Do("press Field Force", "wait 1.2");
+		Game.Do("press Field Force Shield", "wait 1.2");
 		Assert.Equal(1, Active("Field Skeleton 0"));	// from the "Enemies" pool, one second after the tick
 		Assert.True(Awake("Field Skeleton 001"));
 
@@ -166,7 +166,7 @@ public class WorldTests
 			Assert.Equal(values[i], new[] { Force().spawnRate, Force().life });
 		}
 		// Heroic, level 7: one at 1 s, then one every 4 s
-		Game.Do("goto Field Force", "press Field Force", "wait 1.2");
+		Game.Do("goto Field Force", "press Field Force Shield", "wait 1.2");
 		Assert.Equal(1, Active("Field Skeleton 0"));
 		Game.Do("wait 4");
 		Assert.Equal(2, Active("Field Skeleton 0"));
@@ -181,7 +181,7 @@ public class WorldTests
 		StrongPlayer();
 		Cast();
 		// At the force's centre the staff never leaves its sphere, so only the enemy is hit
-		Game.Do("goto Field Force", "press Field Force", "wait 1.2");
+		Game.Do("goto Field Force", "press Field Force Shield", "wait 1.2");
 		Transform enemy = Find("Field Skeleton 001").transform;
 		for (int i = 0; i < 20 && Vector3.Distance(enemy.position, GameManager.playerTransform.position) > 3; i++) Game.Do("wait 0.5");
 		int experience = GameManager.experience;
@@ -205,11 +205,21 @@ public class WorldTests
 		Assert.True(Awake("Field Skeleton 001"));
 	}
 
+	// The kept objects, pool enemies among them, still run in the frame they are destroyed in.
+	[Fact]
+	public void QuittingWhileAPoolEnemyFightsGoesToTheMainMenuWithoutAThrow()
+	{
+		ToLevel4();
+		string shown = Game.Do("goto Field Force", "press Field Force Shield", "wait 3", "key Escape", "press Quit Game", "wait 3");
+		Assert.DoesNotContain("Exception", shown);
+		Assert.Contains("=== scene 1 mainmenu", Game.Screen());
+	}
+
 	[Fact]
 	public void PlayersDeathEndsTheSpawnRounds()
 	{
 		ToLevel4();
-		Game.Do("goto Field Force", "press Field Force", "wait 1.2", "goto Spear Trap", "wait 12");
+		Game.Do("goto Field Force", "press Field Force Shield", "wait 1.2", "goto Spear Trap", "wait 12");
 		Assert.True(GameManager.playerTransform.GetComponent<PlayerMain>().imDead);
 		Assert.Equal(1, Active("Field Skeleton 0"));
 		Assert.False(Force().IsInvoking("spawnEnemyMethod"));

@@ -238,8 +238,17 @@ namespace UnityEngine
 		{
 			if (a.destroyed || b.destroyed) return;
 			EngineHost.Safe(() => a.gameObject.SendMessage(message, b, SendMessageOptions.DontRequireReceiver));
+			ToRigidbody(a, b, message);
 			if (a.destroyed || b.destroyed) return;
 			EngineHost.Safe(() => b.gameObject.SendMessage(message, a, SendMessageOptions.DontRequireReceiver));
+			ToRigidbody(b, a, message);
+		}
+		// As in Unity, a Rigidbody on a parent object gets its child colliders' trigger messages too.
+		static void ToRigidbody(Collider c, Collider other, string message)
+		{
+			Rigidbody rb = c.attachedRigidbody;
+			if (rb != null && rb.gameObject != c.gameObject && !c.destroyed && !other.destroyed)
+				EngineHost.Safe(() => rb.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver));
 		}
 		static void Collide(Collider a, Collider b, string message)
 		{
