@@ -52,8 +52,8 @@ public static class Levels
 		Make.Obj("Spawn Camera Point", null, new Vector3(0, 2.5f, -6));
 		GameObject ground = Make.Obj("Ground", null, new Vector3(0, -0.5f, 0), null, 22);
 		Make.Box(ground, new Vector3(400, 1, 400), false);
-		GameObject wall = Make.Obj("Wall", null, new Vector3(-15, 2, 0), null, 8);
-		Make.Box(wall, new Vector3(1, 4, 60), false);
+		GameObject wall = Make.Obj("Wall", null, new Vector3(-15, 1.5f, 0), null, 8);
+		Make.Box(wall, new Vector3(1, 5, 60), false);	// from below the ground: a ray from the feet meets it
 		Mesh(wall, "stone wall");
 		Make.Obj("Minimap Screenshoot", null, new Vector3(0, 150, 50));
 
