@@ -11,10 +11,12 @@ using UnityEngine;
 public static class Host
 {
 	public static Action<string> Out = Console.WriteLine;	// where the host and the engine write
+	static readonly Dictionary<int, UnityEngine.Touch> held = new Dictionary<int, UnityEngine.Touch>();	// fingers kept on a stick
 
 	public static void Init(string dataPath, bool boot = false, PreLoad.typeCompression compression = PreLoad.typeCompression.generic)
 	{
 		EngineHost.Reset();
+		held.Clear();
 		Directory.CreateDirectory(dataPath);
 		EngineHost.PersistentDataPath = Path.GetFullPath(dataPath);
 		EngineHost.Output = line => Out(line);
@@ -51,10 +53,13 @@ public static class Host
 		{
 			case "wait": EngineHost.Run(F(a[1])); break;
 			case "stick": Stick(a[1] == "left" ? "LeftTouchPad" : "RightTouchPad", a[1] == "left" ? 1 : 2, F(a[2]), F(a[3]), F(a[4])); break;
+			case "hold": Hold(a[1] == "left" ? "LeftTouchPad" : "RightTouchPad", a[1] == "left" ? 1 : 2, F(a[2]), F(a[3])); break;
+			case "release": Release(a[1] == "left" ? 1 : 2); break;
 			case "touch": Tap(new Vector2(F(a[1]), F(a[2]))); break;
 			case "drag": Drag(new Vector2(F(a[1]), F(a[2])), new Vector2(F(a[3]), F(a[4])), F(a[5])); break;
 			case "slide": Slide(rest.Substring(a[1].Length).Trim(), F(a[1])); break;
 			case "press": Press(rest); break;
+			case "drop": Drop(rest); break;
 			case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); EngineHost.Step(); break;
 			case "goto": GoTo(rest); break;
 			case "print": Out(Screen()); break;
@@ -62,9 +67,15 @@ public static class Host
 		}
 	}
 
+	// The touches of this frame, with the fingers held on a stick.
+	static void SetTouches(params UnityEngine.Touch[] touches)
+	{
+		EngineHost.SetTouches(touches.Concat(held.Values).ToArray());
+	}
+
 	static void Touch(int finger, Vector2 pos, TouchPhase phase)
 	{
-		EngineHost.SetTouches(EngineHost.MakeTouch(finger, pos, phase));
+		SetTouches(EngineHost.MakeTouch(finger, pos, phase));
 		EngineHost.Step();
 	}
 
@@ -72,7 +83,7 @@ public static class Host
 	{
 		Touch(0, pos, TouchPhase.Began);
 		Touch(0, pos, TouchPhase.Ended);
-		EngineHost.SetTouches();
+		SetTouches();
 		EngineHost.Step();
 	}
 
@@ -88,11 +99,11 @@ public static class Host
 			UnityEngine.Touch t = EngineHost.MakeTouch(0, pos, TouchPhase.Moved);
 			t.deltaPosition = pos - last;
 			last = pos;
-			EngineHost.SetTouches(t);
+			SetTouches(t);
 			EngineHost.Step();
 		}
 		Touch(0, to, TouchPhase.Ended);
-		EngineHost.SetTouches();
+		SetTouches();
 		EngineHost.Step();
 	}
 
@@ -111,16 +122,32 @@ public static class Host
 	// A finger put on the joystick's texture, moved by (x, y) of its half size, held, then lifted.
 	static void Stick(string name, int finger, float x, float y, float seconds)
 	{
-		GameObject go = GameObject.Find(name);
-		if (go == null) { Out("no joystick " + name); return; }
-		Rect r = go.GetComponent<GUITexture>().GetScreenRect();
-		Vector2 center = r.center;
-		Vector2 pos = center + new Vector2(x * r.width / 2, y * r.height / 2);
-		Touch(finger, center, TouchPhase.Began);
-		EngineHost.SetTouches(EngineHost.MakeTouch(finger, pos, TouchPhase.Moved));
+		if (!Hold(name, finger, x, y)) return;
 		EngineHost.Run(seconds);
-		Touch(finger, pos, TouchPhase.Ended);
-		EngineHost.SetTouches();
+		Release(finger);
+	}
+
+	// The finger stays on the stick across the next commands, until it is released.
+	static bool Hold(string name, int finger, float x, float y)
+	{
+		GameObject go = GameObject.Find(name);
+		if (go == null) { Out("no joystick " + name); return false; }
+		Rect r = go.GetComponent<GUITexture>().GetScreenRect();
+		held.Remove(finger);
+		Touch(finger, r.center, TouchPhase.Began);
+		held[finger] = EngineHost.MakeTouch(finger, r.center + new Vector2(x * r.width / 2, y * r.height / 2), TouchPhase.Moved);
+		SetTouches();
+		EngineHost.Step();
+		return true;
+	}
+
+	static void Release(int finger)
+	{
+		UnityEngine.Touch t;
+		if (!held.TryGetValue(finger, out t)) return;
+		held.Remove(finger);
+		Touch(finger, t.position, TouchPhase.Ended);
+		SetTouches();
 		EngineHost.Step();
 	}
 
@@ -132,16 +159,31 @@ public static class Host
 		EngineHost.Step();
 	}
 
-	static void Press(string name)
+	static AutoSpriteControlBase Control(string name)
 	{
-		AutoSpriteControlBase control = EngineHost.SceneObjects()
+		return EngineHost.SceneObjects()
 			.Where(g => g.name == name && g.activeInHierarchy)
 			.Select(g => g.GetComponent<AutoSpriteControlBase>())
 			.Where(c => c != null)
 			.OrderBy(c => Shown(c) ? 0 : 1)
 			.FirstOrDefault();
+	}
+
+	static void Press(string name)
+	{
+		AutoSpriteControlBase control = Control(name);
 		if (control == null) { Out("no control " + name); return; }
 		if (!EZInput.Press(control)) Out("cannot touch " + name);
+		EngineHost.Step();
+	}
+
+	// "NAME onto TARGET": the control dragged and dropped on the other; with no "onto", on nothing.
+	static void Drop(string names)
+	{
+		string[] n = names.Split(new[] { " onto " }, StringSplitOptions.None);
+		AutoSpriteControlBase control = Control(n[0]), target = n.Length > 1 ? Control(n[1]) : null;
+		if (control == null || (n.Length > 1 && target == null)) { Out("no control " + names); return; }
+		if (!EZInput.DragDrop(control, target == null ? null : target.gameObject)) Out("cannot drag " + n[0]);
 		EngineHost.Step();
 	}
 

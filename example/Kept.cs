@@ -412,7 +412,12 @@ static class Kept
 		book.mPanel = Make.Panels("Book Panel Manager", ov, "Book");
 		Transform bk = book.mPanel.transform.Find("Book");
 		book.spellIcons = Make.Obj("Spell Icons", bk).transform;
-		for (int i = 0; i < 16; i++) Make.Button("Spell slot " + (i + 1), book.spellIcons, null, null).Hide(true);
+		for (int i = 0; i < 16; i++)
+		{
+			UIButton icon = Make.Button("Spell slot " + (i + 1), book.spellIcons, null, null);
+			icon.isDraggable = true;	// dragged onto a quick slot
+			icon.Hide(true);
+		}
 		book.spellDescriptionPanel = Make.Panels("Spell Description Manager", bk, "Dialog description");
 		Transform desc = book.spellDescriptionPanel.transform.Find("Dialog description");
 		book.spellDescriptionTitle = Make.Text("Spell Title", desc);

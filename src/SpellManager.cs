@@ -463,6 +463,24 @@ UIButton[] bookSlot;
 	}
 
 	/// <summary>
+	/// A book icon dropped on a quick slot puts its spell there, found by the icon's material;
+	/// dropped anywhere else it plays the cannot-drop sound.
+	/// </summary>
+	void dropSpell(EZDragDropParams parms){
+		if (parms.evt != EZDragDropEvent.Dropped)
+			return;
+		for (int n = 0; n < totalSlots; n++) {
+			if (parms.dragObj.DropTarget == slot[n].gameObject) {
+				Material icon = parms.dragObj.gameObject.renderer.material;
+				slot[n].SetMaterial(icon);
+				changeSpellSlot(n, searchIconSpell(icon.name));
+				return;
+			}
+		}
+		cannotDropSpellHere();
+	}
+
+	/// <summary>
 	/// The crosshair state is updated only when the changed slot is the active one; otherwise the
 	/// next activateSlot call sets it.
 	/// </summary>
@@ -520,6 +538,7 @@ UIButton[] bookSlot;
 		bookSlot = new UIButton[totalSpells];
 		for (int n = 0; n < totalSpells; n++) {
 			bookSlot[n] = GameObject.Find("Spell slot " + (n+1)).GetComponent("UIButton") as UIButton;
+			bookSlot[n].SetDragDropDelegate( dropSpell );
 		}
 
 		mySpells = new SpellAttributes[totalSpells];

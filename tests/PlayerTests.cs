@@ -26,15 +26,6 @@ public class PlayerTests
 	// The sleeping ghoul, 2.4 units in front of the player (walked back from its place), in staff reach.
 	static void FaceGhoul() { Game.Do("goto Ghoul", "stick left 0 -1 0.6"); }
 
-	// A finger put on the left stick and moved by (x, y) of its half size, kept there.
-	static void HoldLeftStick(float x, float y)
-	{
-		Rect r = GameObject.Find("LeftTouchPad").GetComponent<GUITexture>().GetScreenRect();
-		EngineHost.SetTouches(EngineHost.MakeTouch(1, r.center, TouchPhase.Began));
-		EngineHost.Step();
-		EngineHost.SetTouches(EngineHost.MakeTouch(1, r.center + new Vector2(x * r.width / 2, y * r.height / 2), TouchPhase.Moved));
-	}
-
 	// ------------------------------------------------------------------ the jobs
 
 	[Fact]
@@ -75,6 +66,10 @@ public class PlayerTests
 		Assert.True(player.imBlocking());
 		Game.Do("wait 3.5");
 		Assert.DoesNotContain("Hit points=Panel Hit Points", Game.Screen());
+
+		Game.Do("hold left 0 1", "wait 0.5", "press Attack Button");
+		Assert.True(player.animation.IsPlaying("runAttack1"));
+		Game.Do("release left");
 	}
 
 	[Fact]
@@ -107,6 +102,13 @@ public class PlayerTests
 		Assert.DoesNotContain("[Spell slot 7]", s);
 		Game.Do("press Spell slot 6", "wait 1");
 		Assert.Contains("Raises magma under the target.", Game.Screen());
+
+		// Dragged onto a quick slot, Magma is cast from it; dropped elsewhere, it can't be
+		Assert.Contains("SOUND: cannot drop", Game.Do("drop Spell slot 6 onto Close Book"));
+		Assert.Contains("SOUND: spell dropped", Game.Do("drop Spell slot 6 onto Slot 1"));
+		Game.Do("press Close Book", "wait 0.5", "press Slot 1", "press Cast Button", "wait 1.7");
+		Assert.Contains("mana 95/100", Game.Screen());
+		Assert.Contains(EngineHost.SceneObjects(), g => g.activeInHierarchy && g.name.StartsWith("Magma Strike"));
 	}
 
 	[Fact]
@@ -171,19 +173,16 @@ public class PlayerTests
 	public void RunAttacksKeepRunning_BlockStopsTheRun()
 	{
 		Level4();
-		HoldLeftStick(0, 1);
-		Game.Do("wait 0.5");
+		Game.Do("hold left 0 1", "wait 0.5");
 		float z = pos.z;
-		Game.Do("press Attack Button");
-		Assert.True(player.animation.IsPlaying("runAttack1"));
-		Game.Do("wait 0.5");
+		Game.Do("press Attack Button", "wait 0.5");
 		Assert.InRange(pos.z - z, 4f, 6f);
 		Game.Do("wait 0.6", "press Block Button");
 		z = pos.z;
 		Game.Do("wait 0.5");
 		Assert.True(player.imBlocking());
 		Assert.Equal(z, pos.z, 2);
-		EngineHost.SetTouches();
+		Game.Do("release left");
 	}
 
 	[Fact]
@@ -235,20 +234,16 @@ public class PlayerTests
 	[Fact]
 	public void EachOfTheSixteenSpellsCostsItsManaAndSpawnsItsEffect()
 	{
-		Level4();
-		SpellManager spells = GameManager.spellManagerTransform.GetComponent<SpellManager>();
-		var cases = new (SpellManager.Spells, int, string)[] {
-			(SpellManager.Spells.Fireball, 6, "Fireball 0"), (SpellManager.Spells.HolyStrike, 3, "Holy Strike(Clone)"),
-			(SpellManager.Spells.Lightning, 12, "Lightning Strike(Clone)"), (SpellManager.Spells.Heal, 8, "Heal 1 0"),
-			(SpellManager.Spells.Shield, 6, "Shield Ball(Clone)"), (SpellManager.Spells.Tornado, 13, "Tornado 0"),
-			(SpellManager.Spells.Magma, 5, "Magma Strike(Clone)"), (SpellManager.Spells.Teleport, 5, "Teleport Effect 0"),
-			(SpellManager.Spells.IceStorm, 8, "Ice Storm 0"), (SpellManager.Spells.ArcaneMissile, 6, "Arcane Missile 0"),
-			(SpellManager.Spells.LightningBall, 6, "Lightning Ball 0"), (SpellManager.Spells.ZombieArms, 7, "Zombie Arms 0"),
-			(SpellManager.Spells.ShieldGreen, 8, "Green Shield(Clone)"), (SpellManager.Spells.RotatingAxes, 9, "Rotating Axes 0"),
-			(SpellManager.Spells.HealHigh, 12, "Heal 1 0"), (SpellManager.Spells.FireStorm, 15, "Fire Storm 0") };
+		// Every school at level 5: the book holds the five first spells, then each school's in unlock order
+		Level4(() => GameManager.piromancyLevel = GameManager.necromancyLevel = GameManager.holyLevel = GameManager.lightningLevel = 5);
+		var cases = new (int, int, string)[] {
+			(1, 6, "Fireball 0"), (2, 3, "Holy Strike(Clone)"), (3, 5, "Teleport Effect 0"), (4, 8, "Heal 1 0"),
+			(5, 6, "Shield Ball(Clone)"), (6, 5, "Magma Strike(Clone)"), (7, 15, "Fire Storm 0"), (8, 6, "Arcane Missile 0"),
+			(9, 7, "Zombie Arms 0"), (10, 9, "Rotating Axes 0"), (11, 13, "Tornado 0"), (12, 8, "Ice Storm 0"),
+			(13, 8, "Green Shield(Clone)"), (14, 12, "Heal 1 0"), (15, 6, "Lightning Ball 0"), (16, 12, "Lightning Strike(Clone)") };
 		foreach (var c in cases)
 		{
-			spells.changeSpellSlot(0, c.Item1);
+			Game.Do("press Book Button", "wait 0.5", "drop Spell slot " + c.Item1 + " onto Slot 1", "press Close Book", "wait 0.5");
 			player.destroyShieldBall();
 			player.setHealthValue(GameManager.health = 50);
 			GameManager.mana = 100;
@@ -263,15 +258,12 @@ public class PlayerTests
 	public void HealAtFullHealth_SecondShield_AndTooLittleManaAreRefusedWithTheFailSound()
 	{
 		Level4();
-		SpellManager spells = GameManager.spellManagerTransform.GetComponent<SpellManager>();
-		spells.changeSpellSlot(0, SpellManager.Spells.Heal);
-		Assert.Contains("SOUND: spell fail", Game.Do("press Cast Button"));
+		Assert.Contains("SOUND: spell fail", Game.Do("press Slot 4", "press Cast Button"));	// Heal
 		Assert.Equal(100f, GameManager.mana);
-		spells.changeSpellSlot(0, SpellManager.Spells.Shield);
-		Game.Do("press Cast Button", "wait 1.5");
+		Game.Do("press Slot 5", "press Cast Button", "wait 1.5");	// Shield
 		Assert.Contains("SOUND: spell fail", Game.Do("press Cast Button"));
 		Assert.Equal(94f, GameManager.mana);
-		spells.changeSpellSlot(0, SpellManager.Spells.Fireball);
+		Game.Do("press Slot 1");	// Fireball
 		GameManager.mana = 5;
 		Assert.Contains("SOUND: spell fail", Game.Do("press Cast Button"));
 		Assert.Equal(5f, GameManager.mana);
@@ -291,8 +283,7 @@ public class PlayerTests
 		Game.Do("wait 0.2", "press Block Button");
 		player.getEnemyHit(10, pos, Quaternion.identity);
 		Assert.Equal(h - 7, GameManager.health, 3);					// 5 * 4 / 6 = 3, not 3.33
-		GameManager.spellManagerTransform.GetComponent<SpellManager>().changeSpellSlot(0, SpellManager.Spells.Shield);
-		Game.Do("wait 1", "press Cast Button", "wait 1.5");
+		Game.Do("wait 1", "press Slot 5", "press Cast Button", "wait 1.5");	// Shield
 		h = GameManager.health;
 		player.getEnemyHit(10, pos, Quaternion.identity);
 		Assert.Equal(h - (10 - 5 * 0.65f / 6 - 2), GameManager.health, 3);	// shield: 2 + holy protection

@@ -28,10 +28,17 @@ public abstract class AutoSpriteControlBase : MonoBehaviour, IUIObject
 	/// <summary>The event that invokes the control (EZ GUI's default: TAP).</summary>
 	public POINTER_INFO.INPUT_EVENT whenToInvoke = POINTER_INFO.INPUT_EVENT.TAP;
 
+	/// <summary>Whether the control can be dragged (set in the scene).</summary>
+	public bool isDraggable;
+
 	[SerializeField]
 	protected bool m_hidden;
 	EZInputDelegate inputDelegate;
 	EZValueChangedDelegate changeDelegate;
+	EZDragDropDelegate dragDropDelegate;
+
+	/// <summary>The object the control was last dropped on (null: none).</summary>
+	public GameObject DropTarget { get; private set; }
 
 	protected virtual void Awake()
 	{
@@ -79,6 +86,22 @@ public abstract class AutoSpriteControlBase : MonoBehaviour, IUIObject
 	public void AddValueChangedDelegate(EZValueChangedDelegate del)
 	{
 		changeDelegate += del;
+	}
+
+	public void SetDragDropDelegate(EZDragDropDelegate del)
+	{
+		dragDropDelegate = del;
+	}
+
+	/// <summary>A drag of this control ends over target (null: over nothing): its drag-drop delegate hears the drop.</summary>
+	public void Drop(GameObject target)
+	{
+		DropTarget = target;
+		EZDragDropParams parms = new EZDragDropParams();
+		parms.evt = EZDragDropEvent.Dropped;
+		parms.dragObj = this;
+		if (dragDropDelegate != null)
+			dragDropDelegate(parms);
 	}
 
 	/// <summary>One pointer event on this control (EZ GUI's UIManager calls this; the host does it through EZInput).</summary>

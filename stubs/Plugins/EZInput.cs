@@ -30,6 +30,16 @@ public static class EZInput
 		return true;
 	}
 
+	/// <summary>A drag: PRESS and DRAG on a shown, draggable control, then its drop over target (null: over nothing).</summary>
+	public static bool DragDrop(AutoSpriteControlBase control, GameObject target)
+	{
+		if (!control.isDraggable || control.IsHidden() || !Send(control, POINTER_INFO.INPUT_EVENT.PRESS))
+			return false;
+		Send(control, POINTER_INFO.INPUT_EVENT.DRAG);
+		control.Drop(target);
+		return true;
+	}
+
 	/// <summary>Whether a touch can reach the control: alive, active, with an enabled collider.</summary>
 	public static bool CanTouch(IUIObject control)
 	{

@@ -29,11 +29,28 @@ public delegate void EZInputDelegate(ref POINTER_INFO ptr);
 /// <summary>Called when a control's value changes (for a button: when it is invoked).</summary>
 public delegate void EZValueChangedDelegate(IUIObject obj);
 
+/// <summary>What happens to a dragged control: here only its drop.</summary>
+public enum EZDragDropEvent
+{
+	Dropped
+}
+
+/// <summary>A drag-and-drop event: what happened and the control dragged (its DropTarget is where it fell).</summary>
+public struct EZDragDropParams
+{
+	public EZDragDropEvent evt;
+	public IUIObject dragObj;
+}
+
+/// <summary>Told of a control's drag and drop.</summary>
+public delegate void EZDragDropDelegate(EZDragDropParams parms);
+
 /// <summary>What every EZ GUI control offers.</summary>
 public interface IUIObject
 {
 	GameObject gameObject { get; }
 	Transform transform { get; }
+	GameObject DropTarget { get; }
 	void OnInput(ref POINTER_INFO ptr);
 	void AddInputDelegate(EZInputDelegate del);
 	void AddValueChangedDelegate(EZValueChangedDelegate del);
