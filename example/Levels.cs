@@ -446,7 +446,7 @@ public static class Levels
 		storyText.gameObject.AddComponent<EZScreenPlacement>();
 		GameObject heroPortrait = Portrait("Hero Portrait");
 
-		// The dark mage: touching his altar starts his dialog; its end starts the battle
+		// The dark mage: walking up to him fades the camera and starts his dialog; its end starts the battle
 		EnemyAI mage = Enemy<EnemyAI>("Dark Mage", null, new Vector3(-60, 0, 75), 120, 60);
 		mage.enabled = false;
 		mage.spellPrefab = DarkBolt();
@@ -457,11 +457,9 @@ public static class Levels
 			new[] { "Mago oscuro: Así que la orden envía a un niño. Qué pena.", "Héroe: ¿Dónde está la gente de las minas?", "Mago oscuro: Ven a buscarlos... ¡en la oscuridad!" });
 		mageDialog.triggerActivateDarkMage = Make.Obj("Dark Mage Activator", mage.transform).AddComponent<activateDarkmage>();
 		mageDialog.triggerActivateDarkMage.darkMage = mage;
-		GameObject altar = Make.Obj("Dark Mage Altar", null, new Vector3(-60, 1, 65));
-		Mesh(altar, "altar");
-		CutScene mageScene = Make.Obj("Dark Mage CutScene").AddComponent<CutScene>();
-		mageScene.dialogManager = mageDialog;
-		Touchable(altar, mageScene, "startCutScene");
+		GameObject mageTrigger = Make.Obj("Dark Mage Trigger", null, new Vector3(-60, 1, 65));
+		Make.Box(mageTrigger, new Vector3(6, 2, 2), true);
+		mageTrigger.AddComponent<showDialog>().dialogManagerScript = mageDialog;
 
 		// The dark knight: his trigger plays the cutscene, whose dialog's end starts the battle
 		DarkKnightAI knight = Enemy<DarkKnightAI>("Dark Knight", null, new Vector3(60, 0, 75), 200, 100);

@@ -231,7 +231,10 @@ public class StoryTests
 	public void DarkMageDialogTypesTapsThroughAndStartsHisBattle()
 	{
 		World();
-		Game.Do("goto Dark Mage Altar", "press Dark Mage Altar", "wait 1");
+		Game.Do("goto Dark Mage Trigger", "wait 0.2");	// walking up to him: the fade, then his dialog
+		Assert.Contains("Fade Camera Panel Manager=Panel Fade", Game.Screen());
+		Assert.DoesNotContain("Story Dialog Manager", Game.Screen());
+		Game.Do("wait 0.8");
 		Assert.Contains("Story Dialog Manager=Panel Text Dialog", Game.Screen());
 		Assert.Contains("Camera dialog", Cameras);
 		Assert.False(PlayerOn);
@@ -283,7 +286,7 @@ public class StoryTests
 		DialogManager dialog = Find<DialogManager>("Dark Mage Dialog");
 		dialog.dialogTextEng = new[] { line, line, line };
 		SpriteText text = dialog.dialogSpriteText;
-		Game.Do("goto Dark Mage Altar", "press Dark Mage Altar", "wait 0.5");
+		Game.Do("goto Dark Mage Trigger", "wait 1");
 		// When each character appears, and when typing ends (after the last one's pause)
 		var shown = new List<float>();
 		for (int frame = 0; frame < 1000 && ((bool)Private(dialog, "isTyping") || shown.Count == 0); frame++)
