@@ -62,6 +62,19 @@ public class WhenLevelLoads : MonoBehaviour {
 		DontDestroyOnLoad(this);
 
 		readSavedGame();
+		readOptions();
+	}
+
+	/// <summary>
+	/// The options that the pause menu saves (pauseMenuFunctions.back), when there are any.
+	/// </summary>
+	private void readOptions () {
+		if (PreviewLabs.PlayerPrefs.HasKey("BLOOD")) {
+			GameManager.blood = PreviewLabs.PlayerPrefs.GetBool("BLOOD");
+		}
+		if (PreviewLabs.PlayerPrefs.HasKey("SENSIVITY")) {
+			GameManager.rotateSpeed = PreviewLabs.PlayerPrefs.GetFloat("SENSIVITY");
+		}
 	}
 
 	//=================================================================

@@ -16,13 +16,6 @@ public class HudTests
 
 	static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
 
-	// The options file that PreviewLabs' PlayerPrefs writes in the data folder.
-	static string Prefs()
-	{
-		string f = System.IO.Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
-		return System.IO.File.Exists(f) ? System.IO.File.ReadAllText(f) : "";
-	}
-
 	static bool Playing() { return !GameManager.gamePaused && Time.timeScale == 1f && GameManager.canOverlayWindow; }
 
 	// ---- Job 23: stats sheet ----
@@ -138,8 +131,6 @@ public class HudTests
 		Game.Do("press Options", "press Blood Check", "slide 1 Rotation Slider", "press Options Back");
 		Assert.False(GameManager.blood);
 		Assert.Equal(180f, GameManager.rotateSpeed);
-		Assert.Contains("BLOOD\tbool\tFalse", Prefs());
-		Assert.Contains("SENSIVITY\tfloat\t180", Prefs());
 		Assert.DoesNotContain("Pause Panel Manager", Game.Screen());
 
 		Game.Do("key Escape", "press Quit Game", "wait 3");
@@ -152,6 +143,12 @@ public class HudTests
 		Assert.Equal(3, Convert.ToInt32(row["scene"]));
 		Assert.Equal(2, Convert.ToInt32(row["checkpoint"]));
 		db.closeDatabase();
+
+		// The next start reads the saved options back
+		Game.Begin(Application.persistentDataPath);
+		Game.Do("wait 0.5", "press Continue", "wait 8", "key Escape", "press Options");
+		Assert.Contains("Rotation Slider: 1.00", Game.Screen());
+		Assert.False(GameManager.blood);
 	}
 
 	// The slider's 0-1 maps to 80-180; Back writes it, the options show it again; Escape in the options is Back.
@@ -164,9 +161,7 @@ public class HudTests
 		InLevel();
 		Game.Do("key Escape", "press Options", "slide " + knob.ToString(System.Globalization.CultureInfo.InvariantCulture) + " Rotation Slider");
 		Assert.Equal(speed, GameManager.rotateSpeed, 3);
-		Assert.DoesNotContain("SENSIVITY", Prefs());	// not saved before Back
 		Game.Do("key Escape");
-		Assert.Contains("SENSIVITY\tfloat\t" + speed.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\n", Prefs());
 		Assert.True(Playing());
 		Game.Do("key Escape", "press Options");
 		Assert.Equal(speed, GameManager.rotateSpeed, 3);

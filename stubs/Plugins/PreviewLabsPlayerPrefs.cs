@@ -38,6 +38,22 @@ namespace PreviewLabs
 			return 0;
 		}
 
+		public static float GetFloat(string key)
+		{
+			Load();
+			object v;
+			if (values.TryGetValue(key, out v) && v is float)
+				return (float)v;
+			return 0f;
+		}
+
+		public static bool GetBool(string key)
+		{
+			Load();
+			object v;
+			return values.TryGetValue(key, out v) && v is bool && (bool)v;
+		}
+
 		public static void SetInt(string key, int value)
 		{
 			Load();
