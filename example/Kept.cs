@@ -307,9 +307,10 @@ static class Kept
 		stats.helpIconText = Make.Text("New Spell Text", helpPanel);
 		Make.Button("Close Help", helpPanel, stats, "closeHelpPanel", "OK");
 		Transform legend = help.transform.Find("Magic Legend");
-		Make.Button("Close Legend", legend, stats, "closeHelpPanel", "OK");
-		help.gameObject.AddComponent<ModalWindows>().panelManager = help;
-		help.GetComponent<ModalWindows>().SFXClose = Make.Clip("close");
+		ModalWindows modal = help.gameObject.AddComponent<ModalWindows>();	// closes the legend, which no script of the sheet closes
+		modal.panelManager = help;
+		modal.SFXClose = Make.Clip("close");
+		Make.Button("Close Legend", legend, modal, "closeModalWindow", "OK");
 		stats.helpPanel = help;
 		stats.blackBackgroundPanel = background;
 

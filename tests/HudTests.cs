@@ -113,7 +113,7 @@ public class HudTests
 		Game.Do("press Close Help", "press " + school);
 		Assert.Contains("Help Panel Manager=Magic Legend", Game.Screen());
 		Assert.Equal(legend, GameObject.Find("Stats").GetComponent<showStats>().legendMaterial.mainTexture.name);
-		Game.Do("press Close Legend", "wait 1");
+		Assert.Contains("SOUND: close", Game.Do("press Close Legend", "wait 1"));
 		Assert.DoesNotContain("Help Panel Manager", Game.Screen());
 		Assert.True(GameManager.gamePaused);
 		Game.Do("press Close Stats");
