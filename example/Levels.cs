@@ -490,8 +490,11 @@ public static class Levels
 		GameObject bat = Make.Obj("Kimera Bat", null, new Vector3(94, 4, 75));
 		Mesh(bat, "bat");
 		bat.AddComponent<rotateAroundKimera>().target = kimera.transform;
-		Bell("Bell Right", new Vector3(85, 1.5f, 55), TouchBell.typeBells.bellRightSide, kimera);
-		Bell("Bell Left", new Vector3(95, 1.5f, 55), TouchBell.typeBells.bellLeftSide, kimera);
+		if (level == 4)	// the bells stand in one level
+		{
+			Bell("Bell Right", new Vector3(85, 1.5f, 55), TouchBell.typeBells.bellRightSide, kimera);
+			Bell("Bell Left", new Vector3(95, 1.5f, 55), TouchBell.typeBells.bellLeftSide, kimera);
+		}
 
 		// NPCs and scenery (job 34), far right
 		GameObject guard = Make.Obj("Guard", null, new Vector3(120, 0, 10));

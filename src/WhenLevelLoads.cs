@@ -348,6 +348,10 @@ public class WhenLevelLoads : MonoBehaviour {
 		CameraAsset = null;
 		GUIAsset = null;
 		ManagersAsset = null;
+
+		// Las campanas (flags estaticos) sin tocar para la siguiente partida
+		TouchBell.bellRightSideTouched = false;
+		TouchBell.bellLeftSideTouched = false;
 	}
 
 	private void addRoot (GameObject obj) {

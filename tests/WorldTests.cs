@@ -256,6 +256,18 @@ public class WorldTests
 		Assert.True(Awake("Kimera"));
 	}
 
+	// The bells' flags outlive a scene: going back to the main menu clears them for the next game.
+	[Fact]
+	public void ABellRungInAnEarlierGameDoesNotCountInTheNext()
+	{
+		ToLevel4();
+		Game.Do("goto Bell Left", "wait 0.2", "key Escape", "press Quit Game", "wait 3");
+		Game.Do("press New Game", "wait 1", "press Normal", "press Start Game", "wait 35", "press Close Help", "wait 0.5",
+			"goto Portal Next Level", "wait 2", "goto Bell Right", "wait 0.2");
+		Assert.Contains("=== scene 4 GothicCastle", Game.Screen());
+		Assert.False(Awake("Kimera"));
+	}
+
 	[Fact]
 	public void DarkKnightsCutsceneThenBattle()
 	{
