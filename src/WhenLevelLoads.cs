@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
@@ -30,9 +29,6 @@ public class WhenLevelLoads : MonoBehaviour {
 	private const int firstGameLevel = 3;
 	private const int lastGameLevel = 8;
 
-	// Cuantos frames tras la carga se buscan objetos creados despues del mensaje
-	private const int framesForLateObjects = 30;
-
 	private Transform thisTransform;
 
 	private bool savedGame = false;
@@ -52,9 +48,6 @@ public class WhenLevelLoads : MonoBehaviour {
 	private int savedDifficulty;
 	private int[] savedInts;
 	private float[] savedFloats;
-
-	// Objetos que ya recibieron OnLevelWasLoaded en la ultima carga
-	private List<Object> objectsAtLoad = new List<Object>();
 
 	void Awake () {
 		thisTransform = transform;
@@ -221,62 +214,12 @@ public class WhenLevelLoads : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Sets up the kept player for the level just loaded. Objects that already exist got the
-	/// level-load message themselves; those created afterwards get the -1 forms in the next frames.
+	/// Sets up the kept player for the level just loaded, before its own OnLevelWasLoaded (the
+	/// controller exists since the main menu).
 	/// </summary>
 	private void prepareLevel () {
-		objectsAtLoad.Clear();
-
 		foreach (PlayerMain player in findAll(typeof(PlayerMain))) {
-			// Antes de su propio OnLevelWasLoaded (el controlador existe desde el menu principal)
 			player.reAssignGameObjects();
-			objectsAtLoad.Add(player);
-		}
-
-		addExisting(typeof(IntroScript));
-		addExisting(typeof(MinimapCamera));
-		addExisting(typeof(MusicController));
-
-		StopCoroutine("checkLateObjects");
-		StartCoroutine("checkLateObjects");
-	}
-
-	private IEnumerator checkLateObjects () {
-		for (int frame = 0; frame < framesForLateObjects; frame++) {
-			yield return null;
-
-			// Jugador creado despues del mensaje
-			foreach (PlayerMain player in findAll(typeof(PlayerMain))) {
-				if (!objectsAtLoad.Contains(player)) {
-					objectsAtLoad.Add(player);
-
-					player.reAssignGameObjects();
-					player.paramsLevel(-1);
-				}
-			}
-
-			sendLateLevelLoaded(typeof(IntroScript));
-			sendLateLevelLoaded(typeof(MinimapCamera));
-			sendLateLevelLoaded(typeof(MusicController));
-		}
-	}
-
-	private void addExisting (System.Type type) {
-		foreach (Object found in findAll(type)) {
-			objectsAtLoad.Add(found);
-		}
-	}
-
-	/// <summary>
-	/// OnLevelWasLoaded(-1): these scripts take -1 as WhenLevelLoads.levelLoaded.
-	/// </summary>
-	private void sendLateLevelLoaded (System.Type type) {
-		foreach (Object found in findAll(type)) {
-			if (!objectsAtLoad.Contains(found)) {
-				objectsAtLoad.Add(found);
-
-				((Component) found).SendMessage("OnLevelWasLoaded", -1, SendMessageOptions.DontRequireReceiver);
-			}
 		}
 	}
 
@@ -299,22 +242,8 @@ public class WhenLevelLoads : MonoBehaviour {
 	/// when the loading screen comes; the level's own objects go with the load anyway.
 	/// </summary>
 	private void markKeptObjects () {
+		// El jugador se conserva con su propio DontDestroyOnLoad
 		addRoot(GameObject.FindGameObjectWithTag("Player"));
-		addRoot(GameObject.FindGameObjectWithTag("MainCamera"));
-		addRoot(GameObject.FindGameObjectWithTag("SpellManager"));
-		addRoot(GameObject.Find("UI Camera"));
-		addRoot(GameObject.Find("Music Manager"));
-		addRoot(GameObject.Find("PauseFunctions"));
-
-		if (GameManager.playerTransform != null) {
-			addRoot(GameManager.playerTransform.gameObject);
-		}
-		if (GameManager.thisTransform != null) {
-			addRoot(GameManager.thisTransform.gameObject);
-		}
-		if (GameManager.spellManagerTransform != null) {
-			addRoot(GameManager.spellManagerTransform.gameObject);
-		}
 
 		// Los joysticks pueden estar desactivados (pauseGame)
 		if (GameManager.joysticks != null) {

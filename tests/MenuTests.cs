@@ -155,7 +155,7 @@ public class MenuTests
 		Game.Do("goto Checkpoint 2", "wait 0.5", "key Escape", "press Quit Game", "wait 3");
 		Assert.Contains("[Continue]", Game.Screen());
 		Assert.Equal(0, GameManager.experience);			// starting values back
-		Assert.Null(GameManager.playerTransform);
+		Assert.True(GameManager.playerTransform == null);	// destroyed: equal to null
 
 		string screen = Game.Do("press Continue", "wait 3") + Game.Screen();
 		Assert.Contains("=== scene 4 GothicCastle", screen);
