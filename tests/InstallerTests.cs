@@ -123,7 +123,7 @@ public class InstallerTests
 		string data = Game.NewData(withAssets: false);
 		Game.Begin(data);
 		// The server's address refuses connections (nothing listens on 127.0.0.2:80): the socket connect fails.
-		PreLoad installer = Object.FindObjectOfType<PreLoad>();
+		PreLoad installer = GameObject.Find("Installer").GetComponent<PreLoad>();
 		typeof(PreLoad).GetField("host", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(installer, "127.0.0.2");
 		Game.Do("press Install");
 		Assert.Contains("Error System.Net.Sockets.SocketException", Game.Screen());

@@ -97,7 +97,7 @@ public class World2Tests
 	public void EachProjectileExplodesWithItsOwnEffect(string spell, string effect)
 	{
 		ToLevel(4);
-		GameManager gm = Object.FindObjectOfType<GameManager>();
+		GameManager gm = GameObject.Find("Game Manager").GetComponent<GameManager>();
 		Transform prefab = spell == "Fireball" ? Player.GetComponent<PlayerMain>().prefabSpell[0]
 			: spell == "Arcane Missile" ? gm.arcaneMissile : spell == "Lightning Ball" ? gm.lightningBall
 			: T("Dark Mage").GetComponent<EnemyAI>().spellPrefab;
@@ -142,7 +142,7 @@ public class World2Tests
 	public void RotatingAxesBreakOnWallsAndEnemiesNotOnThePlayer()
 	{
 		ToLevel(4);
-		Transform axes = Object.FindObjectOfType<GameManager>().rotatingAxes;
+		Transform axes = GameObject.Find("Game Manager").GetComponent<GameManager>().rotatingAxes;
 		Transform shot = Shoot(axes, new Vector3(5, 1.25f, -1), new Vector3(-25, 0, 0));
 		Assert.Contains("SOUND: axe hit", Game.Do("wait 1"));
 		Assert.False(shot.gameObject.activeSelf);
@@ -166,7 +166,7 @@ public class World2Tests
 		Game.Do("wait 6");
 		Assert.False(T("Crystal 1").renderer.enabled);
 		Assert.NotNull(GameObject.Find("Exit Portal"));
-		Assert.True(GameObject.FindWithTag("GameController").GetComponent<WhenLevelLoads>().gameFinished);
+		Assert.True(GameObject.FindGameObjectWithTag("GameController").GetComponent<WhenLevelLoads>().gameFinished);
 
 		Game.Do("goto Exit Portal", "wait 3", "press New Game", "wait 1");
 		string menu = Game.Screen();
@@ -311,7 +311,7 @@ public class World2Tests
 	public void MusicNumbersPlayTheirTrack(int level, int[] numbers, string playing)
 	{
 		ToLevel(level);
-		MusicController music = Object.FindObjectOfType<MusicController>();
+		MusicController music = GameObject.Find("Music Manager").GetComponent<MusicController>();
 		foreach (int n in numbers) music.playMusic(n);
 		Assert.Equal(playing, Playing());
 	}

@@ -144,7 +144,6 @@ public class WorldTests
 		Assert.Equal(1, Count(hit, "SOUND: field force destroyed"));
 		Assert.True(Force().isDestroyed);
 		Assert.False(Find("Field Force Shield").activeSelf);
-		Assert.False(Force().IsInvoking("spawnEnemyMethod"));
 
 		// A destroyed force takes no more hits (no second explosion), and no enemy comes on the next ticks
 		string after = Game.Do("press Attack Button", "wait 0.8", "press Attack Button", "wait 10");
@@ -212,7 +211,8 @@ public class WorldTests
 		Game.Do("goto Field Force", "press Field Force", "wait 1.2", "goto Spear Trap", "wait 12");
 		Assert.True(GameManager.playerTransform.GetComponent<PlayerMain>().imDead);
 		Assert.Equal(1, Active("Field Skeleton 0"));
-		Assert.False(Force().IsInvoking("spawnEnemyMethod"));
+		Game.Do("wait 21");	// two more spawn rates: no enemy comes
+		Assert.Equal(1, Active("Field Skeleton 0"));
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
-// Stand-in for EZ GUI (AutoSpriteControlBase, the base of its controls: label, colour, hiding, input delegates, invoking): only the members the game's scripts call.
+// Stand-in for EZ GUI (AutoSpriteControlBase, the base of its controls: label, colour, hiding, input delegates, invoking):
+// only the members the game's scripts call.
 using System.Reflection;
 using UnityEngine;
 
@@ -13,10 +14,7 @@ public abstract class AutoSpriteControlBase : MonoBehaviour, IUIObject
 	/// <summary>The control's tint (EZ GUI: vertex colour).</summary>
 	public Color color = Color.white;
 
-	/// <summary>The label object, when the control has one; Text then reads and writes it.</summary>
-	public SpriteText spriteText;
-
-	/// <summary>The label text when there is no spriteText.</summary>
+	/// <summary>The label text.</summary>
 	public string text = "";
 
 	/// <summary>The script whose method runs when the control is invoked.</summary>
@@ -40,14 +38,8 @@ public abstract class AutoSpriteControlBase : MonoBehaviour, IUIObject
 
 	public string Text
 	{
-		get { return spriteText != null ? spriteText.Text : text; }
-		set
-		{
-			if (spriteText != null)
-				spriteText.Text = value;
-			else
-				text = value ?? "";
-		}
+		get { return text; }
+		set { text = value ?? ""; }
 	}
 
 	public void SetColor(Color c)
@@ -55,15 +47,13 @@ public abstract class AutoSpriteControlBase : MonoBehaviour, IUIObject
 		color = c;
 	}
 
-	/// <summary>Hides or shows the control (its renderer and its label); a hidden control takes no input.</summary>
+	/// <summary>Hides or shows the control (its renderer); a hidden control takes no input.</summary>
 	public void Hide(bool tf)
 	{
 		m_hidden = tf;
 		Renderer r = GetComponent<Renderer>();
 		if (r != null)
 			r.enabled = !tf;
-		if (spriteText != null)
-			spriteText.Hide(tf);
 	}
 
 	public bool IsHidden()

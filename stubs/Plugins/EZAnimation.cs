@@ -30,8 +30,6 @@ public abstract class EZAnimation
 	internal protected float delay;
 	protected float duration;
 	protected Interpolator interpolator;
-	protected CompletionDelegate startDelegate;
-	protected CompletionDelegate completedDelegate;
 	float elapsed;
 	bool started;
 
@@ -47,15 +45,11 @@ public abstract class EZAnimation
 			dt = -delay;
 			if (!Begin())
 				return false;
-			if (startDelegate != null)
-				startDelegate(this);
 		}
 		elapsed += dt;
 		bool done = elapsed >= duration;
 		if (!Apply(done ? duration : elapsed, done))
 			return false;
-		if (done && completedDelegate != null)
-			completedDelegate(this);
 		return !done;
 	}
 
@@ -85,7 +79,8 @@ public class FadeTextAlpha : EZAnimation
 	float startAlpha;
 	float endAlpha;
 
-	public static FadeTextAlpha Do(SpriteText text, ANIM_MODE mode, Color begin, Color dest, Interpolator interp, float dur, float delay, CompletionDelegate startDel, CompletionDelegate del)
+	public static FadeTextAlpha Do(SpriteText text, ANIM_MODE mode, Color begin, Color dest, Interpolator interp, float dur, float delay,
+		CompletionDelegate startDel, CompletionDelegate del)
 	{
 		FadeTextAlpha anim = new FadeTextAlpha();
 		anim.text = text;
@@ -94,8 +89,6 @@ public class FadeTextAlpha : EZAnimation
 		anim.interpolator = interp;
 		anim.duration = dur;
 		anim.delay = delay;
-		anim.startDelegate = startDel;
-		anim.completedDelegate = del;
 		EZAnimator.Add(anim);
 		return anim;
 	}

@@ -1,4 +1,5 @@
-// Stand-in for EZ GUI (pointer input types: POINTER_INFO, IUIObject, the input and value-changed delegates): only the members the game's scripts call.
+// Stand-in for EZ GUI (pointer input types: POINTER_INFO, IUIObject, the input and value-changed delegates):
+// only the members the game's scripts call.
 using UnityEngine;
 
 /// <summary>One pointer event as EZ GUI hands it to a control and its input delegates.</summary>

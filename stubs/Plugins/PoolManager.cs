@@ -16,8 +16,8 @@ public static class PoolManager
 }
 
 /// <summary>
-/// A pool of instances. Scenes create it (a component with a poolName; with none, the object's
-/// name less "Pool"); it registers itself in PoolManager.Pools on Awake and leaves on destroy.
+/// A pool of instances. Scenes create it (a component with a poolName); it registers itself in
+/// PoolManager.Pools on Awake and leaves on destroy.
 /// Spawn reuses a despawned copy of the prefab or instantiates one (a child of the pool), places
 /// it, activates it and sends OnSpawned; Despawn sends OnDespawned, moves it back under the pool
 /// and deactivates it.
@@ -26,9 +26,6 @@ public class SpawnPool : MonoBehaviour
 {
 	public string poolName = "";
 
-	/// <summary>The prefabs of the pool by name (the host may fill it; Spawn adds new prefabs).</summary>
-	public PrefabsDict prefabs = new PrefabsDict();
-
 	readonly List<Transform> spawned = new List<Transform>();
 	readonly Dictionary<Transform, List<Transform>> despawned = new Dictionary<Transform, List<Transform>>();
 	readonly Dictionary<Transform, Transform> prefabOf = new Dictionary<Transform, Transform>();
@@ -36,8 +33,6 @@ public class SpawnPool : MonoBehaviour
 
 	void Awake()
 	{
-		if (string.IsNullOrEmpty(poolName))
-			poolName = name.Replace("Pool", "").Replace("(Clone)", "").Trim();
 		PoolManager.Pools.Add(this);
 	}
 
@@ -48,9 +43,6 @@ public class SpawnPool : MonoBehaviour
 
 	public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot)
 	{
-		if (!prefabs.ContainsKey(prefab.name))
-			prefabs[prefab.name] = prefab;
-
 		List<Transform> free;
 		if (!despawned.TryGetValue(prefab, out free))
 		{
@@ -174,10 +166,5 @@ namespace PathologicalGames
 			if (pools.TryGetValue(pool.poolName, out current) && (object)current == pool)
 				pools.Remove(pool.poolName);
 		}
-	}
-
-	/// <summary>A pool's prefabs by name.</summary>
-	public class PrefabsDict : Dictionary<string, Transform>
-	{
 	}
 }

@@ -74,15 +74,10 @@ namespace PreviewLabs
 					type = "float";
 					text = ((float)pair.Value).ToString("R", CultureInfo.InvariantCulture);
 				}
-				else if (pair.Value is bool)
+				else
 				{
 					type = "bool";
 					text = (bool)pair.Value ? "True" : "False";
-				}
-				else
-				{
-					type = "string";
-					text = (string)pair.Value;
 				}
 				sb.Append(Escape(pair.Key)).Append('\t').Append(type).Append('\t').Append(Escape(text)).Append('\n');
 			}
@@ -117,9 +112,6 @@ namespace PreviewLabs
 						break;
 					case "bool":
 						values[key] = text == "True";
-						break;
-					default:
-						values[key] = text;
 						break;
 				}
 			}

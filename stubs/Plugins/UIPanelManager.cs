@@ -7,16 +7,10 @@ using UnityEngine;
 /// of the current one (which is deactivated); Dismiss deactivates the current one and leaves
 /// none; CurrentPanel is the panel showing (null when none). Transitions are immediate, so the
 /// Immediate forms do the same. At Start every child panel but the current one is deactivated
-/// (deactivateAllButInitialAtStart), and initialPanel, when named, is brought in.
+/// (EZ GUI's deactivateAllButInitialAtStart).
 /// </summary>
 public class UIPanelManager : MonoBehaviour
 {
-	/// <summary>The panel brought in at Start, if no panel was brought in before.</summary>
-	public string initialPanel = "";
-
-	/// <summary>Deactivate every child panel but the current one at Start.</summary>
-	public bool deactivateAllButInitialAtStart = true;
-
 	[SerializeField]
 	GameObject curPanel;
 
@@ -28,16 +22,11 @@ public class UIPanelManager : MonoBehaviour
 
 	void Start()
 	{
-		if (deactivateAllButInitialAtStart)
+		foreach (Transform child in transform)
 		{
-			foreach (Transform child in transform)
-			{
-				if (child.gameObject != curPanel)
-					child.gameObject.SetActive(false);
-			}
+			if (child.gameObject != curPanel)
+				child.gameObject.SetActive(false);
 		}
-		if (curPanel == null && !string.IsNullOrEmpty(initialPanel))
-			BringIn(initialPanel);
 	}
 
 	public void BringIn(string panelName)

@@ -26,22 +26,13 @@ public class UIScrollList : MonoBehaviour
 		return item;
 	}
 
-	/// <summary>Empties the list; the items are destroyed, or with destroy false just deactivated and let go.</summary>
+	/// <summary>Empties the list; the items are destroyed (the scripts pass destroy true).</summary>
 	public void ClearList(bool destroy)
 	{
 		foreach (UIButton item in items)
 		{
-			if (item == null)
-				continue;
-			if (destroy)
-			{
+			if (item != null)
 				Destroy(item.gameObject);
-			}
-			else
-			{
-				item.gameObject.SetActive(false);
-				item.transform.parent = null;
-			}
 		}
 		items.Clear();
 	}

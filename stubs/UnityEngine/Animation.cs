@@ -7,9 +7,6 @@ namespace UnityEngine
 {
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
-	public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers, BasedOnClipBounds, BasedOnUserBounds }
 
 	public struct Keyframe
 	{
@@ -37,10 +34,12 @@ namespace UnityEngine
 		public float length { get; set; } = 1f;
 		public WrapMode wrapMode { get; set; }
 		// The art the clip moves: here only Transform "localPosition.x|y|z" curves of a child path.
-		internal readonly List<KeyValuePair<string, KeyValuePair<string, AnimationCurve>>> curves = new List<KeyValuePair<string, KeyValuePair<string, AnimationCurve>>>();
+		internal readonly List<KeyValuePair<string, KeyValuePair<string, AnimationCurve>>> curves
+			= new List<KeyValuePair<string, KeyValuePair<string, AnimationCurve>>>();
 		public void SetCurve(string relativePath, System.Type type, string propertyName, AnimationCurve curve)
 		{
-			curves.Add(new KeyValuePair<string, KeyValuePair<string, AnimationCurve>>(relativePath, new KeyValuePair<string, AnimationCurve>(propertyName, curve)));
+			curves.Add(new KeyValuePair<string, KeyValuePair<string, AnimationCurve>>(relativePath,
+				new KeyValuePair<string, AnimationCurve>(propertyName, curve)));
 		}
 
 		internal void Sample(Transform root, float time)
@@ -64,13 +63,16 @@ namespace UnityEngine
 		public bool enabled { get; set; }
 		public int layer { get; set; }
 		public float speed { get; set; } = 1f;
-		public float weight { get; set; }
 		public float time { get; set; }
 		public WrapMode wrapMode { get; set; }
 		public float length { get { return clip.length; } }
 		internal WrapMode Effective
 		{
-			get { return wrapMode != WrapMode.Default ? wrapMode : clip.wrapMode != WrapMode.Default ? clip.wrapMode : owner.wrapMode != WrapMode.Default ? owner.wrapMode : WrapMode.Once; }
+			get
+			{
+				return wrapMode != WrapMode.Default ? wrapMode : clip.wrapMode != WrapMode.Default ? clip.wrapMode
+					: owner.wrapMode != WrapMode.Default ? owner.wrapMode : WrapMode.Once;
+			}
 		}
 	}
 
@@ -108,9 +110,9 @@ namespace UnityEngine
 			AnimationState s = this[name];
 			if (s == null) { Debug.LogError("The animation state " + name + " could not be played because it couldn't be found!"); return false; }
 			foreach (AnimationState o in states)
-				if (o != s && (mode == PlayMode.StopAll || o.layer == s.layer)) { o.enabled = false; o.time = 0; o.weight = 0; }
+				if (o != s && (mode == PlayMode.StopAll || o.layer == s.layer)) { o.enabled = false; o.time = 0; }
 			if (!s.enabled) s.time = 0;
-			s.enabled = true; s.weight = 1;
+			s.enabled = true;
 			return true;
 		}
 		public void CrossFade(string name) { CrossFade(name, 0.3f, PlayMode.StopSameLayer); }
@@ -130,7 +132,7 @@ namespace UnityEngine
 				bool loops = w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever;
 				s.clip.Sample(transform, loops ? Mathf.Repeat(s.time, s.length) : Mathf.Clamp(s.time, 0, s.length));
 				if (loops) continue;
-				if (s.speed >= 0 ? s.time >= s.length : s.time <= 0) { s.enabled = false; s.time = 0; s.weight = 0; }
+				if (s.speed >= 0 ? s.time >= s.length : s.time <= 0) { s.enabled = false; s.time = 0; }
 			}
 		}
 	}

@@ -6,8 +6,6 @@ namespace UnityEngine
 		public float length { get; set; } = 1f;
 	}
 
-	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
-
 	public class AudioSource : Behaviour
 	{
 		bool playing, paused, autoPlayed;

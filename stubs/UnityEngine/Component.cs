@@ -17,10 +17,16 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : Component { return engineGameObject.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() where T : Component { return engineGameObject.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return engineGameObject.GetComponentsInChildren<T>(includeInactive); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
+		{
+			return engineGameObject.GetComponentsInChildren<T>(includeInactive);
+		}
 		public T[] GetComponentsInChildren<T>() where T : Component { return engineGameObject.GetComponentsInChildren<T>(false); }
 
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { engineGameObject.SendMessage(methodName, value, options); }
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			engineGameObject.SendMessage(methodName, value, options);
+		}
 
 		public Renderer renderer { get { return engineGameObject.renderer; } }
 		public Animation animation { get { return engineGameObject.animation; } }
@@ -60,7 +66,6 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time) { Scheduler.AddInvoke(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Scheduler.AddInvoke(this, methodName, time, repeatRate); }
 		public void CancelInvoke() { Scheduler.CancelInvoke(this, null); }
-		public bool IsInvoking(string methodName) { return Scheduler.IsInvoking(this, methodName); }
 	}
 
 	// Methods found by name on a component's class or its bases, public or not (cached per type+name).

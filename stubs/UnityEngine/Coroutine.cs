@@ -12,14 +12,13 @@ namespace UnityEngine
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
 		internal string methodName;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-		internal bool done, stopped, atEndOfFrame;
+		internal bool done, stopped;
 		internal int resumeFrame;
 		internal float resumeTime;
 		internal object waitingOn;
@@ -38,9 +37,14 @@ namespace UnityEngine
 		{
 			var co = new Coroutine { owner = owner, methodName = name };
 			co.stack.Push(routine);
-			if (!owner.gameObject.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!"); co.done = true; return co; }
+			if (!owner.gameObject.activeInHierarchy)
+			{
+				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
+				co.done = true;
+				return co;
+			}
 			routines.Add(co);
-			Advance(co, false);
+			Advance(co);
 			return co;
 		}
 
@@ -56,7 +60,7 @@ namespace UnityEngine
 		}
 
 		// Steps the coroutine until it yields something to wait on (or ends).
-		static void Advance(Coroutine co, bool endOfFrame)
+		static void Advance(Coroutine co)
 		{
 			while (true)
 			{
@@ -74,11 +78,10 @@ namespace UnityEngine
 					continue;
 				}
 				object y = top.Current;
-				co.waitingOn = null; co.atEndOfFrame = false;
+				co.waitingOn = null;
 				co.resumeFrame = Time.frameCount + 1; co.resumeTime = 0;
 				if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
 				if (y is WaitForSeconds w) co.resumeTime = Time.time + w.seconds;
-				else if (y is WaitForEndOfFrame) { co.atEndOfFrame = true; co.resumeFrame = endOfFrame ? Time.frameCount + 1 : Time.frameCount; }
 				else if (y is Coroutine || y is WWW || y is AsyncOperation) { co.waitingOn = y; if (Ready(y)) co.resumeFrame = Time.frameCount + 1; }
 				return;
 			}
@@ -95,15 +98,15 @@ namespace UnityEngine
 			return true;
 		}
 
-		// Resumes every coroutine whose wait is over (endOfFrame: those waiting for WaitForEndOfFrame).
-		internal static void Tick(bool endOfFrame)
+		// Resumes every coroutine whose wait is over.
+		internal static void Tick()
 		{
 			foreach (Coroutine co in routines.ToArray())
 			{
 				if (!Alive(co)) { co.done = true; continue; }
-				if (co.atEndOfFrame != endOfFrame || Time.frameCount < co.resumeFrame || Time.time < co.resumeTime) continue;
+				if (Time.frameCount < co.resumeFrame || Time.time < co.resumeTime) continue;
 				if (co.waitingOn != null && !Ready(co.waitingOn)) continue;
-				Advance(co, endOfFrame);
+				Advance(co);
 			}
 			routines.RemoveAll(c => c.done || !Alive(c));
 		}
@@ -116,10 +119,6 @@ namespace UnityEngine
 		{
 			foreach (Timer t in timers) if (t.owner == (object)owner && (method == null || t.method == method)) t.cancelled = true;
 			timers.RemoveAll(t => t.cancelled);
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return timers.Any(t => !t.cancelled && t.owner == (object)owner && (method == null || t.method == method));
 		}
 
 		// Invokes fire on disabled components and inactive objects too (as in Unity), not on destroyed ones.

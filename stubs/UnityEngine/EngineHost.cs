@@ -60,10 +60,9 @@ namespace UnityEngine
 					foreach (Component c in go.components.ToArray())
 						if (!c.destroyed && (!(c is Behaviour b) || b.enabled)) Safe(() => c.EngineUpdate(Time.deltaTime));
 			Scheduler.TickInvokes();
-			Scheduler.Tick(false);
+			Scheduler.Tick();
 			foreach (MonoBehaviour mb in LiveBehaviours()) if (mb.engineLive && mb.engineStarted && !mb.destroyed) Call(mb, "LateUpdate");
 			Renderer.UpdateVisibility();
-			Scheduler.Tick(true);
 			foreach (Doomed d in doomed.ToArray())
 				if (Time.time >= d.time) { doomed.Remove(d); DestroyNow(d.obj); }
 			if (pendingLevel >= 0) DoLoad();
@@ -98,7 +97,7 @@ namespace UnityEngine
 		static string persistentPath;
 		public static string PersistentDataPath
 		{
-			get { return persistentPath ?? (persistentPath = Path.Combine(Path.GetTempPath(), "everland-data")); }
+			get { return persistentPath ?? (persistentPath = Path.Combine(Path.GetTempPath(), "game-data")); }
 			set { persistentPath = value; }
 		}
 		static SystemLanguage? language;
@@ -224,7 +223,11 @@ namespace UnityEngine
 		internal static AsyncOperation RequestLoad(int index, string name)
 		{
 			if (name != null) index = scenes.Where(s => s.Value.name == name).Select(s => s.Key).DefaultIfEmpty(-1).First();
-			if (!scenes.ContainsKey(index)) { Debug.LogError("Level '" + (name ?? index.ToString()) + "' couldn't be loaded because it is not registered"); return null; }
+			if (!scenes.ContainsKey(index))
+			{
+				Debug.LogError("Level '" + (name ?? index.ToString()) + "' couldn't be loaded because it is not registered");
+				return null;
+			}
 			pendingLevel = index;
 			pendingOperation = new AsyncOperation();
 			return pendingOperation;

@@ -50,8 +50,7 @@ namespace UnityEngine
 		{
 			if (addRequired)
 				foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-					foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-						if (t != null && GetComponent(t) == null) AddComponent(t);
+					if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.engineGameObject = this;
 			components.Add(c);
@@ -78,7 +77,10 @@ namespace UnityEngine
 			Collect(this, type, includeInactive, list);
 			return list.ToArray();
 		}
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
+		{
+			return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
+		}
 		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
 		static void Collect(GameObject go, Type type, bool includeInactive, List<Component> list)
 		{
@@ -99,29 +101,15 @@ namespace UnityEngine
 			foreach (Component c in components.ToArray()) if (!c.destroyed) Messages.Call(c, methodName, value);
 		}
 
-		// Finders see active scene objects only. Find takes a name or a "a/b" path ("/a/b" from a root).
+		// Finders see active scene objects only.
 		public static GameObject Find(string name)
 		{
-			if (name.Contains("/"))
-			{
-				string[] parts = name.TrimStart('/').Split('/');
-				foreach (GameObject go in EngineHost.Live())
-				{
-					if (go.name != parts[0] || (name.StartsWith("/") && go.transform.parent != null)) continue;
-					Transform t = go.transform.Find(string.Join("/", parts.Skip(1)));
-					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-				}
-				return null;
-			}
 			return EngineHost.Live().FirstOrDefault(go => go.name == name && go.activeInHierarchy);
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			return EngineHost.Live().Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
 		}
 	}
-
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 }

@@ -4,35 +4,26 @@ using System.IO;
 
 namespace UnityEngine
 {
-	// No navmesh: the agent goes straight at its destination at speed, turning to face where it goes.
+	// No navmesh: the agent goes straight at its destination at Unity's default speed (3.5), facing where it goes.
 	public class NavMeshAgent : Behaviour
 	{
-		bool stopped;
+		const float speed = 3.5f;
+		bool hasPath, stopped;
 		Vector3 destinationValue;
-		public float speed { get; set; } = 3.5f;
-		public float angularSpeed { get; set; } = 120f;
-		public float stoppingDistance { get; set; }
-		public bool updatePosition { get; set; } = true;
-		public bool updateRotation { get; set; } = true;
-		public bool hasPath { get; private set; }
-		public Vector3 velocity { get; private set; }
 
 		public bool SetDestination(Vector3 target) { destinationValue = target; hasPath = true; stopped = false; return true; }
-		public void Stop() { stopped = true; velocity = Vector3.zero; }
+		public void Stop() { stopped = true; }
 
 		internal override void EngineUpdate(float dt)
 		{
-			velocity = Vector3.zero;
 			if (!hasPath || stopped || dt <= 0) return;
 			Vector3 to = destinationValue - transform.position;
 			float dist = to.magnitude;
-			if (dist <= Math.Max(stoppingDistance, 1e-3f)) return;
-			float step = Math.Min(speed * dt, dist - stoppingDistance);
+			if (dist <= 1e-3f) return;
 			Vector3 dir = to / dist;
-			velocity = dir * speed;
-			if (updatePosition) transform.position += dir * step;
+			transform.position += dir * Math.Min(speed * dt, dist);
 			var flat = new Vector3(dir.x, 0, dir.z);
-			if (updateRotation && flat.sqrMagnitude > 1e-6f) transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(flat), angularSpeed * dt);
+			if (flat.sqrMagnitude > 1e-6f) transform.rotation = Quaternion.LookRotation(flat);
 		}
 	}
 
@@ -42,7 +33,10 @@ namespace UnityEngine
 	{
 		protected readonly string className;
 		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
-		public virtual T CallStatic<T>(string methodName, params object[] args) { throw new AndroidJavaException("java.lang.NoSuchMethodError: " + className + "." + methodName); }
+		public virtual T CallStatic<T>(string methodName, params object[] args)
+		{
+			throw new AndroidJavaException("java.lang.NoSuchMethodError: " + className + "." + methodName);
+		}
 		public void Dispose() { }
 	}
 

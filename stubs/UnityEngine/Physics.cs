@@ -37,7 +37,12 @@ namespace UnityEngine
 		public float radius { get; set; } = 0.5f;
 		public override Bounds bounds
 		{
-			get { Vector3 s = transform.lossyScale; float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); return new Bounds(transform.TransformPoint(center), Vector3.one * 2f * r); }
+			get
+			{
+				Vector3 s = transform.lossyScale;
+				float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
+				return new Bounds(transform.TransformPoint(center), Vector3.one * 2f * r);
+			}
 		}
 	}
 	// Its mesh is not modelled: a box of `size` (set by the host, 1 by default) around the transform.
@@ -52,22 +57,11 @@ namespace UnityEngine
 		bool sleeping;
 		Vector3 velocityValue;
 		public Vector3 velocity { get { return velocityValue; } set { velocityValue = value; sleeping = false; } }
-		public Vector3 angularVelocity { get; set; }
 		public bool isKinematic { get; set; }
 		public bool useGravity { get; set; } = true;
-		public float mass { get; set; } = 1f;
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-		{
-			float dt = Time.fixedDeltaTime;
-			switch (mode)
-			{
-				case ForceMode.Force: velocity += force * dt / mass; break;
-				case ForceMode.Acceleration: velocity += force * dt; break;
-				case ForceMode.Impulse: velocity += force / mass; break;
-				default: velocity += force; break;
-			}
-		}
-		public void Sleep() { velocityValue = Vector3.zero; angularVelocity = Vector3.zero; sleeping = true; }
+		// ForceMode.VelocityChange, the only mode the scripts use.
+		public void AddForce(Vector3 force, ForceMode mode) { velocity += force; }
+		public void Sleep() { velocityValue = Vector3.zero; sleeping = true; }
 		// Moved by its velocity only (no gravity or contact response in this stand-in).
 		internal void Integrate(float dt) { if (!isKinematic && !sleeping) transform.position += velocityValue * dt; }
 	}
@@ -81,7 +75,6 @@ namespace UnityEngine
 		public Vector3 center { get; set; }
 		public float stepOffset { get; set; } = 0.3f;
 		public bool isGrounded { get; private set; }
-		public Vector3 velocity { get; private set; }
 		public CollisionFlags collisionFlags { get; private set; }
 		float fallSpeed;
 
@@ -121,10 +114,10 @@ namespace UnityEngine
 				}
 			}
 			isGrounded = (collisionFlags & CollisionFlags.Below) != 0;
-			velocity = Time.deltaTime > 0 ? (t.position - start) / Time.deltaTime : Vector3.zero;
 			foreach (var h in hits)
 			{
-				var hit = new ControllerColliderHit { controller = this, collider = h.Item1, point = h.Item2, normal = h.Item3, moveDirection = motion.normalized, moveLength = motion.magnitude };
+				var hit = new ControllerColliderHit { controller = this, collider = h.Item1, point = h.Item2, normal = h.Item3,
+					moveDirection = motion.normalized, moveLength = motion.magnitude };
 				gameObject.SendMessage("OnControllerColliderHit", hit, SendMessageOptions.DontRequireReceiver);
 			}
 			return collisionFlags;
@@ -154,16 +147,12 @@ namespace UnityEngine
 	public struct ContactPoint
 	{
 		public Vector3 point { get; internal set; }
-		public Vector3 normal { get; internal set; }
-		public Collider thisCollider { get; internal set; }
-		public Collider otherCollider { get; internal set; }
 	}
 
 	public class Collision
 	{
 		public Collider collider { get; internal set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Vector3 relativeVelocity { get; internal set; }
 		public ContactPoint[] contacts { get; internal set; }
 	}
 
@@ -220,16 +209,13 @@ namespace UnityEngine
 			{
 				bool stay = contacts.ContainsKey(pair.Key);
 				if (pair.Value) Trigger(pair.Key.Item1, pair.Key.Item2, stay ? "OnTriggerStay" : "OnTriggerEnter");
-				else Collide(pair.Key.Item1, pair.Key.Item2, stay ? "OnCollisionStay" : "OnCollisionEnter");
+				else if (!stay) Collide(pair.Key.Item1, pair.Key.Item2);
 			}
 			// As in Unity 4, no exit message when a side was destroyed, deactivated or its collider disabled.
 			var current = new HashSet<Collider>(all);
 			foreach (var pair in contacts)
-				if (!now.ContainsKey(pair.Key) && current.Contains(pair.Key.Item1) && current.Contains(pair.Key.Item2))
-				{
-					if (pair.Value) Trigger(pair.Key.Item1, pair.Key.Item2, "OnTriggerExit");
-					else Collide(pair.Key.Item1, pair.Key.Item2, "OnCollisionExit");
-				}
+				if (pair.Value && !now.ContainsKey(pair.Key) && current.Contains(pair.Key.Item1) && current.Contains(pair.Key.Item2))
+					Trigger(pair.Key.Item1, pair.Key.Item2, "OnTriggerExit");
 			contacts = now;
 		}
 
@@ -241,20 +227,17 @@ namespace UnityEngine
 			if (a.destroyed || b.destroyed) return;
 			EngineHost.Safe(() => b.gameObject.SendMessage(message, a, SendMessageOptions.DontRequireReceiver));
 		}
-		static void Collide(Collider a, Collider b, string message)
+		static void Collide(Collider a, Collider b)
 		{
 			if (a.destroyed || b.destroyed) return;
-			Vector3 va = a.attachedRigidbody != null ? a.attachedRigidbody.velocity : (a as CharacterController)?.velocity ?? Vector3.zero;
-			Vector3 vb = b.attachedRigidbody != null ? b.attachedRigidbody.velocity : (b as CharacterController)?.velocity ?? Vector3.zero;
 			Vector3 pa = b.bounds.ClosestPoint(a.bounds.center), pb = a.bounds.ClosestPoint(b.bounds.center);
-			EngineHost.Safe(() => a.gameObject.SendMessage(message, MakeCollision(b, a, (pa + pb) * 0.5f, va - vb), SendMessageOptions.DontRequireReceiver));
+			EngineHost.Safe(() => a.gameObject.SendMessage("OnCollisionEnter", MakeCollision(b, (pa + pb) * 0.5f), SendMessageOptions.DontRequireReceiver));
 			if (a.destroyed || b.destroyed) return;
-			EngineHost.Safe(() => b.gameObject.SendMessage(message, MakeCollision(a, b, (pa + pb) * 0.5f, vb - va), SendMessageOptions.DontRequireReceiver));
+			EngineHost.Safe(() => b.gameObject.SendMessage("OnCollisionEnter", MakeCollision(a, (pa + pb) * 0.5f), SendMessageOptions.DontRequireReceiver));
 		}
-		static Collision MakeCollision(Collider other, Collider self, Vector3 point, Vector3 relative)
+		static Collision MakeCollision(Collider other, Vector3 point)
 		{
-			Vector3 n = (self.bounds.center - other.bounds.center).normalized;
-			return new Collision { collider = other, relativeVelocity = relative, contacts = new[] { new ContactPoint { point = point, normal = n, thisCollider = self, otherCollider = other } } };
+			return new Collision { collider = other, contacts = new[] { new ContactPoint { point = point } } };
 		}
 
 		internal static bool RaycastCollider(Collider c, Ray ray, float maxDistance, out RaycastHit hit)
@@ -285,7 +268,8 @@ namespace UnityEngine
 			hitInfo = hits.FirstOrDefault();
 			return hits.Length > 0;
 		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity,
+			int layerMask = DefaultRaycastLayers)
 		{
 			return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
 		}
@@ -294,6 +278,9 @@ namespace UnityEngine
 		{
 			return AllColliders().Where(c => InMask(c, layerMask) && c.bounds.SqrDistance(position) <= radius * radius).ToArray();
 		}
-		public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers) { return OverlapSphere(position, radius, layerMask).Length > 0; }
+		public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers)
+		{
+			return OverlapSphere(position, radius, layerMask).Length > 0;
+		}
 	}
 }

@@ -10,9 +10,6 @@ namespace UnityEngine
 		public virtual int width { get; set; } = 64;
 		public virtual int height { get; set; } = 64;
 	}
-	public enum TextureWrapMode { Repeat, Clamp }
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
 	public class Texture2D : Texture
 	{
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
@@ -29,27 +26,21 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		public Material(Shader shader) { this.shader = shader; colors["_Color"] = Color.white; }
 		public Material(Material source) : this(source.shader) { CopyPropertiesFromMaterial(source); name = source.name; }
 		public Material() : this((Shader)null) { }
 		public Shader shader { get; set; }
-		public int renderQueue { get; set; } = 2000;
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get; set; }
-		public Vector2 mainTextureScale { get; set; } = Vector2.one;
 		public void SetTexture(string prop, Texture t) { textures[prop] = t; }
 		public Texture GetTexture(string prop) { return textures.TryGetValue(prop, out var t) ? t : null; }
 		public void CopyPropertiesFromMaterial(Material m)
 		{
 			foreach (var p in m.textures) textures[p.Key] = p.Value;
 			foreach (var p in m.colors) colors[p.Key] = p.Value;
-			foreach (var p in m.floats) floats[p.Key] = p.Value;
-			mainTextureOffset = m.mainTextureOffset; mainTextureScale = m.mainTextureScale; renderQueue = m.renderQueue;
+			mainTextureOffset = m.mainTextureOffset;
 		}
 	}
-
-	public class Mesh : Object { public Bounds bounds { get; set; } = new Bounds(Vector3.zero, Vector3.one); }
 
 	// Visible while enabled, active and some enabled camera is within its far clip (or layer cull) distance.
 	public class Renderer : Component
@@ -61,7 +52,11 @@ namespace UnityEngine
 		public bool isVisible { get; private set; }
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 
-		public Material sharedMaterial { get { return shared.Length > 0 ? shared[0] : null; } set { if (shared.Length == 0) shared = new Material[1]; shared[0] = value; } }
+		public Material sharedMaterial
+		{
+			get { return shared.Length > 0 ? shared[0] : null; }
+			set { if (shared.Length == 0) shared = new Material[1]; shared[0] = value; }
+		}
 		// Like Unity, the first use of material(s) gives this renderer its own copies.
 		public Material material
 		{
@@ -81,7 +76,8 @@ namespace UnityEngine
 			foreach (GameObject go in EngineHost.Live())
 				foreach (Renderer r in go.GetComponents<Renderer>())
 				{
-					bool visible = r.enabledValue && go.activeInHierarchy && cams.Any(c => r.bounds.SqrDistance(c.transform.position) <= c.CullDistance(go.layer) * c.CullDistance(go.layer));
+					bool visible = r.enabledValue && go.activeInHierarchy
+						&& cams.Any(c => r.bounds.SqrDistance(c.transform.position) <= c.CullDistance(go.layer) * c.CullDistance(go.layer));
 					if (visible == r.isVisible) continue;
 					r.isVisible = visible;
 					EngineHost.Safe(() => go.SendMessage(visible ? "OnBecameVisible" : "OnBecameInvisible", null, SendMessageOptions.DontRequireReceiver));
@@ -89,10 +85,9 @@ namespace UnityEngine
 		}
 	}
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } }
+	public class SkinnedMeshRenderer : Renderer { }
 	public class ParticleRenderer : Renderer { }
 
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 	public class Camera : Behaviour
 	{
 		public float fieldOfView { get; set; } = 60f;
@@ -104,19 +99,26 @@ namespace UnityEngine
 		public RenderTexture targetTexture { get; set; }
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 		public float[] layerCullDistances { get; set; } = new float[32];
-		public int renderCount { get; private set; }
 		public float pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width * rect.width; } }
 		public float pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height * rect.height; } }
 		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, pixelWidth, pixelHeight); } }
 		public float aspect { get { return pixelHeight == 0 ? 1 : pixelWidth / pixelHeight; } }
-		public void Render() { renderCount++; }
+		public void Render() { }
 		// A layer's cull distance when set (non-zero), else the far clip plane.
-		internal float CullDistance(int layer) { float d = layerCullDistances != null && layer < layerCullDistances.Length ? layerCullDistances[layer] : 0; return d > 0 ? Math.Min(d, farClipPlane) : farClipPlane; }
+		internal float CullDistance(int layer)
+		{
+			float d = layerCullDistances != null && layer < layerCullDistances.Length ? layerCullDistances[layer] : 0;
+			return d > 0 ? Math.Min(d, farClipPlane) : farClipPlane;
+		}
 
 		// Enabled cameras on active objects, by depth.
 		public static Camera[] allCameras
 		{
-			get { return EngineHost.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Camera>()).Where(c => c.enabled).OrderBy(c => c.depth).ToArray(); }
+			get
+			{
+				return EngineHost.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Camera>()).Where(c => c.enabled)
+					.OrderBy(c => c.depth).ToArray();
+			}
 		}
 		public static Camera main { get { return allCameras.FirstOrDefault(c => c.gameObject.tag == "MainCamera"); } }
 
@@ -149,8 +151,6 @@ namespace UnityEngine
 			return new Rect(p.x * Screen.width - w * 0.5f + i.x, p.y * Screen.height - h * 0.5f + i.y, w + i.width, h + i.height);
 		}
 	}
-
-	public enum LightType { Spot, Directional, Point }
 
 	// Legacy particles: emit switches continuous emission.
 	public class ParticleEmitter : Component

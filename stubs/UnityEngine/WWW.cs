@@ -1,8 +1,6 @@
 // Stand-in for Unity 4's UnityEngine: WWW (http:// fetched for real, file:// read from disk) and AssetBundle
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Text;
 
@@ -16,7 +14,6 @@ namespace UnityEngine
 		public byte[] bytes { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get; private set; }
-		public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
 
 		public WWW(string url)
 		{
@@ -39,7 +36,6 @@ namespace UnityEngine
 					{
 						stream.CopyTo(memory);
 						bytes = memory.ToArray();
-						foreach (string key in response.Headers.AllKeys) responseHeaders[key.ToUpperInvariant()] = response.Headers[key];
 					}
 				}
 			}
