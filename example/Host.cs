@@ -236,7 +236,8 @@ public static class Host
 		if (GameManager.playerTransform != null)
 		{
 			Transform marker = GameManager.playerTransform.Find("targetSpell");
-			b.AppendLine(string.Format(CultureInfo.InvariantCulture, "player: health {0:0}/{1:0} mana {2:0}/{3:0} level {4} experience {5} at ({6:0.0}, {7:0.0}, {8:0.0})",
+			b.AppendLine(string.Format(CultureInfo.InvariantCulture,
+				"player: health {0:0}/{1:0} mana {2:0}/{3:0} level {4} experience {5} at ({6:0.0}, {7:0.0}, {8:0.0})",
 				GameManager.health, GameManager.maxHealth, GameManager.mana, GameManager.maxMana, GameManager.playerLevel, GameManager.experience,
 				GameManager.playerTransform.position.x, GameManager.playerTransform.position.y, GameManager.playerTransform.position.z)
 				+ (marker != null && marker.renderer.enabled ? ", target marker shown" : ""));

@@ -71,7 +71,8 @@ static class Kept
 			"runAttack3", "takingHit", "staffBlock", "magicLightSpell", "magicShootStright", "drinkingPotion", "spellCast1",
 			"spellCast2", "spellCast3", "spellCast4", "fireballSpell", "staffEarthquakeSpell", "buffSpell1", "buffSpell2",
 			"magicHelixSpell", "die1", "die2", "dodgeToLeft", "dodgeToRight", "duckBelowSwing", "falling", "combatMode1");
-		Make.Swing(p.GetComponent<Animation>(), "Staff", 0.6f, 2f, "attack1", "attack2", "attack3", "runAttack1", "runAttack2", "runAttack3", "magicHelixSpell");
+		Make.Swing(p.GetComponent<Animation>(), "Staff", 0.6f, 2f, "attack1", "attack2", "attack3",
+			"runAttack1", "runAttack2", "runAttack3", "magicHelixSpell");
 		p.AddComponent<MyHealth>();
 		PlayerMain pm = p.AddComponent<PlayerMain>();
 
@@ -109,7 +110,8 @@ static class Kept
 
 		pm.prefabLevelUp = Fx("Level Up Effect");
 		pm.levelUpSFX = Make.Clip("level up");
-		pm.experienceLevels = new int[] { 100, 250, 450, 700, 1000, 1400, 1900, 2500, 3200, 4000, 5000, 6200, 7600, 9200, 11000, 13000, 15500, 18500, 22000 };
+		pm.experienceLevels = new int[] { 100, 250, 450, 700, 1000, 1400, 1900, 2500, 3200, 4000,
+			5000, 6200, 7600, 9200, 11000, 13000, 15500, 18500, 22000 };
 		pm.ancientPowerGroundEffect = Fx("Ancient Power Ground");
 		pm.prefabAncientPower = Emitters("Ancient Power", 7);
 		pm.SFXGetHit = Clips("get hit ", 3);
@@ -382,7 +384,8 @@ static class Kept
 		stats.buttonsTranslate = new UIButton[] { stats.statButton[0], stats.statButton[1], stats.statButton[2], stats.statButton[3],
 			stats.statButton[4], stats.statButton[5], stats.statButton[6], stats.statButton[7] };
 		stats.buttonsTranslation = new[] { "Fuerza", "Defensa", "Destreza", "Fe", "Piromancia", "Nigromancia", "Sagrada", "Rayo" };
-		stats.spriteTranslate = new[] { GameObject.Find("Physic Points Label").GetComponent<SpriteText>(), GameObject.Find("Magic Points Label").GetComponent<SpriteText>() };
+		stats.spriteTranslate = new[] { GameObject.Find("Physic Points Label").GetComponent<SpriteText>(),
+			GameObject.Find("Magic Points Label").GetComponent<SpriteText>() };
 		stats.spriteTranslation = new[] { "Puntos de habilidad", "Puntos de magia" };
 		stats.helpTitleEng = new[] { "Strength", "Defense", "Dexterity", "Faith" };
 		stats.helpTitleSpa = new[] { "Fuerza", "Defensa", "Destreza", "Fe" };
@@ -431,7 +434,8 @@ static class Kept
 		book.spellTitleEng = new[] { "Fireball", "Holy strike", "Lightning", "Heal", "Shield", "Tornado", "Magma", "Teleport",
 			"Ice storm", "Arcane missile", "Lightning ball", "Zombie arms", "Green shield", "Rotating axes", "Greater heal", "Fire storm", "Spell book" };
 		book.spellTitleSpa = new[] { "Bola de fuego", "Golpe sagrado", "Rayo", "Curar", "Escudo", "Tornado", "Magma", "Teletransporte",
-			"Tormenta de hielo", "Misil arcano", "Bola de rayos", "Brazos zombi", "Escudo verde", "Hachas giratorias", "Gran curación", "Tormenta de fuego", "Libro de hechizos" };
+			"Tormenta de hielo", "Misil arcano", "Bola de rayos", "Brazos zombi", "Escudo verde", "Hachas giratorias", "Gran curación",
+			"Tormenta de fuego", "Libro de hechizos" };
 		book.spellDescEng = new[] { "Throws a ball of fire.", "Strikes the target with holy light.", "Calls a lightning bolt on the target.",
 			"Restores some health.", "Surrounds you with a shield that absorbs damage.", "Sends a tornado forward.", "Raises magma under the target.",
 			"Teleports you to the marker.", "Freezes the ground at the target.", "Shoots an arcane missile.", "Shoots a ball of lightning.",

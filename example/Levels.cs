@@ -453,8 +453,10 @@ public static class Levels
 		GameObject magePortrait = Portrait("Dark Mage Portrait");
 		DialogManager mageDialog = Dialog("Dark Mage Dialog", 2, storyPanels, storyText,
 			new[] { magePortrait, heroPortrait, magePortrait },
-			new[] { "Dark mage: So the order sends a child. How sad.", "Hero: Where are the people of the mines?", "Dark mage: Come and find them... in the dark!" },
-			new[] { "Mago oscuro: Así que la orden envía a un niño. Qué pena.", "Héroe: ¿Dónde está la gente de las minas?", "Mago oscuro: Ven a buscarlos... ¡en la oscuridad!" });
+			new[] { "Dark mage: So the order sends a child. How sad.", "Hero: Where are the people of the mines?",
+				"Dark mage: Come and find them... in the dark!" },
+			new[] { "Mago oscuro: Así que la orden envía a un niño. Qué pena.", "Héroe: ¿Dónde está la gente de las minas?",
+				"Mago oscuro: Ven a buscarlos... ¡en la oscuridad!" });
 		mageDialog.triggerActivateDarkMage = Make.Obj("Dark Mage Activator", mage.transform).AddComponent<activateDarkmage>();
 		mageDialog.triggerActivateDarkMage.darkMage = mage;
 		GameObject mageTrigger = Make.Obj("Dark Mage Trigger", null, new Vector3(-60, 1, 65));
@@ -476,8 +478,10 @@ public static class Levels
 		GameObject knightPortrait = Portrait("Dark Knight Portrait");
 		DialogManager knightDialog = Dialog("Dark Knight Dialog", 1, storyPanels, storyText,
 			new[] { knightPortrait, heroPortrait, knightPortrait },
-			new[] { "Dark knight: Nobody passes through my hall, wizard.", "Hero: Then I will break it down, stone by stone.", "Dark knight: Brave words... Let us see your staff!" },
-			new[] { "Caballero oscuro: Nadie cruza mi salón, mago.", "Héroe: Entonces lo derribaré, piedra a piedra.", "Caballero oscuro: Valientes palabras... ¡Veamos tu bastón!" });
+			new[] { "Dark knight: Nobody passes through my hall, wizard.", "Hero: Then I will break it down, stone by stone.",
+				"Dark knight: Brave words... Let us see your staff!" },
+			new[] { "Caballero oscuro: Nadie cruza mi salón, mago.", "Héroe: Entonces lo derribaré, piedra a piedra.",
+				"Caballero oscuro: Valientes palabras... ¡Veamos tu bastón!" });
 		knightDialog.triggerDarkKnight = tk;
 		CutScene knightScene = Make.Obj("Dark Knight CutScene").AddComponent<CutScene>();
 		knightScene.dialogManager = knightDialog;

@@ -53,7 +53,8 @@ static class Make
 	{
 		Animation a = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();
 		foreach (string n in names)
-			EngineHost.AddClip(a, n, 1f, (n.StartsWith("idle") || n.StartsWith("run") || n.StartsWith("walk")) && !n.Contains("ttack") ? WrapMode.Loop : WrapMode.Once);
+			EngineHost.AddClip(a, n, 1f,
+				(n.StartsWith("idle") || n.StartsWith("run") || n.StartsWith("walk")) && !n.Contains("ttack") ? WrapMode.Loop : WrapMode.Once);
 		return a;
 	}
 

@@ -1,5 +1,6 @@
 // Starts the game the way the phone does: scene 0, then one command a line from standard input.
-//   mono example/bin/Debug/net48/Example.exe [--data DIR] [--boot] [--screen WxH] [--compression tegra|powervr|adreno|generic] < example/main-path.txt
+//   mono example/bin/Debug/net48/Example.exe [--data DIR] [--boot] [--screen WxH]
+//     [--compression tegra|powervr|adreno|generic] < example/main-path.txt
 using System;
 using UnityEngine;
 
@@ -21,7 +22,8 @@ static class Program
 				string[] wh = args[++i].Split('x');
 				EngineHost.SetScreen(int.Parse(wh[0]), int.Parse(wh[1]));
 			}
-			else if (args[i] == "--compression" && i + 1 < args.Length) compression = (PreLoad.typeCompression)Enum.Parse(typeof(PreLoad.typeCompression), args[++i]);
+			else if (args[i] == "--compression" && i + 1 < args.Length)
+				compression = (PreLoad.typeCompression)Enum.Parse(typeof(PreLoad.typeCompression), args[++i]);
 		}
 		Host.Init(data, boot, compression);
 		Host.Start();

@@ -157,7 +157,8 @@ static class Scenes
 			"Dificultad estándar.\n\n- Recompensa:\n\tDesbloquea el modo Difícil",
 			"Modo difícil. Enemigos más duros. Más daño de trampas y caídas.\n\n- Recompensa:\n\tDesbloquea el modo Hardcore",
 			"Modo hardcore. Las trampas matan al instante. Enemigos más duros y más daño de caídas.\n\n- Recompensa:\n\tDesbloquea el modo Heroico",
-			"Modo heroico. Una vida en todo el juego: si mueres, empiezas de nuevo. Sin partida guardada. Trampas y caídas matan al instante. Más enemigos, más rápidos y muy duros." };
+			"Modo heroico. Una vida en todo el juego: si mueres, empiezas de nuevo. Sin partida guardada. Trampas y caídas matan al instante. "
+				+ "Más enemigos, más rápidos y muy duros." };
 
 		Make.Text("Fade", m.panelManager.transform.Find("Fade"));
 
