@@ -161,12 +161,12 @@ public static class Levels
 		introScript.background = Make.Button("Intro Background", panelIntro, null, null);
 		Make.Button("Intro Touch", panelIntro, introScript, "closeIntro").GetComponent<BoxCollider>().size = new Vector3(20, 12, 1);
 		introScript.englishText = new[] {
-			"Everland was at peace for a hundred years, guarded by the order of the wizards.",
+			"The kingdom was at peace for a hundred years, guarded by the order of the wizards.",
 			"Then the mines of the north went silent, and those who went to look never came back.",
 			"You are the last apprentice of the order. Your master waits for you in the dungeon.",
 			"Find him, learn what he teaches you, and find out what lies under the mountain." };
 		introScript.spanishText = new[] {
-			"Everland vivió en paz cien años, protegida por la orden de los magos.",
+			"El reino vivió en paz cien años, protegido por la orden de los magos.",
 			"Entonces las minas del norte callaron, y quienes fueron a mirar nunca volvieron.",
 			"Eres el último aprendiz de la orden. Tu maestro te espera en la mazmorra.",
 			"Encuéntralo, aprende lo que te enseñe y descubre qué hay bajo la montaña." };

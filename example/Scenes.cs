@@ -164,8 +164,8 @@ static class Scenes
 		GameObject roll = Make.Obj("Credits", t, new Vector3(0, 10, 6));
 		m.creditsText = Make.Text("Credits Text", roll.transform);
 		m.creditsScript = roll.AddComponent<CreditsRoll>();
-		m.creditsEng = "Credits\nProgramming, art and music: the Everland team\nThanks for playing";
-		m.creditsSpa = "Créditos\nProgramación, arte y música: el equipo de Everland\nGracias por jugar";
+		m.creditsEng = "Credits\nProgramming, art and music: the game's team\nThanks for playing";
+		m.creditsSpa = "Créditos\nProgramación, arte y música: el equipo del juego\nGracias por jugar";
 		UIButton back = Make.Button("Credits Back", roll.transform, m, "backFromCredits", "Back");
 
 		m.buttonEnglish = new[] { newGame, m.bContinue, credits, help, quit, start, back };

@@ -32,8 +32,8 @@ public class StoryTests
 	// ---------------------------------------------------------------- job 12: intro
 
 	[Theory]
-	[InlineData(SystemLanguage.English, "Everland was at peace", "Then the mines")]
-	[InlineData(SystemLanguage.Spanish, "Everland vivió en paz", "Entonces las minas")]
+	[InlineData(SystemLanguage.English, "The kingdom was at peace", "Then the mines")]
+	[InlineData(SystemLanguage.Spanish, "El reino vivió en paz", "Entonces las minas")]
 	public void IntroShowsItsPanelsInTheLanguageThenStartsPlay(SystemLanguage language, string first, string second)
 	{
 		NewGame(language);
@@ -55,7 +55,7 @@ public class StoryTests
 	{
 		NewGame();
 		Game.Do("wait 1", "press Intro Touch");
-		Assert.Contains("Everland was at peace", Game.Screen());
+		Assert.Contains("The kingdom was at peace", Game.Screen());
 		Game.Do("press Intro Touch");
 		Assert.Contains("Then the mines", Game.Screen());
 		Game.Do("wait 7.9");
