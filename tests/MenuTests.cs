@@ -29,13 +29,15 @@ public class MenuTests
 		}
 	}
 
-	static void Sql(string data, string sql)
+	// One statement on the game's save file, its value bound to @v.
+	static void Sql(string data, string sql, object value)
 	{
 		using (var c = new SqliteConnection("URI=file:" + Path.Combine(data, "saves.db")))
 		{
 			c.Open();
 			var cmd = c.CreateCommand();
 			cmd.CommandText = sql;
+			cmd.Parameters.Add(new SqliteParameter("@v", value));
 			cmd.ExecuteNonQuery();
 		}
 	}
@@ -46,7 +48,7 @@ public class MenuTests
 		string data = Game.NewData();
 		Game.Begin(data);
 		Game.Do("wait 0.5");
-		foreach (int d in difficulties) Sql(data, "INSERT INTO completedDifficulties VALUES (" + d + ")");
+		foreach (int d in difficulties) Sql(data, "INSERT INTO completedDifficulties VALUES (@v)", d);
 		return data;
 	}
 
@@ -122,7 +124,7 @@ public class MenuTests
 	public void NewGameWritesOneRowAndLoadsTheDungeon()
 	{
 		string data = Completed(1);
-		Sql(data, "INSERT INTO savedGame (scene) VALUES (6)");		// an older game, wiped
+		Sql(data, "INSERT INTO savedGame (scene) VALUES (@v)", 6);		// an older game, wiped
 		Game.Begin(data);
 		Game.Do("wait 0.5", "press New Game", "wait 1", "press Hard", "press Start Game", "wait 0.6");
 		Assert.Contains("=== scene 2 loading", Game.Screen());
