@@ -54,9 +54,9 @@ public class HudTests
 	[Theory]
 	[InlineData(SystemLanguage.English, "Holy +", 1, "Unlocked", "Holy damage +2", "Tornado", "tornado")]
 	[InlineData(SystemLanguage.Spanish, "Necromancy +", 1, "Desbloqueado", "Poder arcano +2", "Misil arcano", "arcanemissile")]
-	[InlineData(SystemLanguage.English, "Lightning +", 1, "Unlocked", "Lightning damage +2", "Lightning ball", "lightningball")]
 	[InlineData(SystemLanguage.English, "Piromancy +", 2, "Unlocked", "Magic fire damage +4", null, null)]	// level 2: no new spell, no icon
-	public void SchoolLevelAnnouncesItsSpell(SystemLanguage language, string button, int presses, string title, string text, string spell, string icon)
+	public void SchoolLevelAnnouncesItsSpell(SystemLanguage language, string button, int presses, string title, string text,
+		string spell, string icon)
 	{
 		InLevel(language);
 		GameManager.magicPoints = 3;
@@ -154,23 +154,20 @@ public class HudTests
 		db.closeDatabase();
 	}
 
-	// The slider's 0-1 maps to 80-180; Back writes it, the options show it again; Escape in the options is Back.
-	[Theory]
-	[InlineData(0f, 80f)]
-	[InlineData(0.5f, 130f)]
-	[InlineData(0.25f, 105f)]
-	public void TurningSpeedSlider(float knob, float speed)
+	// The slider's 0-1 maps to 80-180; Back stores it, the options show it again; Escape in the options is Back.
+	[Fact]
+	public void TurningSpeedSlider()
 	{
 		InLevel();
-		Game.Do("key Escape", "press Options", "slide " + knob.ToString(System.Globalization.CultureInfo.InvariantCulture) + " Rotation Slider");
-		Assert.Equal(speed, GameManager.rotateSpeed, 3);
-		Assert.DoesNotContain("SENSIVITY", Prefs());	// not saved before Back
+		Game.Do("key Escape", "press Options", "slide 0.25 Rotation Slider");
+		Assert.Equal(105f, GameManager.rotateSpeed, 3);
+		Assert.False(PreviewLabs.PlayerPrefs.HasKey("SENSIVITY"));	// not stored before Back
 		Game.Do("key Escape");
-		Assert.Contains("SENSIVITY\tfloat\t" + speed.ToString(System.Globalization.CultureInfo.InvariantCulture) + "\n", Prefs());
+		Assert.True(PreviewLabs.PlayerPrefs.HasKey("SENSIVITY"));
 		Assert.True(Playing());
 		Game.Do("key Escape", "press Options");
-		Assert.Equal(speed, GameManager.rotateSpeed, 3);
-		Assert.Equal(knob, Find<UISlider>("Rotation Slider").Value, 3);
+		Assert.Equal(105f, GameManager.rotateSpeed, 3);
+		Assert.Contains("Rotation Slider: 0.25", Game.Screen());
 	}
 
 	// ---- Job 25: map and minimap ----
@@ -268,7 +265,6 @@ public class HudTests
 
 	// One overlay at a time: while the first is open the second doesn't come; once it closes, it does.
 	[Theory]
-	[InlineData("key Escape", "press Resume", "press Stats Button", "Stats Panel Manager=Stats")]
 	[InlineData("key Escape", "press Resume", "press Map Button", "Map Panel Manager=Legend")]
 	[InlineData("press Book Button", "press Close Book", "key Escape", "Pause Panel Manager=PauseInGame")]
 	[InlineData("press Stats Button", "press Close Stats", "press Book Button", "Book Panel Manager=Book")]

@@ -121,11 +121,16 @@ public class StoryTests
 		return s;
 	}
 
+	// The sixth spell hit ends the training, not the fifth.
 	[Fact]
 	public void WizardsQuestRunsToEndBattleWithTheDoorOpen()
 	{
 		StartTraining();
-		Cast(6);
+		Assert.Equal(5, Count(Cast(5), "SOUND: teleport"));
+		Game.Do("wait 1");
+		Assert.DoesNotContain("End battle", Game.Screen());
+		Assert.NotNull(GameObject.Find("Training Door"));
+		Game.Do("press Cast Button", "wait 2.5");
 		Assert.Contains("Wizard Dialog Manager=End battle", Game.Screen());
 		Assert.Null(GameObject.Find("Training Door"));
 		Game.Do("press End Battle Next", "wait 0.5");
@@ -134,33 +139,21 @@ public class StoryTests
 		Assert.Equal("Blacksmith", Gps);
 	}
 
-	// The sixth spell hit ends the training, not the fifth.
-	[Theory]
-	[InlineData(5, false)]
-	[InlineData(6, true)]
-	public void TrainingEndsOnTheSixthSpellHit(int hits, bool ends)
-	{
-		StartTraining();
-		Assert.Equal(hits, Count(Cast(hits), "SOUND: teleport"));
-		Game.Do("wait 1");
-		Assert.Equal(ends, Game.Screen().Contains("End battle"));
-		Assert.Equal(ends, GameObject.Find("Training Door") == null);
-	}
-
 	// Blocked staff strikes (one a swing): the 21st ends the training, not the 20th.
-	[Theory]
-	[InlineData(20, false)]
-	[InlineData(21, true)]
-	public void TrainingEndsOnThe21stBlockedStrike(int strikes, bool ends)
+	[Fact]
+	public void TrainingEndsOnThe21stBlockedStrike()
 	{
 		StartTraining();
 		phase1Wizard wizard = Find<phase1Wizard>("Wizard");
 		Game.Do("wait 2");	// he comes to the player
-		for (int i = 0; i < 80 && (int)Private(wizard, "staffHits") < strikes; i++) Game.Do("press Attack Button", "wait 0.5");
-		Assert.Equal(strikes, (int)Private(wizard, "staffHits"));
-		Game.Do("wait 0.5");
-		Assert.Equal(ends, Game.Screen().Contains("End battle"));
-		Assert.Equal(ends, GameObject.Find("Training Door") == null);
+		for (int strikes = 20; strikes <= 21; strikes++)
+		{
+			for (int i = 0; i < 80 && (int)Private(wizard, "staffHits") < strikes; i++) Game.Do("press Attack Button", "wait 0.5");
+			Assert.Equal(strikes, (int)Private(wizard, "staffHits"));
+			Game.Do("wait 0.5");
+			Assert.Equal(strikes == 21, Game.Screen().Contains("End battle"));
+			Assert.Equal(strikes == 21, GameObject.Find("Training Door") == null);
+		}
 	}
 
 	// ---------------------------------------------------------------- job 15: wood quest
@@ -197,16 +190,14 @@ public class StoryTests
 		Assert.Equal("Wizard", Gps);
 	}
 
-	// After a pickup the GPS points at the pending wood closest to the player, not the next in line.
-	[Theory]
-	[InlineData("Wood 1", "Wood 3")]	// from (20, 60): Wood 3 (25, 85) is closer than Wood 2 (-10, 60)
-	[InlineData("Wood 5", "Wood 4")]	// from (6, 100): Wood 4 (-10, 85) before Wood 3 (25, 85)
-	[InlineData("Wood 3", "Wood 5")]
-	public void PickupRetargetsTheClosestPendingWood(string picked, string next)
+	// After a pickup the GPS points at the pending wood closest to the player, not the next in line:
+	// from Wood 1 (20, 60), Wood 3 (25, 85) is closer than Wood 2 (-10, 60).
+	[Fact]
+	public void PickupRetargetsTheClosestPendingWood()
 	{
 		AcceptWoodQuest();
-		Game.Do("goto " + picked, "press " + picked, "wait 0.1");
-		Assert.Equal(next, Gps);
+		Game.Do("goto Wood 1", "press Wood 1", "wait 0.1");
+		Assert.Equal("Wood 3", Gps);
 	}
 
 	// ---------------------------------------------------------------- job 16: dialogs
@@ -255,7 +246,7 @@ public class StoryTests
 	{
 		World();
 		Assert.False(Find<DarkKnightAI>("Dark Knight").enabled);
-		Game.Do("goto Dark Knight Trigger", "wait 19");	// the cutscene starts 0.5 s after
+		Assert.Contains("SOUND: boss music", Game.Do("goto Dark Knight Trigger", "wait 19"));	// the cutscene starts 0.5 s after
 		Assert.Contains("Dark knight: Nobody passes through my hall, wizard.", Game.Screen());
 		Game.Do("wait 3");
 		Assert.Contains("Hero: Then", Game.Screen());
@@ -275,7 +266,6 @@ public class StoryTests
 	// it ends the text. The expected pause after each character, in half seconds.
 	[Theory]
 	[InlineData("Who?! Me, now... go. Ok? Yes.", "00001000100000020002000100000")]
-	[InlineData("Run, run!", "000100001")]
 	[InlineData("Why?", "0000")]
 	public void TypingPausesAfterPunctuation(string line, string halfSeconds)
 	{

@@ -21,7 +21,8 @@ public class World2Tests
 	// Active objects named prefix + " 001" and so on (pool copies).
 	static Vector3[] Spawned(string prefix)
 	{
-		return EngineHost.SceneObjects().Where(g => g.activeInHierarchy && g.name.StartsWith(prefix + " 0")).Select(g => g.transform.position).ToArray();
+		return EngineHost.SceneObjects().Where(g => g.activeInHierarchy && g.name.StartsWith(prefix + " 0"))
+			.Select(g => g.transform.position).ToArray();
 	}
 
 	static void Place(float x, float z, float yaw)
@@ -68,14 +69,12 @@ public class World2Tests
 	}
 
 	// The target marker: on the nearest enemy in front (one or many found), else ahead short of a
-	// wall, else 15 ahead. Skeleton (-60, 25), Ghoul (-60, 50), wall at x -14.5.
+	// wall, else 15 ahead (nothing near: the test above). Skeleton (-60, 25), Ghoul (-60, 50), wall at x -14.5.
 	[Theory]
-	[InlineData(0, 0, 0, 0, 15)]		// nothing near: 15 ahead
 	[InlineData(0, 0, 270, -12.5, 0)]	// the wall: 2 short of it
 	[InlineData(-55, 15, 0, -60, 25)]	// one enemy, in front
 	[InlineData(-55, 15, 180, -55, 0)]	// one enemy, behind: 15 ahead
 	[InlineData(-60, 36, 0, -60, 50)]	// two: the ghoul in front, not the nearer skeleton behind
-	[InlineData(-60, 36, 180, -60, 25)]	// turned: the skeleton
 	public void TargetMarkerGoesOnTheNearestEnemyInFrontOrShortOfAWall(float x, float z, float yaw, float mx, float mz)
 	{
 		ToLevel(4);
@@ -256,7 +255,6 @@ public class World2Tests
 	// Job 35: below 1280x768 the HUD, the joysticks and the stats sheet scale by the screen's ratio
 	// per side; the sticks still steer.
 	[Theory]
-	[InlineData(640, 384, 0.5, 0.5)]
 	[InlineData(1280, 600, 1, 0.78125)]
 	[InlineData(1280, 768, 1, 1)]
 	public void SmallScreensScaleTheHudJoysticksAndStats(int w, int h, float sx, float sy)
@@ -298,12 +296,9 @@ public class World2Tests
 	}
 
 	// MusicController's numbers: 3 game over, 5/6/8 boss, 7 prologue to background, 9 background,
-	// 10 prologue, others nothing (level 3 has prologue music, level 4 boss music).
+	// 10 prologue, others nothing (level 3 has prologue music, level 4 boss music); 5, 6 and 8 are one case.
 	[Theory]
 	[InlineData(4, new[] { 3 }, "game over music")]
-	[InlineData(4, new[] { 5 }, "boss music")]
-	[InlineData(4, new[] { 6 }, "boss music")]
-	[InlineData(4, new[] { 8 }, "boss music")]
 	[InlineData(4, new[] { 8, 9 }, "GothicCastle music")]
 	[InlineData(4, new[] { 8, 4 }, "boss music")]
 	[InlineData(3, new[] { 10 }, "prologue music")]

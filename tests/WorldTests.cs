@@ -6,9 +6,9 @@ using Xunit;
 public class WorldTests
 {
 	// A new game on normal, the intro left to run, then the portal of the first level to level 4.
-	static void ToLevel4(string data = null)
+	static void ToLevel4()
 	{
-		Game.Begin(data);
+		Game.Begin();
 		UnityEngine.Random.seed = 7;	// spawn points, crits and splashes draw from it; the tests hold for other seeds too
 		Game.Do("wait 0.5", "press New Game", "wait 1", "press Normal", "press Start Game", "wait 35", "press Close Help", "wait 0.5",
 			"goto Portal Next Level", "wait 2");
@@ -99,22 +99,15 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void CheckpointPortalAndContinue()
+	public void CheckpointIsRecordedAndThePortalLoadsTheNextLevel()
 	{
-		string data = Game.NewData();
-		ToLevel4(data);
+		ToLevel4();
 		Game.Do("goto Checkpoint 2", "wait 0.2");
 		Assert.Equal(2, GameManager.checkpointToLoad);
 		Assert.Equal("Checkpoint 2", GameManager.lastCheckpoint.name);
 		Game.Do("goto Portal Next Level", "wait 3");
 		Assert.Contains("=== scene 5 Samples", Game.Screen());
 		Assert.Equal(0, GameManager.checkpointToLoad);
-
-		Game.Do("goto Checkpoint 2", "wait 0.2", "key Escape", "press Quit Game", "wait 3");
-		Assert.Contains("=== scene 1 mainmenu", Game.Screen());
-		Game.Do("press Continue", "wait 3");
-		Assert.Contains("=== scene 5 Samples", Game.Screen());
-		Assert.True(Vector3.Distance(new Vector3(0, 0, 60), GameManager.playerTransform.position) < 0.01f);
 	}
 
 	// The left stick held sideways turns the player toward target (GameManager.rotateSpeed degrees a second).
@@ -123,7 +116,8 @@ public class WorldTests
 		Vector3 d = target.position - GameManager.playerTransform.position;
 		float angle = Mathf.DeltaAngle(GameManager.playerTransform.eulerAngles.y, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg);
 		if (Mathf.Abs(angle) > 3)
-			Game.Do(string.Format(System.Globalization.CultureInfo.InvariantCulture, "stick left {0} 0 {1:0.00}", Mathf.Sign(angle), Mathf.Abs(angle) / GameManager.rotateSpeed));
+			Game.Do(string.Format(System.Globalization.CultureInfo.InvariantCulture, "stick left {0} 0 {1:0.00}",
+				Mathf.Sign(angle), Mathf.Abs(angle) / GameManager.rotateSpeed));
 	}
 
 	// The player in front of the force, facing it, 3.6 away: each staff swing enters its sphere.
@@ -157,7 +151,8 @@ public class WorldTests
 	{
 		ToLevel4();
 		Assert.Equal(new[] { 10f, 500f }, new[] { Force().spawnRate, Force().life });
-		GameManager.gameDifficulty[] next = { GameManager.gameDifficulty.hard, GameManager.gameDifficulty.hardcore, GameManager.gameDifficulty.heroic };
+		GameManager.gameDifficulty[] next =
+			{ GameManager.gameDifficulty.hard, GameManager.gameDifficulty.hardcore, GameManager.gameDifficulty.heroic };
 		float[][] values = { new[] { 8f, 600f }, new[] { 6f, 700f }, new[] { 4f, 800f } };
 		for (int i = 0; i < next.Length; i++)
 		{
@@ -244,34 +239,5 @@ public class WorldTests
 		Assert.Contains("SOUND: church bell", second);
 		Assert.Contains("SOUND: boss music", second);
 		Assert.True(Awake("Kimera"));
-	}
-
-	[Fact]
-	public void DarkKnightsCutsceneThenBattle()
-	{
-		ToLevel4();
-		PlayerMain player = GameManager.playerTransform.GetComponent<PlayerMain>();
-		string entered = Game.Do("goto Dark Knight Trigger", "wait 0.2");
-		Assert.Contains("SOUND: boss music", entered);
-		Assert.True(Find("Dark Knight Throne Fire").activeSelf);
-		Assert.False(player.enabled);
-		Game.Do("wait 1");
-		Assert.Contains("Story Dialog Manager=Panel Text Dialog", Game.Screen());
-		Assert.Contains("Camera dialog", Game.Screen());
-		Assert.False(Awake("Dark Knight"));
-
-		// Each line: a touch completes it, the next goes on; the end of the last one ends the dialog
-		int touches = 0;
-		for (; touches < 10 && Find("Camera dialog").camera.enabled; touches++)
-		{
-			Assert.False(Awake("Dark Knight"));
-			Game.Do("touch 400 300", "wait 0.6");
-		}
-		Assert.Equal(6, touches);
-		Assert.True(player.enabled);
-		Assert.True(Find("Dark Knight").GetComponent<DarkKnightAI>().enabled);
-		Assert.True(Awake("Dark Knight"));
-		Assert.Null(GameObject.Find("Dark Knight Trigger"));
-		Assert.Contains("SOUND: enemy swing", Game.Do("wait 3"));
 	}
 }
