@@ -191,8 +191,7 @@ public static class Host
 	static bool Shown(Component c)
 	{
 		if (!c.gameObject.activeInHierarchy) return false;
-		if (c is SpriteText) return !((SpriteText)c).IsHidden();
-		if (c is AutoSpriteControlBase) return !((AutoSpriteControlBase)c).IsHidden();
+		if (c is EZSprite) return !((EZSprite)c).IsHidden();
 		return true;
 	}
 

@@ -9,14 +9,8 @@ using UnityEngine;
 /// scriptWithMethodToInvoke (by name, private methods too) and then the value-changed delegates.
 /// A hidden control (Hide(true)) takes no input.
 /// </summary>
-public abstract class AutoSpriteControlBase : MonoBehaviour, IUIObject
+public abstract class AutoSpriteControlBase : EZSprite, IUIObject
 {
-	/// <summary>The control's tint (EZ GUI: vertex colour).</summary>
-	public Color color = Color.white;
-
-	/// <summary>The label text.</summary>
-	public string text = "";
-
 	/// <summary>The script whose method runs when the control is invoked.</summary>
 	public MonoBehaviour scriptWithMethodToInvoke;
 
@@ -29,44 +23,12 @@ public abstract class AutoSpriteControlBase : MonoBehaviour, IUIObject
 	/// <summary>Whether the control can be dragged (set in the scene).</summary>
 	public bool isDraggable;
 
-	[SerializeField]
-	protected bool m_hidden;
 	EZInputDelegate inputDelegate;
 	EZValueChangedDelegate changeDelegate;
 	EZDragDropDelegate dragDropDelegate;
 
 	/// <summary>The object the control was last dropped on (null: none).</summary>
 	public GameObject DropTarget { get; private set; }
-
-	protected virtual void Awake()
-	{
-		EZRenderers.Ensure(gameObject);
-	}
-
-	public string Text
-	{
-		get { return text; }
-		set { text = value ?? ""; }
-	}
-
-	public void SetColor(Color c)
-	{
-		color = c;
-	}
-
-	/// <summary>Hides or shows the control (its renderer); a hidden control takes no input.</summary>
-	public void Hide(bool tf)
-	{
-		m_hidden = tf;
-		Renderer r = GetComponent<Renderer>();
-		if (r != null)
-			r.enabled = !tf;
-	}
-
-	public bool IsHidden()
-	{
-		return m_hidden;
-	}
 
 	public void AddInputDelegate(EZInputDelegate del)
 	{

@@ -29,29 +29,16 @@ namespace PreviewLabs
 			return values.ContainsKey(key);
 		}
 
-		public static int GetInt(string key)
-		{
-			Load();
-			object v;
-			if (values.TryGetValue(key, out v) && v is int)
-				return (int)v;
-			return 0;
-		}
+		public static int GetInt(string key) { return Get(key, 0); }
+		public static float GetFloat(string key) { return Get(key, 0f); }
+		public static bool GetBool(string key) { return Get(key, false); }
 
-		public static float GetFloat(string key)
+		// The key's value when it holds one of that type, else none (as PlayerPrefs answers a missing key).
+		static T Get<T>(string key, T none)
 		{
 			Load();
 			object v;
-			if (values.TryGetValue(key, out v) && v is float)
-				return (float)v;
-			return 0f;
-		}
-
-		public static bool GetBool(string key)
-		{
-			Load();
-			object v;
-			return values.TryGetValue(key, out v) && v is bool && (bool)v;
+			return values.TryGetValue(key, out v) && v is T ? (T)v : none;
 		}
 
 		public static void SetInt(string key, int value)

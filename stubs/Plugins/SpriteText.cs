@@ -1,21 +1,19 @@
 // Stand-in for EZ GUI (SpriteText, a text on screen): only the members the game's scripts call.
 using UnityEngine;
 
-/// <summary>A text with a colour that can be hidden; it has a renderer like EZ GUI's texts.</summary>
-public class SpriteText : MonoBehaviour
+/// <summary>What EZ GUI's texts and controls share here: a text, a colour, hiding, and a renderer.</summary>
+public abstract class EZSprite : MonoBehaviour
 {
 	/// <summary>The text (inspector value; Text reads and writes it).</summary>
 	public string text = "";
 
+	/// <summary>The tint (EZ GUI: vertex colour).</summary>
 	public Color color = Color.white;
-
-	/// <summary>The camera that draws the text.</summary>
-	public Camera renderCamera;
 
 	[SerializeField]
 	bool m_hidden;
 
-	void Awake()
+	protected virtual void Awake()
 	{
 		EZRenderers.Ensure(gameObject);
 	}
@@ -31,7 +29,7 @@ public class SpriteText : MonoBehaviour
 		color = c;
 	}
 
-	/// <summary>Hides or shows the text (and its renderer).</summary>
+	/// <summary>Hides or shows it (its renderer).</summary>
 	public void Hide(bool tf)
 	{
 		m_hidden = tf;
@@ -44,4 +42,11 @@ public class SpriteText : MonoBehaviour
 	{
 		return m_hidden;
 	}
+}
+
+/// <summary>A text with a colour that can be hidden; it has a renderer like EZ GUI's texts.</summary>
+public class SpriteText : EZSprite
+{
+	/// <summary>The camera that draws the text.</summary>
+	public Camera renderCamera;
 }
