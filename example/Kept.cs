@@ -309,10 +309,8 @@ static class Kept
 		stats.helpIconText = Make.Text("New Spell Text", helpPanel);
 		Make.Button("Close Help", helpPanel, stats, "closeHelpPanel", "OK");
 		Transform legend = help.transform.Find("Magic Legend");
-		ModalWindows modal = help.gameObject.AddComponent<ModalWindows>();	// closes the legend, which no script of the sheet closes
-		modal.panelManager = help;
-		modal.SFXClose = Make.Clip("close");
-		Make.Button("Close Legend", legend, modal, "closeModalWindow", "OK");
+		// No ModalWindows: no control of the host calls it, since closeHelpPanel closes every panel of the help window
+		Make.Button("Close Legend", legend, stats, "closeHelpPanel", "OK");
 		stats.helpPanel = help;
 		stats.blackBackgroundPanel = background;
 

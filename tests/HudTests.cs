@@ -113,11 +113,13 @@ public class HudTests
 		Game.Do("press Close Help", "press " + school);
 		Assert.Contains("Help Panel Manager=Magic Legend", Game.Screen());
 		Assert.Equal(legend, GameObject.Find("Stats").GetComponent<showStats>().legendMaterial.mainTexture.name);
-		Assert.Contains("SOUND: close", Game.Do("press Close Legend", "wait 1"));
+		Game.Do("press Close Legend", "wait 1");
 		Assert.DoesNotContain("Help Panel Manager", Game.Screen());
 		Assert.True(GameManager.gamePaused);
-		Game.Do("press Close Stats");
+		Game.Do("press Close Stats", "wait 1");
 		Assert.True(Playing());
+		Assert.DoesNotContain("Black background", Game.Screen());
+		Assert.Contains("cameras: Main Camera", Game.Screen());
 	}
 
 	// ---- Job 24: pause menu ----
