@@ -76,12 +76,9 @@ public class GPSMinimap : MonoBehaviour {
 	//==================================================================
 	void LateUpdate () {
 		if (target != null) {
-			// The cached position is refreshed only when both x and z differ. A target moving
-			// along a single axis keeps the old newPos.
-			if (target.position.x != newPos.x) {
-				if (target.position.z != newPos.z) {
-					setTarget(target);
-				}
+			// The cached position is refreshed when x or z differs.
+			if (target.position.x != newPos.x || target.position.z != newPos.z) {
+				setTarget(target);
 			}
 		} else {
 			// No target, nothing to point at

@@ -279,6 +279,7 @@ public class Joystick : MonoBehaviour
                     {
 
                         lastFingerId = touch.fingerId;
+                        fingerDownPos = touch.position;
 
                         if (tapTimeWindow > 0)
                         {

@@ -21,9 +21,9 @@ public class MagmaSplash : MonoBehaviour {
 	{
 		thisTransform = transform;
 		points = thisTransform.GetComponentsInChildren<Transform>();
-		// The array includes this transform, and Random.Range's int maximum is exclusive, so the
-		// last entry is never picked. Picks at this object's own position are skipped.
-		totalPoints = points.Length - 1;
+		// The array includes this transform at index 0, so picks start at 1; Random.Range's int
+		// maximum is exclusive. Picks at this object's own position are skipped.
+		totalPoints = points.Length;
 	}
 
 	IEnumerator startSplash()
@@ -32,7 +32,7 @@ public class MagmaSplash : MonoBehaviour {
 		{	
 			yield return new WaitForSeconds (interval);
 
-			int rndPos = Random.Range (0, totalPoints);
+			int rndPos = Random.Range (1, totalPoints);
 			
 			Vector3 newPos = points[rndPos].position; 
 

@@ -139,7 +139,9 @@ public class MinimapCamera : MonoBehaviour {
 			switch(level) {
 			// Castillo
 			case 7:
-				newMinimapCamera.orthographicSize = 40f;
+				if(newMinimapCamera != null) {
+					newMinimapCamera.orthographicSize = 40f;
+				}
 				break;
 			default:
 				if(level > 2 && newMinimapCamera != null) {

@@ -20,7 +20,10 @@ public class MusicController : MonoBehaviour {
 		if(level > 2) {
 			checkMusicManagerObj();
 		
-			// Throws if no "MusicManager" object exists in a game scene.
+			// A game scene may have no "MusicManager" object, as playMusic allows.
+			if(musicManagerScript == null) {
+				return;
+			}
 			musicManagerScript.stopMusic();
 		
 			musicManagerScript.playBackgroundMusic();
@@ -48,7 +51,9 @@ public class MusicController : MonoBehaviour {
 			checkMusicManagerObj();
 		}
 
-		musicManagerScript.playBackgroundMusic ();
+		if(musicManagerScript != null) {
+			musicManagerScript.playBackgroundMusic ();
+		}
 	}
 	
 	/// <summary>

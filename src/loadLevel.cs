@@ -164,7 +164,6 @@ public class loadLevel : MonoBehaviour {
 			assetLevel.assetBundle.Unload(true);
 		assetLevel = new WWW (assetToLoad);
 		yield return assetLevel;
-		assetLevel.assetBundle.Unload(false);
 		
 		// The old music manager is destroyed only after the new bundle is in, so music keeps
 		// playing during the download.

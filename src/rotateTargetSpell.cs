@@ -52,7 +52,7 @@ public class rotateTargetSpell : MonoBehaviour {
 		if (Physics.Raycast(player.position, fwd, out hit, defaultDistance, wallMask))
 		{
 			//colocarlo con un back offset
-			thisTransform.position = player.TransformPoint(Vector3.forward * (hit.distance - backOffset));
+			thisTransform.position = player.TransformPoint(Vector3.forward * Mathf.Max(0f, hit.distance - backOffset));
 		}
 		else
 		{

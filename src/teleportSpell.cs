@@ -28,7 +28,7 @@ public class teleportSpell : MonoBehaviour {
 		if (Physics.Raycast(player.position, direction, out hit, defaultDistance, wallMask)) {
 			
 			//Hit an obstacle, move in front of it...
-			thisTransform.position = player.TransformPoint(Vector3.forward * (hit.distance - backOffset));
+			thisTransform.position = player.TransformPoint(Vector3.forward * Mathf.Max(0f, hit.distance - backOffset));
 			
 		}
 		else {

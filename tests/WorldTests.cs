@@ -78,10 +78,9 @@ public class WorldTests
 		Game.Do("goto Spawn Point", "wait 4");
 		Assert.Equal(91f, GameManager.health);	// stops on leaving
 
-		// A splash every 2 s at a random point (its own place is skipped)
-		string inside = Game.Do("goto Magma Splash", "wait 0.1");
-		for (int i = 0; i < 20 && Active("Magma Splash Effect") == 0; i++) inside += Game.Do("wait 2");
-		Assert.Contains("SOUND: magma splash", inside);
+		// A splash every 2 s at a random one of its child points
+		string inside = Game.Do("goto Magma Splash", "wait 6.1");
+		Assert.Equal(3, Count(inside, "SOUND: magma splash"));
 		Assert.True(Active("Magma Splash Effect") >= 1);
 		Assert.Equal(0, Count(Game.Do("goto Spawn Point", "wait 10"), "SOUND: magma splash"));
 		Assert.Equal(0, Active("Magma Splash Effect"));	// each destroyed after 4 s
