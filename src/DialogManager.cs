@@ -214,20 +214,22 @@ public class DialogManager : MonoBehaviour {
 	IEnumerator startFade () {
 		// Cierra panel texto y espera para abrir de nuevo
 		dialogPanelManager.Dismiss();
+		
+		// Desabilita los diálogos previos
+		if (currentDialog > 0) {
+			// Only the immediately previous character is turned off, which relies on dialogs
+			// advancing one step at a time. It goes before the wait, so a tap that stops this
+			// coroutine during the wait cannot leave it on.
+			int previousCharacter = (currentDialog - 1);
+			dialogCharacters[previousCharacter].animation.Stop();
+			dialogCharacters[previousCharacter].SetActiveRecursively(false);
+		}
+		
 		// The panel stays closed for half a second before the next text starts typing.
 		yield return new WaitForSeconds(0.5f);
 		
 		assignCurrentText();
 		StartCoroutine("typeText");
-		
-		// Desabilita los diálogos previos
-		if (currentDialog > 0) {
-			// Only the immediately previous character is turned off, which relies on dialogs
-			// advancing one step at a time.
-			int previousCharacter = (currentDialog - 1);
-			dialogCharacters[previousCharacter].animation.Stop();
-			dialogCharacters[previousCharacter].SetActiveRecursively(false);
-		}
 		
 		assignCurrentAnimation();
 		dialogPanelManager.BringIn("Panel Text Dialog");

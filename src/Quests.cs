@@ -41,7 +41,7 @@ public class Quests {
 	
 	public Transform getClosestItem (Vector3 playerPosition)
 	{
-		int closestElement=0;
+		int closestElement=-1;
 		float shortestDistanceSqrt=Mathf.Infinity;
 		
 		for (int a=0;a<totalItems;a++)
@@ -57,7 +57,7 @@ public class Quests {
 			}
 		}
 		
-		return items[closestElement].getTransform();
+		return closestElement<0 ? null : items[closestElement].getTransform();
 	}
 	
 	public void setItem (int item, GameObject _obj, Transform _transform)
@@ -102,16 +102,12 @@ public class Quests {
 			return;
 		}
 		
-		if ( currentItems<totalItems)
-		{
-			currentItems++;
-		}
-		
 		for (int a=0;a<totalItems;a++)
 		{
-			if (items[a].getObject()==_obj)
+			if (items[a].getObject()==_obj && items[a].getState()==itemState.Pending)
 			{
 				items[a].setState(itemState.Collected);
+				currentItems++;
 			}
 		}
 	}

@@ -111,11 +111,12 @@ public class phase1Wizard : MonoBehaviour {
 	/// </summary>
 	private void MakeTeleport () {
 		AudioSource.PlayClipAtPoint(SFXTeleport,playerTransform.position);
-		// direction is already in world space and is then passed to TransformPoint as if local.
+		// direction is in world space: the wizard lands 1.5 units behind the player, whichever way
+		// he faces.
 		Vector3 direction = playerTransform.TransformDirection (Vector3.forward*-1);
 		
-		Vector3 oldPos = playerTransform.TransformPoint(direction*3f);
-		oldPos.z += 1.5f;
+		Vector3 oldPos = playerTransform.position+direction*3f;
+		oldPos -= direction*1.5f;
 		thisTransform.position=oldPos;
 		Vector3 spawnPosition = new Vector3(thisTransform.position.x, thisTransform.position.y+1.5f, thisTransform.position.z);
 		PoolManager.Pools["Explosions"].Spawn(teleportEffect, spawnPosition, thisTransform.rotation);

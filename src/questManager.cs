@@ -215,13 +215,13 @@ public class questManager : MonoBehaviour {
         //asignar delegates a botones y inicializar Quests
         for (int i = 0; i < questButtonLength; i++)
         {
+            // Every slot gets a Quests entry, since openQuestBook reads every slot; only non-null
+            // buttons get the delegates.
+            questArray[i] = new Quests();
             if (questButton[i] != null)
             {
                 questButton[i].AddInputDelegate(parseInput);
                 questButton[i].AddValueChangedDelegate(delegateAction);
-                // A Quests entry is only created for non-null buttons; openQuestBook reads every
-                // slot, so a null button leaves a null entry there.
-                questArray[i] = new Quests();
             }
         }
 
@@ -488,8 +488,9 @@ public class questManager : MonoBehaviour {
         //mostrarlo
         panelCurrentItems.BringIn("PanelText");
 
-        // The count label dismisses itself after 3 seconds; a quick second pickup starts another
-        // timer.
+        // The count label dismisses itself 3 seconds after the last pickup; a quick second pickup
+        // restarts the timer.
+        StopCoroutine("dismissCurrentItemsTextDelay");
         StartCoroutine("dismissCurrentItemsTextDelay");
 
         //apagar el target actual

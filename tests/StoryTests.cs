@@ -113,11 +113,11 @@ public class StoryTests
 		Assert.Contains("Main Camera", Cameras);
 	}
 
-	// Casts at the wizard: each hit teleports him beside the player (behind, at first: turn round).
+	// Casts at the wizard: each hit teleports him behind the player, who turns round.
 	static string Cast(int times)
 	{
-		string s = Game.Do("press Cast Button", "wait 2.5", "stick left 1 0 1.8");
-		for (int i = 1; i < times; i++) s += Game.Do("press Cast Button", "wait 2.5");
+		string s = "";
+		for (int i = 0; i < times; i++) s += Game.Do("press Cast Button", "wait 2.5", "stick left 1 0 1.8");
 		return s;
 	}
 
@@ -241,6 +241,19 @@ public class StoryTests
 		Assert.True(PlayerOn);
 		Assert.Contains("Main Camera", Cameras);
 		Assert.True(Find<EnemyAI>("Dark Mage").enabled);
+	}
+
+	// Two more taps within the half-second fade to the last line end the dialog: the hero's
+	// portrait, the line before, goes off all the same.
+	[Fact]
+	public void TapsDuringTheLastFadeEndTheDialogWithItsSpeakerOff()
+	{
+		World();
+		Game.Do("goto Dark Mage Trigger", "wait 1", "touch 100 100", "touch 100 100", "wait 4");
+		Assert.NotNull(GameObject.Find("Hero Portrait"));
+		Game.Do("touch 100 100", "touch 100 100", "touch 100 100", "touch 100 100", "wait 0.5");
+		Assert.DoesNotContain("Panel Text Dialog", Game.Screen());
+		Assert.Null(GameObject.Find("Hero Portrait"));
 	}
 
 	// Each line times out (20 s in the scene) into the next; the end starts the dark knight.
