@@ -297,13 +297,23 @@ public class PreLoad : MonoBehaviour {
 							totalSize+=_fileSize;
 						}
 					}
-					else if (firstToUpdate==-1)
+					else
 					{
-						firstToUpdate=i;
+						if (firstToUpdate==-1)
+						{
+							firstToUpdate=i;
+						}
+						
+						totalSize+=_fileSize;
 					}
 				}
 				else
 				{
+					if (firstToUpdate==-1)
+					{
+						firstToUpdate=i;
+					}
+					
 					totalSize+=_fileSize;
 				}
 				
@@ -533,6 +543,28 @@ public class PreLoad : MonoBehaviour {
 		try
 		{
 			client.Connect(host,80); 
+			networkStream=new NetworkStream(client);
+			
+			byte[] sendBytes = Encoding.Default.GetBytes(query);
+			networkStream.Write(sendBytes, 0, sendBytes.Length);
+			
+			BinaryReader sr = new BinaryReader(networkStream, Encoding.Default);
+			string response = string.Empty;
+			string responseLine;
+			do {
+				responseLine = string.Empty;
+				char currentChar;
+				while ((currentChar = sr.ReadChar()) != '\r') {
+					responseLine += currentChar;
+				}
+				currentChar = sr.ReadChar();
+				response += responseLine + "\r\n";
+			} while (responseLine.Length > 0);
+			
+			Debug.Log("Response: "+response);
+			
+			Regex regex = new Regex(@"(?<=Content-Length:\s)\d+", RegexOptions.IgnoreCase);
+			contentLength = Int32.Parse(regex.Match(response).Value);
 		}
 		catch (System.Exception ex)
 		{
@@ -541,28 +573,6 @@ public class PreLoad : MonoBehaviour {
 			installButton.Hide(false);
 			return;
 		}
-		networkStream=new NetworkStream(client);
-		
-		byte[] sendBytes = Encoding.Default.GetBytes(query);
-		networkStream.Write(sendBytes, 0, sendBytes.Length);
-		
-        BinaryReader sr = new BinaryReader(networkStream, Encoding.Default);
-        string response = string.Empty;
-        string responseLine;
-        do {
-            responseLine = string.Empty;
-            char currentChar;
-            while ((currentChar = sr.ReadChar()) != '\r') {
-                responseLine += currentChar;
-            }
-            currentChar = sr.ReadChar();
-            response += responseLine + "\r\n";
-        } while (responseLine.Length > 0);
-        
-        Debug.Log("Response: "+response);
-        
-        Regex regex = new Regex(@"(?<=Content-Length:\s)\d+", RegexOptions.IgnoreCase);
-        contentLength = Int32.Parse(regex.Match(response).Value);
 		
 		fileStream=new FileStream(fileToDownload, FileMode.OpenOrCreate);
 		
@@ -593,9 +603,20 @@ public class PreLoad : MonoBehaviour {
 		byte[] buffer=new byte[bufferLength];
 		if (n<contentLength)
 		{
-			if (networkStream.DataAvailable)
+			if (networkStream.DataAvailable || client.Poll(0, SelectMode.SelectRead))
 			{
 				read=networkStream.Read(buffer,0,bufferLength);
+				if (read==0)
+				{
+					//_______THE SERVER CLOSED THE CONNECTION BEFORE THE END OF THE FILE
+					fileStream.Close ();
+					client.Close();
+					enabled=false;
+					bottomText.Text="Error: connection closed";
+					installButton.Hide(false);
+					pauseButton.Hide(true);
+					return;
+				}
 				n+=read;
 				fileStream.Write(buffer,0,read);
 				
@@ -658,6 +679,7 @@ public class PreLoad : MonoBehaviour {
 	}
 	
 	void noMoreFilesToDownload () {
+		writeGameVersion();
 		playDownloadCompleted();
 		
 		progressBar.Hide(true);

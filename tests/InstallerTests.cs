@@ -149,6 +149,7 @@ public class InstallerTests
 		AssertInstalled(data);
 		Assert.Equal(2, Prefs.GetInt("level3.obb"));
 		Assert.Equal(1, Prefs.GetInt("level4.obb"));
+		Assert.Equal(2, Prefs.GetInt("VERSION"));
 
 		Game.Do("press Start", "wait 0.5");
 		Assert.Contains("=== scene 1 mainmenu", Game.Screen());
@@ -169,6 +170,24 @@ public class InstallerTests
 		log = Game.Begin(data) + Game.Do("wait 0.5");
 		Assert.DoesNotContain("GET /", log);
 		Assert.Contains("=== scene 1 mainmenu", Game.Screen());
+	}
+
+	// A file gone from an install of version 1: with its key and the rest current, or without a key
+	// while level3.obb is to update; the update downloads it too.
+	[Theory]
+	[InlineData("level4.obb", true, 2)]
+	[InlineData("Player.obb", false, 1)]
+	public void AMissingAssetIsDownloadedByTheUpdate(string missing, bool keyed, int level3)
+	{
+		string data = Game.NewData(withAssets: true);
+		File.Delete(Path.Combine(data, missing));
+		File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), "VERSION\tint\t1\n" + string.Concat(Assets
+			.Where(a => keyed || a != missing).Select(a => a + "\tint\t" + (a == "level3.obb" ? level3 : 1) + "\n")));
+		Game.Begin(data);
+		Game.Do("wait 0.5");
+		Assert.Contains("[Install]", Game.Screen());
+		Assert.Contains("GET /" + missing + " HTTP/1.1", Game.Do("press Install", "wait 2"));
+		AssertInstalled(data);
 	}
 
 	[Fact]
