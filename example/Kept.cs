@@ -371,6 +371,7 @@ static class Kept
 			stats.magicPointsButtons[i - 4] = Make.Button(statNames[i] + " +", st, stats, null, "+");
 		}
 		stats.experienceProgressbar = Make.Bar("Experience Bar", st);
+		Make.Text("Experience Label", stats.experienceProgressbar.transform, "Experience");
 		Make.Button("Close Stats", st, stats, "hidePanel", "Close");
 		stats.SFXClick = Make.Clip("click");
 		stats.SFXAttributeUp = Make.Clip("attribute up");

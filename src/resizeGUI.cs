@@ -138,8 +138,8 @@ public class resizeGUI : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Scales obj and every descendant by the screen ratio; an object named "Stats" is skipped
-    /// itself but its children are still visited.
+    /// Scales obj, or the children of an object named "Stats" (skipped itself), by the screen
+    /// ratio; deeper objects follow their parent's scale, and every placement below is moved.
     /// </summary>
     void Traverse(GameObject obj)
     {
@@ -149,11 +149,15 @@ public class resizeGUI : MonoBehaviour {
             Transform ObjTransform = obj.GetComponent<Transform>();
             if (ObjTransform != null)
             {
-                float newWidth = screenWidth * ObjTransform.localScale.x / originalWidth;
-                float newHeight = screenHeight * ObjTransform.localScale.y / originalHeight;
+                //un hijo ya hereda la escala de su padre reescalado
+                if (obj == statPanel || ObjTransform.parent.name == "Stats")
+                {
+                    float newWidth = screenWidth * ObjTransform.localScale.x / originalWidth;
+                    float newHeight = screenHeight * ObjTransform.localScale.y / originalHeight;
 
-                Vector3 newScale = new Vector3(newWidth, newHeight, ObjTransform.localScale.z);
-                ObjTransform.localScale = newScale;
+                    Vector3 newScale = new Vector3(newWidth, newHeight, ObjTransform.localScale.z);
+                    ObjTransform.localScale = newScale;
+                }
 
                 //si el objeto contiene la vaariable EZScreenPlacement
                 EZScreenPlacement script = ObjTransform.GetComponent<EZScreenPlacement>();
@@ -168,7 +172,7 @@ public class resizeGUI : MonoBehaviour {
         }
         
         // Recurses into children regardless of the name check, so nested objects under "Stats" are
-        // still scaled.
+        // still visited.
         foreach (Transform child in obj.transform)
         {
             Traverse(child.gameObject);

@@ -42,7 +42,7 @@ public class showLevelName : MonoBehaviour {
             levelName.Hide(false);
         }
         FadeTextAlpha.Do(levelName, EZAnimation.ANIM_MODE.By, Color.clear, new Color(1, 1, 1, 1), EZAnimation.linear, 1.5f, 0f, null, null);
-        FadeTextAlpha.Do(levelName, EZAnimation.ANIM_MODE.By, new Color(1, 1, 1, 1), Color.clear, EZAnimation.linear, 1.5f, 6f, null, null);
+        FadeTextAlpha.Do(levelName, EZAnimation.ANIM_MODE.FromTo, new Color(1, 1, 1, 1), Color.clear, EZAnimation.linear, 1.5f, 6f, null, null);
 
         levelName.Hide(false);
     }

@@ -171,6 +171,7 @@ public class showMap : MonoBehaviour {
 			GameManager.canOverlayWindow = false;
 			AudioSource.PlayClipAtPoint(SFXClick, GameManager.playerTransform.position, 0.1f);
 		
+			StopCoroutine("disableOverlayCamera");
 			StartCoroutine("effectMapIn");
 	
 		}
@@ -197,6 +198,7 @@ public class showMap : MonoBehaviour {
 		mainCamera.enabled = true;
 		UICamera.active = true;
 		// The overlay camera is turned off half a second later so the panel dismiss can play.
+		StopCoroutine("effectMapIn");
 		StartCoroutine("disableOverlayCamera");
 		
 		GameManager.canOverlayWindow = true;

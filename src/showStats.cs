@@ -701,6 +701,7 @@ public class showStats : MonoBehaviour {
 			
 			arrowIcon.Hide(true);
 			
+			StopCoroutine("disableOverlayCamera");
 			StartCoroutine("disableUICamera");
 			openedDialog = true;
 
@@ -732,6 +733,7 @@ public class showStats : MonoBehaviour {
 		mainCameraObj.active = true;
 		UICamera.active = true;
 		
+		StopCoroutine("disableUICamera");
 		StartCoroutine("disableOverlayCamera");
 		
 		GameManager.canOverlayWindow = true;

@@ -41,6 +41,13 @@ public class HudTests
 		Assert.DoesNotContain("Stats Panel Manager", Game.Screen());
 		Assert.Contains("cameras: Main Camera", Game.Screen());
 		Assert.True(Playing());
+
+		// Closed within half a second of opening, then reopened within half a second of closing: the last press holds.
+		Game.Do("press Stats Button", "wait 0.2", "press Close Stats", "wait 1");
+		Assert.Contains("cameras: Main Camera", Game.Screen());
+		Assert.True(Playing());
+		Game.Do("press Stats Button", "wait 1", "press Close Stats", "wait 0.2", "press Stats Button", "wait 1");
+		Assert.Contains("Overlay Camera", Game.Screen());
 	}
 
 	// Each school level unlocks its spell into the book and announces it: title, damage, the spell's icon and name.
@@ -200,6 +207,12 @@ public class HudTests
 		Assert.True(GameManager.playerTransform.GetComponent<PlayerMain>().enabled);
 		Game.Do("press Map Button", "wait 1");
 		Assert.Equal(130f, map.orthographicSize);	// opens at its default again
+
+		// Reopened within half a second of closing, then closed within half a second of opening: the last press holds.
+		Game.Do("press Close Map", "wait 0.2", "press Map Button", "wait 1");
+		Assert.Contains("cameras: Camera Map, Overlay Camera", Game.Screen());
+		Game.Do("press Close Map", "wait 1", "press Map Button", "wait 0.2", "press Close Map", "wait 1");
+		Assert.Contains("cameras: Main Camera, new Minimap Camera, UI Camera", Game.Screen());
 	}
 
 	// From the default 130 by steps of 20: in down to 30, out up to 390; the step past a limit is refused with the error sound.

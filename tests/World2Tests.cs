@@ -266,6 +266,7 @@ public class World2Tests
 			Assert.Equal(new Vector3(sx, sy, 1), T("Attack Button").localScale);
 			Assert.Equal(new Vector3(sx, sy, 1), T("Slot 3").localScale);
 			Assert.Equal(new Vector3(sx, sy, 1), T("Experience Bar").localScale);
+			Assert.Equal(Vector3.one, T("Experience Label").localScale);	// scaled with its bar, not again
 			Assert.Equal(Vector3.one, T("Stats").localScale);
 			Rect left = T("LeftTouchPad").GetComponent<GUITexture>().pixelInset;
 			if (sx < 1 || sy < 1)
