@@ -187,5 +187,6 @@ public class FieldForce : MonoBehaviour {
 	public void stopSpawning () {
 		// Cancels every Invoke on this component, not only the spawn timer.
 		CancelInvoke();
+		StopCoroutine("spawnEnemy");
 	}
 }

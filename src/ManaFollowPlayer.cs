@@ -77,6 +77,8 @@ public class ManaFollowPlayer : MonoBehaviour {
 
 				glowEffect = PoolManager.Pools["Effects"].Spawn(glowPrefab, newPos, thisTransform.rotation);
 				glowEffect.parent = GameManager.playerTransform;
+				// This object is despawned (inactive) by now, so the player runs the glow's despawn.
+				playerScript.StartCoroutine(despawnGlow());
 			
 				// Play sound
 				AudioSource.PlayClipAtPoint(SFXPickUp, GameManager.playerTransform.position, 0.4f);

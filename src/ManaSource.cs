@@ -57,14 +57,15 @@ public class ManaSource : MonoBehaviour {
 		charging = false;
 		emitObjects(false);
 		SFXMana.Stop ();
-		SFXFull.Play ();
+		if (myHealth.iveMaxMana ())
+			SFXFull.Play ();
 		// With no method name, CancelInvoke stops every Invoke on this component, including the
 		// repeating increaseMana.
 		CancelInvoke ();
 	}
 	
 	void OnTriggerEnter (Collider coli) {
-		if (!myHealth.iveMaxMana()) {
+		if (coli.gameObject.layer == 10 && !myHealth.iveMaxMana()) {
 			charging = true;
 			
 			// Snaps the player to the well's horizontal centre while keeping their height.
@@ -84,6 +85,9 @@ public class ManaSource : MonoBehaviour {
 	}
 	
 	void OnTriggerExit (Collider coli) {
+		if (coli.gameObject.layer != 10)
+			return;
+		
 		if (charging) {
 			deactivateCharging();
 		} else {

@@ -1972,7 +1972,7 @@ public class PlayerMain : MonoBehaviour
 		{
 			if(ancientPowerCameraObj.enabled)
 			{
-				StopCoroutine ("MakeArcaneMissile");
+				StopCoroutine ("MakeLightningBall");
 			}
 			else
 			{

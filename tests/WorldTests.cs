@@ -61,8 +61,10 @@ public class WorldTests
 		Assert.Equal(100f, GameManager.mana);
 		Cast();
 		string well = Game.Do("goto Mana Well", "wait 0.2");
-		Assert.Contains("SOUND: mana charging", well);
-		Assert.True(GameManager.mana < 100f);
+		Assert.Equal(1, Count(well, "SOUND: mana charging"));	// the player starts it, not his staff too
+		float mana = GameManager.mana;
+		Game.Do("wait 0.5");
+		Assert.Equal(mana + 2.5f, GameManager.mana);	// one charge every 0.5 s
 		Assert.True(Find("Mana Well Sparks 1").GetComponent<ParticleEmitter>().emit);
 		Assert.Contains("SOUND: mana full", Game.Do("wait 3"));
 		Assert.Equal(100f, GameManager.mana);
