@@ -608,13 +608,9 @@ public class PreLoad : MonoBehaviour {
 				read=networkStream.Read(buffer,0,bufferLength);
 				if (read==0)
 				{
-					//_______THE SERVER CLOSED THE CONNECTION BEFORE THE END OF THE FILE
-					fileStream.Close ();
-					client.Close();
-					enabled=false;
+					//_______THE SERVER CLOSED THE CONNECTION BEFORE THE END OF THE FILE: PAUSED, INSTALL RESUMES
+					pauseDownload();
 					bottomText.Text="Error: connection closed";
-					installButton.Hide(false);
-					pauseButton.Hide(true);
 					return;
 				}
 				n+=read;
