@@ -332,7 +332,7 @@ public static class Levels
 		Mesh(sign, "sign");
 		Touchable(sign, showName, "showText");
 
-		// Pickups (job 27)
+		// Pickups
 		PotionAt(Make.Obj("Health Potion", null, new Vector3(-6, 1, 10)), Potion.typePotion.health, 30);
 		PotionAt(Make.Obj("Mana Potion", null, new Vector3(6, 1, 10)), Potion.typePotion.mana, 30);
 		GameObject well = Make.Obj("Mana Well", null, new Vector3(10, 1.5f, 20));
@@ -347,12 +347,12 @@ public static class Levels
 		source.SFXMana = Source("Mana Well Charging", well.transform, "mana charging", true);
 		source.SFXFull = Source("Mana Well Full", well.transform, "mana full", false);
 
-		// A drop (job 21): the floor below the ledge is on layer 17, where PlayerMain's falls end
+		// A drop: the floor below the ledge is on layer 17, where PlayerMain's falls end
 		GameObject pit = Make.Obj("Pit Floor", null, new Vector3(20, -0.1f, -20), null, 17);
 		Make.Box(pit, new Vector3(8, 0.2f, 8), false);
 		Make.Obj("Ledge", null, new Vector3(20, 12, -20));
 
-		// Hazards (job 28), off to the right of the path
+		// Hazards, off to the right of the path
 		GameObject spear = Trigger("Spear Trap", null, new Vector3(30, 1, 10), new Vector3(2, 2, 2));
 		Mesh(spear, "spears");
 		spear.AddComponent<SpearTrap>().SFXTrap = Make.Clip("spear trap");
@@ -384,7 +384,7 @@ public static class Levels
 		waterSound.playOnAwake = false;
 		waterTrigger.AddComponent<MoveWater>().enabled = false;
 
-		// The field force and its enemies (job 30), to the left behind the wall
+		// The field force and its enemies, to the left behind the wall
 		// The shield takes the hits and the touch, and goes off with the force; its trigger reaches
 		// FieldForce through the force's Rigidbody
 		GameObject force = Make.Obj("Field Force", null, new Vector3(-30, 1.5f, 30), null, 14);
@@ -411,9 +411,9 @@ public static class Levels
 		});
 		field.enemyPrefab = fieldEnemy;
 		Touchable(shield, field, "startSpawning");
-		Touchable(Make.Obj("Field Force Sign", force.transform, new Vector3(-27, 1, 27)), field, "showMessage");	// its text panel (job 26)
+		Touchable(Make.Obj("Field Force Sign", force.transform, new Vector3(-27, 1, 27)), field, "showMessage");	// its text panel
 
-		// Enemy triggers (job 31), further left
+		// Enemy triggers, further left
 		SkeletonAI skeleton = Enemy<SkeletonAI>("Skeleton", null, new Vector3(-60, 0, 25), 80, 30);
 		GameObject illusion = Make.Obj("Skeleton Illusion", null, new Vector3(-60, 0, 22));
 		illusion.AddComponent<SkinnedMeshRenderer>().material = Make.Mat("skeleton illusion");
@@ -500,7 +500,7 @@ public static class Levels
 			Bell("Bell Left", new Vector3(95, 1.5f, 55), TouchBell.typeBells.bellLeftSide, kimera);
 		}
 
-		// NPCs and scenery (job 34), far right
+		// NPCs and scenery, far right
 		GameObject guard = Make.Obj("Guard", null, new Vector3(120, 0, 10));
 		Make.Sphere(guard, 0.5f, false).center = new Vector3(0, 1, 0);
 		Rigidbody guardBody = guard.AddComponent<Rigidbody>();

@@ -63,9 +63,9 @@ public class MenuTests
 
 	static bool Hidden(string name) { return GameObject.Find(name).GetComponent<UIButton>().IsHidden(); }
 
-	// ---- one test a job ----
+	// ---- the menus ----
 
-	[Theory]	// job 5
+	[Theory]
 	[InlineData(SystemLanguage.English, "New game", "Continue", "Credits\nProgramming")]
 	[InlineData(SystemLanguage.Spanish, "Nueva partida", "Continuar", "Créditos\nProgramación")]
 	public void MainMenuOpensInTheLanguageAfterAFifthOfASecond(SystemLanguage language, string newGame, string cont, string credits)
@@ -84,7 +84,7 @@ public class MenuTests
 		Assert.Equal(language == SystemLanguage.Spanish, GameManager.SPANISH);
 	}
 
-	[Fact]	// job 6
+	[Fact]
 	public void ChooseDifficultyTurnsTheCameraAndDescribesEachOne()
 	{
 		Game.Begin(Game.NewData(), language: SystemLanguage.Spanish);
@@ -100,7 +100,7 @@ public class MenuTests
 		Assert.StartsWith("Dificultad estándar", Text("Difficulty Description"));
 	}
 
-	[Fact]	// job 7
+	[Fact]
 	public void CreditsRollAndRewind()
 	{
 		Game.Begin();
@@ -118,7 +118,7 @@ public class MenuTests
 		Assert.Equal(start, roll.position.y, 3);			// stopped
 	}
 
-	[Fact]	// job 8
+	[Fact]
 	public void NewGameWritesOneRowAndLoadsTheDungeon()
 	{
 		string data = Completed(1);
@@ -136,7 +136,7 @@ public class MenuTests
 		Assert.Equal(3, WhenLevelLoads.levelLoaded);
 	}
 
-	// job 9, and the done-criterion: hard, saved through a portal, quit, Continue.
+	// Hard, saved through a portal, quit, Continue.
 	[Fact]
 	public void ContinueComesBackAtTheSavedLevelStatsAndCheckpoint()
 	{
@@ -166,7 +166,7 @@ public class MenuTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	[Theory]	// job 10
+	[Theory]
 	[InlineData("press Quit", "QUIT")]
 	[InlineData("key Escape", "QUIT")]
 	[InlineData("press Help", "OPENURL: http://www.help-site.example/help.php")]
@@ -179,7 +179,7 @@ public class MenuTests
 		Assert.Equal(shown == "QUIT", s.Contains("QUIT"));
 	}
 
-	[Theory]	// job 11
+	[Theory]
 	[InlineData(SystemLanguage.English, "Loading...", "Tip: ")]
 	[InlineData(SystemLanguage.Catalan, "Cargando...", "Consejo: ")]
 	public void LoadingScreenShowsATipAndTheBarThenTheLevel(SystemLanguage language, string loading, string tip)

@@ -26,10 +26,10 @@ public class PlayerTests
 	// The sleeping ghoul, 2.4 units in front of the player (walked back from its place), in staff reach.
 	static void FaceGhoul() { Game.Do("goto Ghoul", "stick left 0 -1 0.6"); }
 
-	// ------------------------------------------------------------------ the jobs
+	// ------------------------------------------------------------------ the player
 
 	[Fact]
-	public void Job17_LeftStickRunsWalksBackAndTurns_RightStickLooksThroughTheHead()
+	public void LeftStickRunsWalksBackAndTurns_RightStickLooksThroughTheHead()
 	{
 		Level4();
 		Game.Do("stick left 0 1 0.5");
@@ -47,7 +47,7 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void Job18_AttacksCycleAndHitTheEnemy_BlockPlaysStaffBlock_CounterResets()
+	public void AttacksCycleAndHitTheEnemy_BlockPlaysStaffBlock_CounterResets()
 	{
 		Level4();
 		FaceGhoul();
@@ -73,7 +73,7 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void Job19_CastSpendsManaAndSpawnsTheSpell()
+	public void CastSpendsManaAndSpawnsTheSpell()
 	{
 		Level4();
 		Assert.Contains("SOUND: ritual", Game.Do("press Cast Button"));
@@ -84,7 +84,7 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void Job20_SlotTapSelectsItAndShowsItsMarker_BookShowsUnlockedSpellsAndDescriptions()
+	public void SlotTapSelectsItAndShowsItsMarker_BookShowsUnlockedSpellsAndDescriptions()
 	{
 		Level4(() => GameManager.piromancyLevel = 1);
 		Game.Do("press Slot 3");	// Teleport: a target spell
@@ -112,7 +112,7 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void Job21_EnemyHitsHurt_DeathPanel_ContinueAtCheckpoint_ExitToMenu()
+	public void EnemyHitsHurt_DeathPanel_ContinueAtCheckpoint_ExitToMenu()
 	{
 		Level4();
 		Game.Do("goto Checkpoint 1", "wait 0.5");
@@ -133,7 +133,7 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void Job22_KillingAnEnemyGivesExperience_LevelUpPanelHealthManaAndHint()
+	public void KillingAnEnemyGivesExperience_LevelUpPanelHealthManaAndHint()
 	{
 		Level4();
 		GameManager.experience = 90;

@@ -29,7 +29,7 @@ public class StoryTests
 	static string Gps { get { Transform t = Find<GPSMinimap>("GPS Arrow").target; return t != null ? t.name : null; } }
 	static int Count(string s, string part) { return s.Split('\n').Count(l => l.Trim() == part); }
 
-	// ---------------------------------------------------------------- job 12: intro
+	// ---------------------------------------------------------------- intro
 
 	[Theory]
 	[InlineData(SystemLanguage.English, "The kingdom was at peace", "Then the mines")]
@@ -78,7 +78,7 @@ public class StoryTests
 		Assert.Equal(pastCheckpoint, PlayerOn);
 	}
 
-	// ---------------------------------------------------------------- job 13: door
+	// ---------------------------------------------------------------- door
 
 	[Fact]
 	public void DoorHintAfterTheIntroAndTheStaffBreaksTheDoor()
@@ -94,7 +94,7 @@ public class StoryTests
 		Assert.Null(GameObject.Find("Broken Door Planks"));
 	}
 
-	// ---------------------------------------------------------------- job 14: wizard's quest
+	// ---------------------------------------------------------------- wizard's quest
 
 	// The quest's dialog, characters 1-3 with the talking camera, then the fight starts.
 	static void StartTraining()
@@ -156,7 +156,7 @@ public class StoryTests
 		}
 	}
 
-	// ---------------------------------------------------------------- job 15: wood quest
+	// ---------------------------------------------------------------- wood quest
 
 	static void AcceptWoodQuest()
 	{
@@ -200,7 +200,7 @@ public class StoryTests
 		Assert.Equal("Wood 3", Gps);
 	}
 
-	// ---------------------------------------------------------------- job 16: dialogs
+	// ---------------------------------------------------------------- dialogs
 
 	[Fact]
 	public void VillagersLineClosesOnTheSecondTouch()
