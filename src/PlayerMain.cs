@@ -979,9 +979,7 @@ public class PlayerMain : MonoBehaviour
 				if(enemyKilled)
 				{
 					// Range(1, 8) gives 1..7, so case 8 and default are never chosen.
-					int r = Random.Range (1, 8);
-					
-					switch (r)
+					switch (Random.Range (1, 8))
 					{
 						case 1: 
 							spriteHitPoints.Text = "Nice!";
@@ -1512,11 +1510,8 @@ public class PlayerMain : MonoBehaviour
 	{
 		if(!controller.isGrounded)
 		{	
-			bool r;
 			// The fall check is cast at most 500 units down, against fallingMask only.
-			r = Physics.Raycast (thisTransform.position, Vector3.down, out hit, 500, fallingMask);
-		
-			if(r)
+			if(Physics.Raycast (thisTransform.position, Vector3.down, out hit, 500, fallingMask))
 			{
 				// A fall only starts when ground is at least 8 units below; shorter drops such as
 				// steps or slopes keep normal movement and animation.
