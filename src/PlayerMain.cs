@@ -1837,13 +1837,13 @@ public class PlayerMain : MonoBehaviour
 		
 		AudioSource.PlayClipAtPoint (SFXMagicSpell [1], thisTransform.position, SFXVolume);
 		
-		Vector3 fireballPosition = thisTransform.position;
-		fireballPosition.y += 1.25f;
+		Vector3 missilePosition = thisTransform.position;
+		missilePosition.y += 1.25f;
 
-		Transform newFireball = PoolManager.Pools["Spells"].Spawn (gameManagerScript.arcaneMissile, fireballPosition + thisTransform.forward, thisTransform.rotation);
-		Rigidbody fireballRB = newFireball.GetComponent <Rigidbody>();
+		Transform newMissile = PoolManager.Pools["Spells"].Spawn (gameManagerScript.arcaneMissile, missilePosition + thisTransform.forward, thisTransform.rotation);
+		Rigidbody missileRB = newMissile.GetComponent <Rigidbody>();
 
-		fireballRB.velocity = (thisTransform.TransformDirection (Vector3.forward * fireballSpeed));
+		missileRB.velocity = (thisTransform.TransformDirection (Vector3.forward * fireballSpeed));
 	}
 	
 	private void arcaneMissileSpell ()
@@ -1942,13 +1942,13 @@ public class PlayerMain : MonoBehaviour
 		
 		AudioSource.PlayClipAtPoint (SFXMagicSpell [1], thisTransform.position, SFXVolume);
 		
-		Vector3 fireballPosition = thisTransform.position;
-		fireballPosition.y += 1.25f;
+		Vector3 axesPosition = thisTransform.position;
+		axesPosition.y += 1.25f;
 
-		Transform newFireball = PoolManager.Pools["Spells"].Spawn (gameManagerScript.rotatingAxes, fireballPosition + thisTransform.forward, thisTransform.rotation);
-		Rigidbody fireballRB = newFireball.GetComponent <Rigidbody>();
+		Transform newAxes = PoolManager.Pools["Spells"].Spawn (gameManagerScript.rotatingAxes, axesPosition + thisTransform.forward, thisTransform.rotation);
+		Rigidbody axesRB = newAxes.GetComponent <Rigidbody>();
 
-		fireballRB.velocity = (thisTransform.TransformDirection (Vector3.forward * fireballSpeed));
+		axesRB.velocity = (thisTransform.TransformDirection (Vector3.forward * fireballSpeed));
 	}
 	
 	
@@ -1977,13 +1977,13 @@ public class PlayerMain : MonoBehaviour
 		
 		AudioSource.PlayClipAtPoint (SFXMagicSpell [1], thisTransform.position, SFXVolume);
 		
-		Vector3 fireballPosition = thisTransform.position;
-		fireballPosition.y += 1.25f;
+		Vector3 ballPosition = thisTransform.position;
+		ballPosition.y += 1.25f;
 
-		Transform newFireball = PoolManager.Pools["Spells"].Spawn (gameManagerScript.lightningBall, fireballPosition + thisTransform.forward, thisTransform.rotation);
-		Rigidbody fireballRB = newFireball.GetComponent <Rigidbody>();
+		Transform newBall = PoolManager.Pools["Spells"].Spawn (gameManagerScript.lightningBall, ballPosition + thisTransform.forward, thisTransform.rotation);
+		Rigidbody ballRB = newBall.GetComponent <Rigidbody>();
 
-		fireballRB.velocity = (thisTransform.TransformDirection (Vector3.forward * fireballSpeed));
+		ballRB.velocity = (thisTransform.TransformDirection (Vector3.forward * fireballSpeed));
 	}
 	
 	IEnumerator MakeZombieArms ()
