@@ -979,9 +979,7 @@ public class PlayerMain : MonoBehaviour
 				if(enemyKilled)
 				{
 					// Range(1, 8) gives 1..7, so case 8 and default are never chosen.
-					int r = Random.Range (1, 8);
-					
-					switch (r)
+					switch (Random.Range (1, 8))
 					{
 						case 1: 
 							spriteHitPoints.Text = "Nice!";
@@ -1512,11 +1510,8 @@ public class PlayerMain : MonoBehaviour
 	{
 		if(!controller.isGrounded)
 		{	
-			bool r;
 			// The fall check is cast at most 500 units down, against fallingMask only.
-			r = Physics.Raycast (thisTransform.position, Vector3.down, out hit, 500, fallingMask);
-		
-			if(r)
+			if(Physics.Raycast (thisTransform.position, Vector3.down, out hit, 500, fallingMask))
 			{
 				// A fall only starts when ground is at least 8 units below; shorter drops such as
 				// steps or slopes keep normal movement and animation.
@@ -1842,13 +1837,13 @@ public class PlayerMain : MonoBehaviour
 		
 		AudioSource.PlayClipAtPoint (SFXMagicSpell [1], thisTransform.position, SFXVolume);
 		
-		Vector3 fireballPosition = thisTransform.position;
-		fireballPosition.y += 1.25f;
+		Vector3 missilePosition = thisTransform.position;
+		missilePosition.y += 1.25f;
 
-		Transform newFireball = PoolManager.Pools["Spells"].Spawn (gameManagerScript.arcaneMissile, fireballPosition + thisTransform.forward, thisTransform.rotation);
-		Rigidbody fireballRB = newFireball.GetComponent <Rigidbody>();
+		Transform newMissile = PoolManager.Pools["Spells"].Spawn (gameManagerScript.arcaneMissile, missilePosition + thisTransform.forward, thisTransform.rotation);
+		Rigidbody missileRB = newMissile.GetComponent <Rigidbody>();
 
-		fireballRB.velocity = (thisTransform.TransformDirection (Vector3.forward * fireballSpeed));
+		missileRB.velocity = (thisTransform.TransformDirection (Vector3.forward * fireballSpeed));
 	}
 	
 	private void arcaneMissileSpell ()
@@ -1947,13 +1942,13 @@ public class PlayerMain : MonoBehaviour
 		
 		AudioSource.PlayClipAtPoint (SFXMagicSpell [1], thisTransform.position, SFXVolume);
 		
-		Vector3 fireballPosition = thisTransform.position;
-		fireballPosition.y += 1.25f;
+		Vector3 axesPosition = thisTransform.position;
+		axesPosition.y += 1.25f;
 
-		Transform newFireball = PoolManager.Pools["Spells"].Spawn (gameManagerScript.rotatingAxes, fireballPosition + thisTransform.forward, thisTransform.rotation);
-		Rigidbody fireballRB = newFireball.GetComponent <Rigidbody>();
+		Transform newAxes = PoolManager.Pools["Spells"].Spawn (gameManagerScript.rotatingAxes, axesPosition + thisTransform.forward, thisTransform.rotation);
+		Rigidbody axesRB = newAxes.GetComponent <Rigidbody>();
 
-		fireballRB.velocity = (thisTransform.TransformDirection (Vector3.forward * fireballSpeed));
+		axesRB.velocity = (thisTransform.TransformDirection (Vector3.forward * fireballSpeed));
 	}
 	
 	
@@ -1982,13 +1977,13 @@ public class PlayerMain : MonoBehaviour
 		
 		AudioSource.PlayClipAtPoint (SFXMagicSpell [1], thisTransform.position, SFXVolume);
 		
-		Vector3 fireballPosition = thisTransform.position;
-		fireballPosition.y += 1.25f;
+		Vector3 ballPosition = thisTransform.position;
+		ballPosition.y += 1.25f;
 
-		Transform newFireball = PoolManager.Pools["Spells"].Spawn (gameManagerScript.lightningBall, fireballPosition + thisTransform.forward, thisTransform.rotation);
-		Rigidbody fireballRB = newFireball.GetComponent <Rigidbody>();
+		Transform newBall = PoolManager.Pools["Spells"].Spawn (gameManagerScript.lightningBall, ballPosition + thisTransform.forward, thisTransform.rotation);
+		Rigidbody ballRB = newBall.GetComponent <Rigidbody>();
 
-		fireballRB.velocity = (thisTransform.TransformDirection (Vector3.forward * fireballSpeed));
+		ballRB.velocity = (thisTransform.TransformDirection (Vector3.forward * fireballSpeed));
 	}
 	
 	IEnumerator MakeZombieArms ()
