@@ -29,7 +29,7 @@ public class PreLoad : MonoBehaviour {
 	string query;
 	string uri;
 	int contentLength;
-	int n=0;
+	int bytesReceived=0;
 	int read;
 	int offset=0;
 	
@@ -122,7 +122,7 @@ public class PreLoad : MonoBehaviour {
 					else
 					{
 						progressBar.Value=(float)sizeToVerify/(float)assetSize[i];
-						n=sizeToVerify;
+						bytesReceived=sizeToVerify;
 						break;
 					}
 				}
@@ -149,7 +149,7 @@ public class PreLoad : MonoBehaviour {
 				else
 				{
 					progressBar.Value=(float)sizeToVerify/(float)assetSize[i];
-					n=sizeToVerify;
+					bytesReceived=sizeToVerify;
 					break;
 				}
 			}
@@ -285,7 +285,7 @@ public class PreLoad : MonoBehaviour {
 						if (thisFileSize!=_fileSize)
 						{
 							progressBar.Value=(float)thisFileSize/(float)_fileSize;
-							n=thisFileSize;
+							bytesReceived=thisFileSize;
 							
 							currentTotalSize+=thisFileSize;
 						
@@ -527,12 +527,12 @@ public class PreLoad : MonoBehaviour {
 		if (File.Exists(fileToDownload))
 		{
 			FileInfo fileLength=new FileInfo(fileToDownload);
-			n=(int)fileLength.Length;
-			query="GET /"+uri+" HTTP/1.1\r\nHost: "+textureCompressionStr+"."+host+"\r\nUser-Agent: everland/1.0\r\nRange: bytes="+n+"-\r\nConnection: close\r\n\r\n";
+			bytesReceived=(int)fileLength.Length;
+			query="GET /"+uri+" HTTP/1.1\r\nHost: "+textureCompressionStr+"."+host+"\r\nUser-Agent: everland/1.0\r\nRange: bytes="+bytesReceived+"-\r\nConnection: close\r\n\r\n";
 		}
 		else
 		{
-			n=0;
+			bytesReceived=0;
 			offset=0;
 			query="GET /"+uri+" HTTP/1.1\r\nHost: "+textureCompressionStr+"."+host+"\r\nUser-Agent: everland/1.0\r\nConnection: close\r\n\r\n";
 		}
@@ -576,11 +576,11 @@ public class PreLoad : MonoBehaviour {
 		
 		fileStream=new FileStream(fileToDownload, FileMode.OpenOrCreate);
 		
-		if (n>0)
+		if (bytesReceived>0)
 		{
 			fileStream.Seek(0, SeekOrigin.End);
-			offset=n;
-			n=0;
+			offset=bytesReceived;
+			bytesReceived=0;
 		}
 		
 		preparePauseButtons();
@@ -601,7 +601,7 @@ public class PreLoad : MonoBehaviour {
 	void Update () {
 		/*TCP SECTION*/
 		byte[] buffer=new byte[bufferLength];
-		if (n<contentLength)
+		if (bytesReceived<contentLength)
 		{
 			if (networkStream.DataAvailable || client.Poll(0, SelectMode.SelectRead))
 			{
@@ -613,7 +613,7 @@ public class PreLoad : MonoBehaviour {
 					bottomText.Text="Error: connection closed";
 					return;
 				}
-				n+=read;
+				bytesReceived+=read;
 				fileStream.Write(buffer,0,read);
 				
 				int thisAssetSize;
@@ -627,10 +627,10 @@ public class PreLoad : MonoBehaviour {
 					thisAssetSize=assetSize[currentDownload];
 				}
 				
-				float value=(float)(n+offset)/(float)thisAssetSize;
+				float value=(float)(bytesReceived+offset)/(float)thisAssetSize;
 				
 				progressBar.Value=value;
-				partialText.Text=(n+offset)+" / "+thisAssetSize;
+				partialText.Text=(bytesReceived+offset)+" / "+thisAssetSize;
 				
 				currentTotalSize+=read;
 				totalText.Text=currentTotalSize+" / "+totalSize;
