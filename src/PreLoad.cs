@@ -279,8 +279,8 @@ public class PreLoad : MonoBehaviour {
 					}
 					else if (File.Exists(fileToCheck))
 					{
-						FileInfo currentFileSize=new FileInfo(fileToCheck);
-						int thisFileSize=(int)currentFileSize.Length;
+						FileInfo fileInfo=new FileInfo(fileToCheck);
+						int thisFileSize=(int)fileInfo.Length;
 						
 						if (thisFileSize!=_fileSize)
 						{
@@ -526,8 +526,8 @@ public class PreLoad : MonoBehaviour {
 	
 		if (File.Exists(fileToDownload))
 		{
-			FileInfo fileLength=new FileInfo(fileToDownload);
-			bytesReceived=(int)fileLength.Length;
+			FileInfo fileInfo=new FileInfo(fileToDownload);
+			bytesReceived=(int)fileInfo.Length;
 			query="GET /"+uri+" HTTP/1.1\r\nHost: "+textureCompressionStr+"."+host+"\r\nUser-Agent: everland/1.0\r\nRange: bytes="+bytesReceived+"-\r\nConnection: close\r\n\r\n";
 		}
 		else
