@@ -122,22 +122,22 @@ public class showStats : MonoBehaviour {
 		
 	}
 	
-	void showPhysicPointsButtons (bool showOrNot) {
+	void showPhysicPointsButtons (bool hide) {
 		
 		// Hide(true) hides, so passing false shows every button.
 		for(int i=0; i<totalPhysicPointsButtons; i++)
-			physicPointsButtons[i].Hide(showOrNot);
+			physicPointsButtons[i].Hide(hide);
 		
 	}
 	
-	void showMagicPointsButtons (bool showOrNot) {
+	void showMagicPointsButtons (bool hide) {
 	
 		for(int i=0; i<totalMagicPointsButtons; i++)
-			magicPointsButtons[i].Hide(showOrNot);
+			magicPointsButtons[i].Hide(hide);
 			
 		// When shown, a school's upgrade button stays hidden once it reaches level 5, capping each
 		// school at 5.
-		if(!showOrNot){
+		if(!hide){
 		
 			if(GameManager.piromancyLevel >= 5){
 							
