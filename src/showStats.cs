@@ -667,8 +667,8 @@ public class showStats : MonoBehaviour {
 			//We have to recalculate objects
 			
 			for(int i=0; i<totalJustMove; i++){
-				// Integer screen sizes are multiplied before dividing by the float position, so
-				// the ratio is not truncated to 0.
+				// The float position is multiplied by the screen size before dividing by the
+				// original size, so the ratio is not truncated to 0.
 				justMove[i].screenPos.x = justMove[i].screenPos.x * screenWidth/originalWidth;
 				justMove[i].screenPos.y = justMove[i].screenPos.y * screenHeight/originalHeight;
 				justMove[i].PositionOnScreen();
