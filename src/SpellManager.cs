@@ -33,7 +33,7 @@ private class SpellAttributes {
 	public void setName(Spells newName){ spellName = newName;}
 	public Spells getName(){ return spellName; }
 
-	public void setMagicSchool (GameManager.magicSchool newName){ magicSchool = newName;}
+	public void setMagicSchool (GameManager.magicSchool newSchool){ magicSchool = newSchool;}
 	public GameManager.magicSchool getMagicSchool(){ return magicSchool;}
 
 	public void setSpellLevel(int newLevel){ spellLevel = newLevel;}
