@@ -275,7 +275,7 @@ public class questManager : MonoBehaviour {
                 //asignar los botones a los objetos
                 for (int i = 0; i < totalQuestItems; i++)
                 {
-                    questArray[quest].setItem(i, quest2Data[i].gameObject, quest2Data[i].transform);
+                    questArray[quest].setItem(i, quest2Data[i], quest2Data[i].transform);
 					quest2Button[i].AddInputDelegate(parseInput);
 					quest2Button[i].AddValueChangedDelegate(touchQuestWood);
                 }
