@@ -122,22 +122,22 @@ public class showStats : MonoBehaviour {
 		
 	}
 	
-	void showPhysicPointsButtons (bool showOrNot) {
+	void showPhysicPointsButtons (bool hide) {
 		
 		// Hide(true) hides, so passing false shows every button.
 		for(int i=0; i<totalPhysicPointsButtons; i++)
-			physicPointsButtons[i].Hide(showOrNot);
+			physicPointsButtons[i].Hide(hide);
 		
 	}
 	
-	void showMagicPointsButtons (bool showOrNot) {
+	void showMagicPointsButtons (bool hide) {
 	
 		for(int i=0; i<totalMagicPointsButtons; i++)
-			magicPointsButtons[i].Hide(showOrNot);
+			magicPointsButtons[i].Hide(hide);
 			
 		// When shown, a school's upgrade button stays hidden once it reaches level 5, capping each
 		// school at 5.
-		if(!showOrNot){
+		if(!hide){
 		
 			if(GameManager.piromancyLevel >= 5){
 							
@@ -667,8 +667,8 @@ public class showStats : MonoBehaviour {
 			//We have to recalculate objects
 			
 			for(int i=0; i<totalJustMove; i++){
-				// Integer screen sizes are multiplied before dividing by the float position, so
-				// the ratio is not truncated to 0.
+				// The float position is multiplied by the screen size before dividing by the
+				// original size, so the ratio is not truncated to 0.
 				justMove[i].screenPos.x = justMove[i].screenPos.x * screenWidth/originalWidth;
 				justMove[i].screenPos.y = justMove[i].screenPos.y * screenHeight/originalHeight;
 				justMove[i].PositionOnScreen();
