@@ -53,7 +53,7 @@ public class DialogManager : MonoBehaviour {
 		// Needs a scene object named "Camera dialog position N", where N is dialogNumber. For
 		// example, dialogNumber 3 looks up "Camera dialog position 3". If no such object exists,
 		// Find returns null and this line throws.
-		cameraDialogPosition = (Transform) GameObject.Find(dialogNumberAux).GetComponent<Transform>();
+		cameraDialogPosition = GameObject.Find(dialogNumberAux).GetComponent<Transform>();
 	}
 	
 	public void repositionCamera () {
