@@ -49,11 +49,11 @@ public class DialogManager : MonoBehaviour {
 		cameraDialog = GameObject.Find("Camera dialog").GetComponent<Camera>();
 		
 		// Posiciona la camara dialogo en la posición correspondiente
-		string dialogNumberAux = "Camera dialog position " + dialogNumber;
+		string cameraPositionName = "Camera dialog position " + dialogNumber;
 		// Needs a scene object named "Camera dialog position N", where N is dialogNumber. For
 		// example, dialogNumber 3 looks up "Camera dialog position 3". If no such object exists,
 		// Find returns null and this line throws.
-		cameraDialogPosition = GameObject.Find(dialogNumberAux).GetComponent<Transform>();
+		cameraDialogPosition = GameObject.Find(cameraPositionName).GetComponent<Transform>();
 	}
 	
 	public void repositionCamera () {
@@ -168,8 +168,8 @@ public class DialogManager : MonoBehaviour {
 			    // esperar hasta nextPunto
 			    int nextPoint = i + 1;
 				if (nextPoint < len) {
-			        string isPoint = currentText.Substring(nextPoint, 1);
-					if (isPoint != ".") {
+			        string charAfterPoint = currentText.Substring(nextPoint, 1);
+					if (charAfterPoint != ".") {
 						yield return new WaitForSeconds(1.0f);
 					}
 				}
@@ -179,8 +179,8 @@ public class DialogManager : MonoBehaviour {
 				// esperar hasta nextPunto
 			    int nextSign = i + 1;
 				if (nextSign < len) {
-			        string isSign = currentText.Substring(nextSign, 1);
-					if (isSign != "!") {
+			        string charAfterSign = currentText.Substring(nextSign, 1);
+					if (charAfterSign != "!") {
 						yield return new WaitForSeconds(0.5f);
 					}
 				}
