@@ -335,12 +335,12 @@ public class MainMenu : MonoBehaviour
 	/// brings in menuToBring. If it already starts past rotateTo, no panel is brought in.
 	/// </summary>
 	private IEnumerator rotateCamera() {
-		float cameraX = mainCameraObj.rotation.eulerAngles.y;
+		float cameraY = mainCameraObj.rotation.eulerAngles.y;
 
-		if (cameraX <= rotateTo) {
-			while(cameraX <= rotateTo) {
-				mainCameraObj.eulerAngles = new Vector3(0f, cameraX, 0f);
-				cameraX += 2f;
+		if (cameraY <= rotateTo) {
+			while(cameraY <= rotateTo) {
+				mainCameraObj.eulerAngles = new Vector3(0f, cameraY, 0f);
+				cameraY += 2f;
 				yield return null;	
 
 			}
