@@ -250,9 +250,9 @@ public class loadLevel : MonoBehaviour {
 			CameraCollisions cameraPlayerScript = GameObject.Find("Main Camera").GetComponent<CameraCollisions>();
 			cameraPlayerScript.enabled=false;
 			
-			GameObject auxObj = GameObject.Find("UI Camera");
-			if (auxObj!=null) {
-				cameraUI = auxObj.GetComponent<Camera>();
+			GameObject uiCameraObj = GameObject.Find("UI Camera");
+			if (uiCameraObj!=null) {
+				cameraUI = uiCameraObj.GetComponent<Camera>();
 				cameraUI.enabled=false;
 			}
 		}
