@@ -134,7 +134,7 @@ public class FieldForce : MonoBehaviour {
 		
 		// Requires a PoolManager pool named "Enemies". New enemies take the player's rotation.
 		Transform newEnemy = PoolManager.Pools["Enemies"].Spawn(enemyPrefab, newPosition.position, GameManager.playerTransform.rotation);
-		EnemyAI newEnemyScript = (EnemyAI) newEnemy.GetComponent<EnemyAI>();
+		EnemyAI newEnemyScript = newEnemy.GetComponent<EnemyAI>();
 		newEnemyScript.startBattle();
 	}
 	
@@ -151,7 +151,7 @@ public class FieldForce : MonoBehaviour {
 		
 		// Si le pega player con hechizo golpe, pero no me hago daño cuando son items muy poderosos
 		if (coli.gameObject.layer == 13 && coli.gameObject.tag != "Tornado") {
-			float dmg = (float) spellManager.getSpellDamage(coli.gameObject.tag);
+			float dmg = spellManager.getSpellDamage(coli.gameObject.tag);
 			if (playerScript.iveAncientPower())
 				dmg = dmg * playerScript.getAncientPowerMultiplier();
 			

@@ -179,13 +179,13 @@ public class GameManager : MonoBehaviour {
 		// Unity's == treats a destroyed object as null, so a reference lost on a level change is
 		// looked up again.
 		if (playerTransform == null)
-			playerTransform = (Transform) GameObject.FindGameObjectWithTag("Player").GetComponent<Transform>();
+			playerTransform = GameObject.FindGameObjectWithTag("Player").GetComponent<Transform>();
 	}
 	
 	public static void findBasicObjects () {
 		// SpellManager
 		if (spellManagerTransform == null)
-			spellManagerTransform = (Transform) GameObject.FindGameObjectWithTag("SpellManager").GetComponent<Transform>();
+			spellManagerTransform = GameObject.FindGameObjectWithTag("SpellManager").GetComponent<Transform>();
 		
 		// Joysticks
 		if (joysticks == null)
