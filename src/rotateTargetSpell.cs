@@ -77,8 +77,8 @@ public class rotateTargetSpell : MonoBehaviour {
 		//como solo hay un enemigo chequear su direccion
 		else if(enemiesNearby == 1)
 		{
-			Transform myTransform = EnemiesCollider[0].transform;
-			Vector3 directionToTarget = myTransform.position - player.position;
+			Transform enemyTransform = EnemiesCollider[0].transform;
+			Vector3 directionToTarget = enemyTransform.position - player.position;
 
 			Vector3 playerFrontDirection = player.TransformDirection(Vector3.forward);
 
@@ -103,16 +103,16 @@ public class rotateTargetSpell : MonoBehaviour {
 		else
 		{
 			target = null;
-			float closestEnemy = Mathf.Infinity;
+			float closestDistance = Mathf.Infinity;
 
 			//buscar el enemigo mas cercano
 			foreach (Collider currentTarget in EnemiesCollider)
 			{
 				//obtener la transform del enemigo actual
-				Transform myTransform = currentTarget.transform;
+				Transform enemyTransform = currentTarget.transform;
 
 				//obtener la direccion del enemigo en relacion al player
-				Vector3 directionToTarget = myTransform.position - player.position;
+				Vector3 directionToTarget = enemyTransform.position - player.position;
 
 				//para obtener la direccion al del enemigo frente al player usar el producto punto
 				Vector3 playerFrontDirection = player.TransformDirection(Vector3.forward);
@@ -121,12 +121,12 @@ public class rotateTargetSpell : MonoBehaviour {
 				if (Vector3.Dot(playerFrontDirection, directionToTarget) > 0)
 				{
 					// Squared distance is enough to compare and avoids a square root per enemy.
-					float directionVector = directionToTarget.sqrMagnitude;
+					float sqrDistance = directionToTarget.sqrMagnitude;
 
-					if (closestEnemy > directionVector)
+					if (closestDistance > sqrDistance)
 					{
-						closestEnemy = directionVector;
-						target = myTransform;
+						closestDistance = sqrDistance;
+						target = enemyTransform;
 					}
 				}
 			}
