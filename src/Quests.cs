@@ -42,16 +42,16 @@ public class Quests {
 	public Transform getClosestItem (Vector3 playerPosition)
 	{
 		int closestElement=-1;
-		float shortestDistanceSqrt=Mathf.Infinity;
+		float shortestDistanceSqr=Mathf.Infinity;
 		
 		for (int a=0;a<totalItems;a++)
 		{
 			if (items[a].getState()==itemState.Pending)
 			{
 				float distance=(items[a].getPosition()-playerPosition).sqrMagnitude;
-				if (distance<=shortestDistanceSqrt)
+				if (distance<=shortestDistanceSqr)
 				{
-					shortestDistanceSqrt=distance;
+					shortestDistanceSqr=distance;
 					closestElement=a;
 				}
 			}
