@@ -115,9 +115,9 @@ public class phase1Wizard : MonoBehaviour {
 		// he faces.
 		Vector3 direction = playerTransform.TransformDirection (Vector3.forward*-1);
 		
-		Vector3 oldPos = playerTransform.position+direction*3f;
-		oldPos -= direction*1.5f;
-		thisTransform.position=oldPos;
+		Vector3 teleportPos = playerTransform.position+direction*3f;
+		teleportPos -= direction*1.5f;
+		thisTransform.position=teleportPos;
 		Vector3 spawnPosition = new Vector3(thisTransform.position.x, thisTransform.position.y+1.5f, thisTransform.position.z);
 		PoolManager.Pools["Explosions"].Spawn(teleportEffect, spawnPosition, thisTransform.rotation);
 		magicHits++;
