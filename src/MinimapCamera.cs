@@ -74,8 +74,8 @@ public class MinimapCamera : MonoBehaviour {
 		// Actualizar la etiqueta con la textura nueva
 		GameObject minimapRenderTextureLabel = GameObject.Find("Minimap Render Texture");
 		if(minimapRenderTextureLabel != null) {
-			Material minimapPlaneMaterial = minimapRenderTextureLabel.renderer.material;
-			minimapPlaneMaterial.SetTexture("_MainTex", minimapRenderTexture);
+			Material labelMaterial = minimapRenderTextureLabel.renderer.material;
+			labelMaterial.SetTexture("_MainTex", minimapRenderTexture);
 		}
 	}
 	
