@@ -22,8 +22,7 @@ public class pauseMenuFunctions : MonoBehaviour {
 		if (obj != null) {
 			// Ignores value changes while the menu is closed, such as the initial assignment.
 			if (menuOpened==true) {
-				float newValue = rotationSense.Value*100+80;
-				GameManager.rotateSpeed=newValue;
+				GameManager.rotateSpeed=rotationSense.Value*100+80;
 			}
 		}
 	}
