@@ -130,10 +130,10 @@ public class FieldForce : MonoBehaviour {
 		yield return new WaitForSeconds(1);
 		// The int overload of Random.Range excludes its max, so the index stays within
 		// 0..totalSpawnPoints-1.
-		Transform newPosition = spawnPoint[Random.Range(0, totalSpawnPoints)];
+		Transform randomSpawnPoint = spawnPoint[Random.Range(0, totalSpawnPoints)];
 		
 		// Requires a PoolManager pool named "Enemies". New enemies take the player's rotation.
-		Transform newEnemy = PoolManager.Pools["Enemies"].Spawn(enemyPrefab, newPosition.position, GameManager.playerTransform.rotation);
+		Transform newEnemy = PoolManager.Pools["Enemies"].Spawn(enemyPrefab, randomSpawnPoint.position, GameManager.playerTransform.rotation);
 		EnemyAI newEnemyScript = newEnemy.GetComponent<EnemyAI>();
 		newEnemyScript.startBattle();
 	}
