@@ -10,7 +10,7 @@ public class EnemyWeaponHitPlayer : MonoBehaviour {
 	
 	void Awake () {
 		// enemyObject must be assigned and carry an EnemyAI, or later calls throw.
-		enemyScript = (EnemyAI) enemyObject.GetComponent<EnemyAI>();
+		enemyScript = enemyObject.GetComponent<EnemyAI>();
 		thisTransform = transform;
 	}
 	
