@@ -51,8 +51,7 @@ public class ManaFollowPlayer : MonoBehaviour {
 
 			// Height is pinned 1.5 above the player each frame, so only horizontal distance is
 			// closed.
-			Vector3 newY = new Vector3(thisTransform.position.x, GameManager.playerTransform.position.y + 1.5f, thisTransform.position.z); 
-			thisTransform.position = newY;
+			thisTransform.position = new Vector3(thisTransform.position.x, GameManager.playerTransform.position.y + 1.5f, thisTransform.position.z);
 
 			yield return null;	
 		}

@@ -28,9 +28,8 @@ public class portalTeleport : MonoBehaviour {
 			if (Application.isEditor) {
 				fadeCameraObject.CameraFadeIn();
 				if (playerScript.gameController!=null) {
-					int sceneToSave = levelToLoad;			
 					playerScript.gameController.setUpdateWhenLoading(true);
-					playerScript.gameController.setSceneToSave(sceneToSave);
+					playerScript.gameController.setSceneToSave(levelToLoad);
 					playerScript.gameController.setCheckpointToSave(0);			
 					playerScript.gameController.setLevelToLoad(levelToLoad);
 					playerScript.gameController.setSavedGame(false);
