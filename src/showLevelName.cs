@@ -4,7 +4,7 @@ using System.Collections;
 //mostrar el nombre del nivel
 public class showLevelName : MonoBehaviour {
 
-	//texto del que muestra EZ14Text objs
+	//texto del que muestra SpriteText objs
 	SpriteText levelName;
 
     //objeto a mostrar
